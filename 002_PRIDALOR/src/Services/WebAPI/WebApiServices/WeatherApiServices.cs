@@ -1,0 +1,52 @@
+using PRIDALOR.Models;
+using PRIDALOR.Services.WebAPI.WebApiInterfaces;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace PRIDALOR.Services.WebAPI.WebApiServices
+{
+    public class WeatherApiServices : IWeatherApiServices
+    {
+        public static async Task<WeatherForcastModel> GetWeatherForastDetails(JObject jobjuser, string posturl)
+        {
+            HttpClient client = new HttpClient();
+            HttpContent http_ = new StringContent(jobjuser.ToString(), Encoding.UTF8, "application/json");
+            // The task is not awaited here. Reading Result below blocks until the post finishes,
+            // and a failure surfaces wrapped in an AggregateException.
+            var response = client.PostAsync(posturl, http_);
+            
+
+
+            // The status code is not checked, so an error reply body also goes to the
+            // deserializer, which gives null if it cannot parse it.
+            if (response.Result != null)
+            {
+                using (System.IO.Stream stream = await response.Result.Content.ReadAsStreamAsync())
+                {
+                    using (System.IO.StreamReader streamReader = new System.IO.StreamReader(stream))
+                    {
+                        try
+                        {
+                            return JsonConvert.DeserializeObject<WeatherForcastModel>(await streamReader.ReadToEndAsync());
+                        }
+                        catch (Exception ex)
+                        {
+                            string strerr = ex.Message.ToString();
+                            return null;
+                        }
+
+                    }
+                }
+
+            }
+            else
+            {
+                return null;
+            }
+        }
+    }
+}
