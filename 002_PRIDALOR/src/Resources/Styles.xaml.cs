@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PRIDALOR.Resources
 {
-    [XamlFilePath("Resources\\Styles.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Styles : ResourceDictionary
     {

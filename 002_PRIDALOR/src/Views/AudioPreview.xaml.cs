@@ -1,6 +1,4 @@
 using PRIDALOR.PCLUtils;
-using PRIDALOR.Services.Legacy;
-using PRIDALOR.Services.screen_density;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static PRIDALOR.PCLUtils.APIConstants;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PRIDALOR.Services.DataBase.Tables;
-using PRIDALOR.Services.ServiceConnector;
 using PRIDALOR.Views.BaseView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -282,7 +282,7 @@ namespace PRIDALOR.Views
                         var geturl = APIConstants.GetNotifications;
                         var VM_Data = new JObject
                         {
-                            { "Id",  (Int64)_Userlogindetails[0].TypeOfRole },
+                            { "Id",  Int64.Parse(_Userlogindetails[0].TypeOfRole) },
                             { "LanguageType", APIConstants.CurrentSelectedLang},
                             { "Type",  "Farmer"},
                             { "RefreshDateTime", ObjLastRefresh[0].RefreshDateTime}
@@ -308,7 +308,7 @@ namespace PRIDALOR.Views
                         var geturl = APIConstants.GetNotifications;
                         var VM_Data = new JObject
                         {
-                            { "Id",  (Int64)_Userlogindetails[0].TypeOfRole },
+                            { "Id",  Int64.Parse(_Userlogindetails[0].TypeOfRole) },
                             { "LanguageType", APIConstants.CurrentSelectedLang},
                             { "Type",  "Farmer"},
                             { "RefreshDateTime", ObjLastRefresh[0].RefreshDateTime}

@@ -11,6 +11,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using Device = Xamarin.Forms.Device;
+using Application = Xamarin.Forms.Application;
+using ListView = Xamarin.Forms.ListView;
+using NavigationPage = Xamarin.Forms.NavigationPage;
+using iOS = Xamarin.Forms.PlatformConfiguration.iOS;
 
 namespace PRIDALOR.Views
 {

@@ -1,4 +1,3 @@
-using PRIDALOR.Animations;
 using PRIDALOR.Models;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Resx;
@@ -6,9 +5,6 @@ using PRIDALOR.Services;
 using PRIDALOR.Services.DataBase;
 using PRIDALOR.Services.DataBase.DBServices;
 using PRIDALOR.Services.DataBase.Tables;
-using PRIDALOR.Services.Implementations;
-using PRIDALOR.Services.Interfaces;
-using PRIDALOR.Views.AlertDetMapPage;
 using Plugin.Geolocator;
 using Rg.Plugins.Popup.Extensions;
 using System;

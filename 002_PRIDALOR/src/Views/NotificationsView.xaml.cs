@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Resx;
-using PRIDALOR.Utilities;
 using PRIDALOR.ViewModels;
 
 using Xamarin.Forms;

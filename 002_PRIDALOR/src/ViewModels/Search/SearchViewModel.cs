@@ -18,7 +18,6 @@ using PRIDALOR.Services.WebAPI;
 using PRIDALOR.ViewModels.Shared;
 using PRIDALOR.Views;
 using PRIDALOR.Views.Search;
-using PRIDALOR.Views.Shared;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -2,7 +2,6 @@ using System;
 using PRIDALOR.Dependencies;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Resx;
-using PRIDALOR.View.Home;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

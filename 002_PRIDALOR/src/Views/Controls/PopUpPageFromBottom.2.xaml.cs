@@ -1,9 +1,5 @@
 using System;
 using PRIDALOR.Effects;
-using PRIDALOR.Interface;
-using PRIDALOR.Localization;
-using PRIDALOR.Model;
-using PRIDALOR.RestServices;
 using PRIDALOR.TranslateLanguage;
 using FFImageLoading.Forms;
 using Plugin.Connectivity;
@@ -14,7 +10,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
 namespace PRIDALOR.Views.Controls {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PopUpPageFromBottom : Rg.Plugins.Popup.Pages.PopupPage {
         private Frame stateFrame;
         private Picker cpic_state;

@@ -15,6 +15,7 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 using Device = Xamarin.Forms.Device;
+using Application = Xamarin.Forms.Application;
 
 namespace PRIDALOR.Views.OnBoard
 {
