@@ -15,6 +15,7 @@ using Xamarin.Forms.Xaml;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using PRIDALOR.ViewModels.MenuView;
+using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
 
 namespace PRIDALOR.Views
 {

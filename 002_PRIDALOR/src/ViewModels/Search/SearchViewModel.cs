@@ -20,6 +20,7 @@ using PRIDALOR.Views;
 using PRIDALOR.Views.Search;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
 
 namespace PRIDALOR.ViewModels.Search
 {

@@ -13,6 +13,7 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PRIDALOR.Services.WebAPI;
+using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
 
 namespace PRIDALOR.Views.Controls
 {
