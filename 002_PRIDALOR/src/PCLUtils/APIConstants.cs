@@ -19,7 +19,7 @@ namespace PRIDALOR.PCLUtils
         /// null concatenates as an empty string. The addresses are joined only once, so assigning
         /// BaseUrl later does not change them.
         /// </summary>
-        public static string BaseUrl = "https://advisory-app.example:8443/";
+        public static string BaseUrl = Environment.GetEnvironmentVariable("PRIDALOR_BASE_URL") ?? "https://advisory-app.example:8443/";
         /// <summary>
         /// NotificationSendURL and NotificationRegistrationURL take whatever this holds at type
         /// initialization. Later assignments do not reach them.
