@@ -231,9 +231,9 @@ namespace PRIDALOR.Models
         public bool IsSuccessful { get; set; }
         public string SuccessMessage { get; set; }
         public string ErrorMessage { get; set; }
-        public List<WeatherListData> ObjWeatherForecastNextList { get; set; }
-        public List<WeatherListData> ObjWeatherForecastPrevList { get; set; }
-        public List<WeatherListData> ObjWeatherForecastFinalList { get; set; }
+        public List<ObjWeatherForecastList> ObjWeatherForecastNextList { get; set; }
+        public List<ObjWeatherForecastList> ObjWeatherForecastPrevList { get; set; }
+        public List<ObjWeatherForecastList> ObjWeatherForecastFinalList { get; set; }
     }
     #endregion
 

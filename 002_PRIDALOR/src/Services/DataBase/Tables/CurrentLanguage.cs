@@ -7,7 +7,7 @@ namespace PRIDALOR.Services.DataBase.Tables
    /// </summary>
    public class CurrentLanguage
     {
-        [SQLite.PrimaryKey]
+        [global::SQLite.PrimaryKey]
         public int CurrentLanguageId { get; set; }
         public string LanguageName { get; set; }
     }

@@ -5,7 +5,7 @@ namespace PRIDALOR.Services.DataBase.Tables
    /// </summary>
    public class FCMTokenModel
     {
-        [SQLite.PrimaryKey]
+        [global::SQLite.PrimaryKey]
         public long Id { get; set; }
         public string FCMToken { get; set; }
     }

@@ -1,0 +1,12 @@
+namespace PRIDALOR.Models.EnumList
+{
+    /// <summary>
+    /// The two states whose places below a district are agro-sub-divisions (AsdID) rather than
+    /// blocks; elsewhere the code writes their ids as 28 and 36.
+    /// </summary>
+    public enum StateEnum
+    {
+        Karnataka = 28,
+        UTTRAKHAND = 36
+    }
+}
