@@ -449,9 +449,11 @@ namespace PridalorServer
                 var f = FarmerOf(profile);
                 if (f == null) return Reply(false, "User not found.");
                 f.ClearedAt = DateTime.Now;
-                return Reply(true, null, new { data = true });
+                return Reply(true, null, new { data = new { NewID = (long)profile } });
             }
         }
+
+        // The token and clear calls answer in the ServiceResponse envelope the app's NotificationServices reads: data = {NewID}.
 
         /// <summary>api/Notifications/AddOrUpdateMobileTokens: keeps the device token of a farmer (one entry per token).</summary>
         public object SaveToken(JObject b)
@@ -464,7 +466,7 @@ namespace PridalorServer
                 if (old != null) tokens.Remove(old);
                 var t = new MobileToken(old?.Id ?? nextId++, profile, token);
                 tokens.Add(t);
-                return Reply(true, null, new { NewID = t.Id });
+                return Reply(true, null, new { data = new { NewID = t.Id } });
             }
         }
 
@@ -472,7 +474,13 @@ namespace PridalorServer
         public object DeleteToken(JObject b)
         {
             int profile = I(b, "UserProfileId"); var token = Str(b, "Token");
-            lock (gate) return tokens.RemoveAll(t => t.Token == token && t.ProfileID == profile) > 0 ? Reply(true) : Reply(false, "Token not found.");
+            lock (gate)
+            {
+                var t = tokens.FirstOrDefault(x => x.Token == token && x.ProfileID == profile);
+                if (t == null) return Reply(false, "Token not found.");
+                tokens.Remove(t);
+                return Reply(true, null, new { data = new { NewID = t.Id } });
+            }
         }
     }
 }
