@@ -62,7 +62,9 @@ namespace PridalorServer
     public partial class Store
     {
         readonly Data data;
-        readonly DateTime started = DateTime.Now;
+        // Whole seconds, as the RefreshDateTime stamps the app sends back are.
+        readonly DateTime started = WholeSeconds(DateTime.Now);
+        static DateTime WholeSeconds(DateTime t) => t.AddTicks(-(t.Ticks % TimeSpan.TicksPerSecond));
         readonly object gate = new();
         readonly List<Farmer> farmers = new();
         readonly List<Place> places = new();
