@@ -86,7 +86,7 @@ namespace PRIDALOR.ViewModels.MenuView
                         JObject bodyparams = new JObject();
                         bodyparams.Add("CropAdvisoryID", favourite.CropAdvisoryID);
                         bodyparams.Add("UserProfileID", LoginDetails[0].TypeOfRole);
-                        var response = await CropCategoryApiServices.RemoveFavoriteListAPI(bodyparams, APIConstants.DeleteCropAdvFavLocations);
+                        var response = await CropCategoryApiServices.SavetoFavoriteListAPI(bodyparams, APIConstants.DeleteCropAdvFavLocations);
                         if (response != null && response.IsSuccessful)
                         {
                             LocationsList.Remove(favourite);
