@@ -7,7 +7,6 @@ using AndroidHUD;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using PRIDALOR.Services.DataBase.DBInterfacesRepo;
 using Android.OS;
 using PRIDALOR.Services.DataBase.Tables;
 using System.Collections.Generic;
@@ -18,19 +17,15 @@ using Android.Gms.Common.Apis;
 using Android.Views.InputMethods;
 using Firebase;
 using Firebase.Messaging;
-using Java.Interop;
 using Firebase.Analytics;
 using SQLite;
 using MediaManager;
 using Uri = Android.Net.Uri;
 using PRIDALOR.Droid.Views;
-using MediaManager.Playback;
 using ResultCode = Android.App.Result;
-using PRIDALOR.Droid.Helpers;
 using PRIDALOR.Droid.Dependencies;
-using Android.Nfc;
 
-
+[assembly: Dependency(typeof(PRIDALOR.Droid.AndroidToast))]
 namespace PRIDALOR.Droid
 {
     /// <summary>

@@ -6,14 +6,8 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using PRIDALOR.Droid.Helpers;
-using Android.Telephony;
 using AndroidX.Core.App;
 
-using Com.Viewpagerindicator;
-using PRIDALOR.Services.DataBase.DBInterfacesRepo;
-using PRIDALOR.Services.WebApiRepo.Inetrfaces;
-using PRIDALOR.Services.WebApiRepo;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Gms = Android.Gms;
@@ -21,7 +15,6 @@ using Android.Gms.Common;
 
 using Firebase;
 using Firebase.Messaging;
-using Java.Interop;
 using Object = Java.Lang.Object;
 using Firebase.Analytics;
 using Environment = System.Environment;
@@ -32,7 +25,6 @@ using Microsoft.WindowsAzure.MobileServices;
 using Android.Content.PM;
 using PRIDALOR.Views;
 using PRIDALOR.PCLUtils;
-using static Android.Content.ClipData;
 using Uri = Android.Net.Uri;
 using static Android.App.Application;
 using Android.Graphics;
@@ -45,7 +37,6 @@ using Plugin.Permissions.Abstractions;
 using Uri1 = Android.Net.Uri;
 using PRIDALOR.Droid.Views;
 using Plugin.CurrentActivity;
-using Android.Media.Session;
 namespace PRIDALOR.Droid
 {
     /// <summary>

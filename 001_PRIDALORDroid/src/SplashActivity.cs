@@ -11,7 +11,7 @@ namespace PRIDALOR.Droid
     /// Launched with NoHistory, so the splash never stays in the back stack once it has handed over
     /// to MainActivity.
     /// </summary>
-    [Activity(Label = "MEGHDOOT", MainLauncher = false, 
+    [Activity(Label = "MEGHDOOT", MainLauncher = true, 
         Theme = "@style/Theme.SplashActivity", NoHistory = true,
         ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation,
         ScreenOrientation = ScreenOrientation.Portrait)]

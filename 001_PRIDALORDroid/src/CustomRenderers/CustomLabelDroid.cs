@@ -2,6 +2,7 @@ using Android.Content;
 using Android.Text;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PRIDALOR.CustomControls.CustomLabel), typeof(PRIDALOR.Droid.CustomRenderers.CustomLabelDroid))]
 namespace PRIDALOR.Droid.CustomRenderers
 {
     /// <summary>

@@ -3,6 +3,7 @@ using Android.Content;
 using Xamarin.Forms.Platform.Android;
 using System;
 
+[assembly: ExportRenderer(typeof(PRIDALOR.CustomControls.CustomListView), typeof(PRIDALOR.Droid.CustomRenderers.CustomListViewRenderer))]
 namespace PRIDALOR.Droid.CustomRenderers
 {
     /// <summary>

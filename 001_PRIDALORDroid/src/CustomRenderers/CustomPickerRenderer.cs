@@ -11,7 +11,6 @@ using Java.Lang;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Context = Android.Content.Context;
-using Java.Interop;
 using Android.Runtime;
 
 [assembly: ExportRenderer(typeof(CustomPicker), typeof(CustomPickerRenderer))]

@@ -1,6 +1,7 @@
 using Plugin.CurrentActivity;
 using PRIDALOR.Dependencies;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PRIDALOR.Droid.Dependencies.AppVersionAndroid))]
 namespace PRIDALOR.Droid.Dependencies
 {
     /// <summary>

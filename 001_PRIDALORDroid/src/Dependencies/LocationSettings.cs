@@ -10,6 +10,7 @@ using Plugin.CurrentActivity;
 using System;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PRIDALOR.Droid.Dependencies.LocationSettings))]
 namespace PRIDALOR.Droid.Dependencies
 {
     /// <summary>

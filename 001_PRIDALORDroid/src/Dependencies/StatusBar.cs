@@ -5,6 +5,7 @@ using Xamarin.Essentials;
 using Plugin.CurrentActivity;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Dependency(typeof(PRIDALOR.Droid.Dependencies.StatusBar))]
 namespace PRIDALOR.Droid.Dependencies
 {
     /// <summary>

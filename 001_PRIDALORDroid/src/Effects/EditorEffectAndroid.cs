@@ -8,9 +8,8 @@ using Xamarin.Forms.Platform.Android;
 using PRIDALOR.Effects;
 using Image = Android.Graphics.Drawables.Drawable;
 using PRIDALOR.Droid.Effects;
-using Xamarin.Forms.Platform.Android.AppCompat;
 
-[assembly: ResolutionGroupName("MeghdootCustomEffects")]
+[assembly: ResolutionGroupName("PRIDALOR.Effects")]
 [assembly: ExportEffect(typeof(EditorEffectAndroid), "EditorEffect")]
 namespace PRIDALOR.Droid.Effects
 {

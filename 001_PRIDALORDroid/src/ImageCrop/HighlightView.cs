@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Views;
-using Android.Views.Animations;
 
 namespace PRIDALOR.Droid.ImageCrop
 {

@@ -6,6 +6,7 @@ using PRIDALOR.Services.DataBase;
 using PRIDALOR.SQLite;
 using Plugin.CurrentActivity;
 
+[assembly: Dependency(typeof(PRIDALOR.Droid.SQLite.SQLite_Android))]
 namespace PRIDALOR.Droid.SQLite
 {
     /// <summary>

@@ -6,6 +6,7 @@ using Java.Util;
 using PRIDALOR.TranslateLanguage;
 using PRIDALOR.PCLUtils;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PRIDALOR.Droid.TranslateLanguage.Localize))]
 namespace PRIDALOR.Droid.TranslateLanguage
 {
     public class Localize : ILocalize
