@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using PRIDALOR.Models;
+using PRIDALOR.PCLUtils;
+using PRIDALOR.Services.DataBase.DBServices;
+using PRIDALOR.Services.DataBase.Tables;
+using SQLite;
+using Xunit;
+
+namespace PRIDALOR.Tests
+{
+    /// <summary>
+    /// The DB services against a real SQLite file in a fresh HOME of the test's own, at the path
+    /// the Android ISQLite gives. The connection and the tables are made as App.CreateDb makes them.
+    /// </summary>
+    [Collection("App")]
+    public class DataLayerTests : IDisposable
+    {
+        readonly string home;
+        readonly string oldHome;
+
+        public DataLayerTests()
+        {
+            oldHome = Environment.GetEnvironmentVariable("HOME");
+            home = Path.Combine(Path.GetTempPath(), "pridalor-data-" + Guid.NewGuid().ToString("N"));
+            // On Linux the documents folder is $HOME/Documents when it exists, else "" (the
+            // current directory).
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Pridalorsql.db3");
+            Assert.StartsWith(home, path);
+            APIConstants._gbconnection = new SQLiteAsyncConnection(path, true);
+            var c = APIConstants._gbconnection;
+            Task.WaitAll(
+                c.CreateTableAsync<Weatherforecast_report>(),
+                c.CreateTableAsync<UserLoginDetails>(),
+                c.CreateTableAsync<CurrentLanguage>(),
+                c.CreateTableAsync<LastRefreshApi>(),
+                c.CreateTableAsync<CropAdvisoryDetails>(),
+                c.CreateTableAsync<CropAdvisoryImage>(),
+                c.CreateTableAsync<CropAdvisoryAudio>(),
+                c.CreateTableAsync<CropAdvisoryCrop>(),
+                c.CreateTableAsync<NotificationsDetails>(),
+                c.CreateTableAsync<WeatherForecastLocation>(),
+                c.CreateTableAsync<WeatherCurrentLocation>(),
+                c.CreateTableAsync<CropAdvisoryCurrentDetails>(),
+                c.CreateTableAsync<FCMTokenModel>(),
+                c.CreateTableAsync<InfoScreenModal>());
+        }
+
+        public void Dispose()
+        {
+            APIConstants._gbconnection.CloseAsync().Wait();
+            APIConstants._gbconnection = null;
+            Environment.SetEnvironmentVariable("HOME", oldHome);
+            try { Directory.Delete(home, true); } catch (IOException) { }
+        }
+
+        static ObjUserList User(int userId, string mobile) => new ObjUserList
+        {
+            UserId = userId, TypeOfRole = "41", RoleId = 1, FirstName = "Ravi", LogInId = mobile,
+            StateID = 28, DistrictID = 5, AsdID = 7, StateName = "S", DistrictName = "D", AsdName = "A",
+            LanguageID = 2, LanguageName = "English"
+        };
+
+        // InsertUserLoginDetails does not await its writes, so the row is read until it is there.
+        static async Task<List<UserLoginDetails>> LoginRowsWhen(Func<List<UserLoginDetails>, bool> ready)
+        {
+            List<UserLoginDetails> rows = null;
+            for (int i = 0; i < 100; i++)
+            {
+                rows = await UserinfoDbServices.GetUserLogindetails();
+                if (ready(rows)) break;
+                await Task.Delay(20);
+            }
+            return rows;
+        }
+
+        [Fact]
+        public async Task Login_row_is_stored_logged_out_and_in_again_by_the_apps_sql()
+        {
+            UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { User(9, "9876543210") });
+            var rows = await LoginRowsWhen(r => r.Count == 1);
+            Assert.Single(rows);
+            Assert.Equal("9876543210", rows[0].LogInId);
+            Assert.Equal("41", rows[0].TypeOfRole);
+            Assert.Equal(7, rows[0].AsdID);
+            Assert.False(rows[0].IsLogout);
+
+            // Logout (ProfileView, DashboardPage.3) and relogin (LoginView) as the app writes them.
+            await APIConstants._gbconnection.ExecuteAsync("Update UserLoginDetails set IsLogout = '1' where userid = ?", rows[0].UserId);
+            Assert.True((await UserinfoDbServices.GetUserLogindetails())[0].IsLogout);
+            await APIConstants._gbconnection.ExecuteAsync("update UserLoginDetails set IsLogout = '0' where userid = ?", rows[0].UserId);
+            Assert.False((await UserinfoDbServices.GetUserLogindetails())[0].IsLogout);
+
+            Assert.True(await UserinfoDbServices.UpdateTokendetails("tok-1", 9));
+            await APIConstants._gbconnection.ExecuteAsync("update UserLoginDetails set DecryptedPassword = ? where userid = ?", "pw", "9");
+            var row = (await UserinfoDbServices.GetUserLogindetails())[0];
+            Assert.Equal("tok-1", row.RefreshedToken);
+            Assert.Equal("pw", row.DecryptedPassword);
+        }
+
+        [Fact]
+        public async Task A_new_login_replaces_the_stored_one()
+        {
+            UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { User(9, "9876543210") });
+            await LoginRowsWhen(r => r.Count == 1);
+            UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { User(12, "9123456780") });
+            var rows = await LoginRowsWhen(r => r.Count == 1 && r[0].UserId == 12);
+            Assert.Single(rows);
+            Assert.Equal("9123456780", rows[0].LogInId);
+        }
+
+        [Fact]
+        public async Task Last_refresh_rows_are_seeded_read_by_id_and_moved_on()
+        {
+            Assert.True(LastRefreshDBServices.Insertapi(LastRefreshDBServices.LastrefreshDefaultList()));
+            Assert.Equal(11, (await LastRefreshDBServices.GetLastrefreshapi()).Count);
+            var nowcast = await LastRefreshDBServices.SelectWithApiID(110);
+            Assert.Equal("GetDistrictNowCast", nowcast.Single().ApiName);
+            Assert.Equal("2019-01-01", nowcast[0].RefreshDateTime);
+            Assert.Equal("2015-01-01", (await LastRefreshDBServices.SelectWithApiID(104)).Single().RefreshDateTime);
+
+            // The insert fails on the existing id and the update moves the row on.
+            Assert.True(await LastRefreshDBServices.UpdateLastRefreshapi(new LastRefreshApi { ID = 110, ApiName = "GetDistrictNowCast", RefreshDateTime = "2026-12-14 05:00" }));
+            Assert.Equal("2026-12-14 05:00", (await LastRefreshDBServices.SelectWithApiID(110)).Single().RefreshDateTime);
+
+            // An empty time is not stored.
+            Assert.False(await LastRefreshDBServices.UpdateLastRefreshapi(new LastRefreshApi { ID = 111, ApiName = "GetDistrictWarnings", RefreshDateTime = "" }));
+            Assert.Equal("2019-01-01", (await LastRefreshDBServices.SelectWithApiID(111)).Single().RefreshDateTime);
+        }
+
+        [Fact]
+        public async Task Onboarding_state_is_kept_as_one_row()
+        {
+            Assert.Equal("", UserinfoDbServices.GetInforScreen());
+            Assert.True(await UserinfoDbServices.InseartInfoScreen("OnBoardOne"));
+            Assert.True(await UserinfoDbServices.InseartInfoScreen("GetOnBoard"));
+            Assert.Equal("GetOnBoard", UserinfoDbServices.GetInforScreen());
+            Assert.Equal(1, await APIConstants._gbconnection.Table<InfoScreenModal>().CountAsync());
+            Assert.False(await UserinfoDbServices.InseartInfoScreen(""));
+            Assert.Equal("GetOnBoard", UserinfoDbServices.GetInforScreen());
+        }
+
+        [Fact]
+        public async Task Push_token_is_kept_as_one_row()
+        {
+            Assert.Equal("", UserinfoDbServices.GetFCMToken());
+            Assert.True(await UserinfoDbServices.InsertFCMToken("first"));
+            Assert.True(await UserinfoDbServices.InsertFCMToken("second"));
+            Assert.Equal("second", UserinfoDbServices.GetFCMToken());
+        }
+
+        static ObjWeatherForecastList Weather(int district, int block, string tempMax, decimal? cloudCover = 3) => new ObjWeatherForecastList
+        {
+            WeatherForecastID = 100 + block, StateID = 1, DistrictID = district, BlockID = block, DistrictName = "D" + district,
+            BlockName = block == 0 ? "" : "B" + block, TempMax = tempMax, TempMin = "21", Rainfall = "0.5", CloudCover = cloudCover,
+            WindDirections = 270, WindDirection = "W", Cloud = "Partly cloudy", ForeCastDate = "2026-12-14", IsDistrict = block == 0,
+            WarningAlert = new List<WarningAlert> { new WarningAlert { WarningMessage = "Heavy rain", ColorCode = "#FF0000", RecordDate = "2026-12-14" } }
+        };
+
+        [Fact]
+        public async Task Weather_of_the_saved_places_replaces_the_last_reply_in_its_order()
+        {
+            await UserinfoDbServices.InsertUserLocationWeather(new List<ObjWeatherForecastList> { Weather(5, 0, "30") });
+            await UserinfoDbServices.InsertUserLocationWeather(new List<ObjWeatherForecastList> { Weather(7, 11, "33"), Weather(7, 0, "32") });
+
+            var rows = await UserinfoDbServices.GetUserLocationWeather();
+            Assert.Equal(new[] { 11, 0 }, rows.Select(r => r.BlockID));
+            Assert.Equal("33", rows[0].TempMax);
+            Assert.Equal(3m, rows[0].CloudCover);
+            Assert.Equal(270m, rows[0].WindDirections);
+            Assert.True(rows[1].IsDistrict);
+            var alerts = Newtonsoft.Json.JsonConvert.DeserializeObject<List<WarningAlert>>(rows[0].AlertObject);
+            Assert.Equal("#FF0000", alerts.Single().ColorCode);
+            Assert.True(await UserinfoDbServices.CheckLocationExists(7));
+            Assert.False(await UserinfoDbServices.CheckLocationExists(5));
+        }
+
+        [Fact]
+        public async Task Weather_rows_stop_at_a_row_without_cloud_cover()
+        {
+            await UserinfoDbServices.InsertUserLocationWeather(new List<ObjWeatherForecastList> { Weather(7, 11, "33"), Weather(7, 12, "34", null), Weather(7, 0, "32") });
+            var rows = await UserinfoDbServices.GetUserLocationWeather();
+            Assert.Equal(11, rows.Single().BlockID);
+        }
+
+        static ObjCropAdvisoryDetail Advisory(int id, int advisoryId, int feedbackId, int avg, string image) => new ObjCropAdvisoryDetail(null)
+        {
+            Id = id, CropAdvisoryID = advisoryId, Title = "Sow early", CategoryID = 1, StateID = 1, DistrictID = 5, BlockID = 9,
+            FeedbackID = feedbackId, AvgFeedback = avg, CropImageURL = image, CreatedDate = "14-12-2026", BriefTextRegional = "regional"
+        };
+
+        [Fact]
+        public async Task Dashboard_advisories_are_stored_with_their_rating_flags()
+        {
+            await CropAdvisorydbServices.InsertCropAdvisoryDetails(new List<ObjCropAdvisoryDetail> { Advisory(1, 50, 0, 0, "http://img/1.png") });
+            Assert.True(await CropAdvisorydbServices.InsertCropAdvisoryDetails(new List<ObjCropAdvisoryDetail>
+            {
+                Advisory(2, 60, 8, 3, null), Advisory(3, 60, 0, 4, "http://img/3.png")
+            }));
+
+            var rows = await CropAdvisorydbServices.GetAdvisoryDetails();
+            Assert.Equal(new[] { 2, 3 }, rows.Select(r => r.Id).OrderBy(i => i));
+            var rated = rows.Single(r => r.Id == 2);
+            Assert.True(rated.FeedBackThree);
+            Assert.False(rated.NoFeedBack);
+            Assert.Equal("defult_crop_plane", rated.LocalFilePath);
+            var unrated = rows.Single(r => r.Id == 3);
+            Assert.True(unrated.NoFeedBack);
+            Assert.False(unrated.FeedBackFour);
+            Assert.Equal("http://img/3.png", unrated.CCImg);
+
+            // The detail page's copy of a stored row.
+            var detail = new ObjCropAdvisoryDetail((await CropAdvisorydbServices.GetAdvisoryDetailsbyId(60)).First(r => r.Id == 3));
+            Assert.Equal("http://img/3.png", detail.CropImageURL);
+            Assert.Equal("regional", detail.BriefTextRegional);
+        }
+
+        [Fact]
+        public async Task Language_choice_is_kept_as_one_row()
+        {
+            UserinfoDbServices.InsertCurrentLanguage(new CurrentLanguage { CurrentLanguageId = 1, LanguageName = "Telugu" });
+            List<CurrentLanguage> rows = null;
+            for (int i = 0; i < 100; i++)
+            {
+                rows = await UserinfoDbServices.GetCurentLanguage();
+                if (rows.Count == 1) break;
+                await Task.Delay(20);
+            }
+            Assert.Equal("Telugu", rows.Single().LanguageName);
+        }
+    }
+}
