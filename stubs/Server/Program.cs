@@ -30,6 +30,7 @@ namespace PridalorServer
             var builder = WebApplication.CreateSlimBuilder();
             builder.WebHost.ConfigureKestrel(k => k.Listen(IPAddress.Loopback, port));
             if (!log) builder.Logging.ClearProviders();
+            builder.Logging.SetMinimumLevel(LogLevel.Warning);
             var app = builder.Build();
             var store = Store.FromEmbeddedData();
 

@@ -156,6 +156,35 @@ namespace PRIDALOR.Tests
         }
 
         [Fact]
+        public async Task DashboardAdvisoryMarkedFavouriteIsInMyFavourites()
+        {
+            var profile = await RegisterAndLogIn("9876500006", 28, 282, 2822);
+            // The dashboard's body (DashboardPage.2.xaml.cs) without a position fix.
+            var top = await CropAdvisoryApiServices.GetCropAdvisoryDetails(new JObject
+            {
+                { "Id", profile }, { "LanguageType", "English" }, { "Type", "Farmer" }, { "RefreshDateTime", APIConstants.CurrentDateTime },
+            }, APIConstants.GetCropAdvisoryTopValues);
+            Assert.True(top.IsSuccessful);
+            Assert.All(top.ObjCropAdvisoryDetailsList, a => Assert.Equal(282, a.DistrictID));
+            var advisory = Assert.Single(top.ObjCropAdvisoryDetailsList, a => a.AsdID == 2822 && a.AsdName == "Gokak");
+            Assert.Equal(0, advisory.FavouriteID);
+
+            // The advisory page's body (CropAdvisoryPage.2.xaml.cs).
+            var saved = await CropCategoryApiServices.SavetoFavoriteListAPI(new JObject
+            {
+                { "CAFLID", 0 }, { "CropAdvisoryID", advisory.CropAdvisoryID }, { "UserProfileID", profile }, { "Createdby", profile }, { "Updatedby", profile },
+            }, APIConstants.SaveCropAdvisoryFavouriteList);
+            Assert.True(saved.IsSuccessful);
+
+            var favourites = await CropAdvisoryApiServices.GetCropAdvisoryFavoriteList(new JObject
+            {
+                { "Id", profile }, { "LanguageType", "English" }, { "RefreshDateTime", "2019-01-01" },
+            }, APIConstants.GetCropAdvisoryFavouriteList);
+            var favourite = Assert.Single(favourites.ObjCropAdvisoryFavList);
+            Assert.Equal((advisory.CropAdvisoryID, saved.NewID), (favourite.CropAdvisoryID, favourite.FavouriteID));
+        }
+
+        [Fact]
         public async Task ClearedNotificationsAreGone()
         {
             var profileId = int.Parse(await RegisterAndLogIn("9876500005", 1, 101, 1011));
