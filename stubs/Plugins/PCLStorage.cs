@@ -37,7 +37,7 @@ namespace PCLStorage
 
     class LocalFileSystem : IFileSystem
     {
-        public IFolder LocalStorage => new LocalFolder(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+        public IFolder LocalStorage => new LocalFolder(Path.GetFullPath(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".")));
     }
 
     class LocalFolder : IFolder
@@ -70,7 +70,6 @@ namespace PCLStorage
 
         public Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option)
         {
-            Directory.CreateDirectory(Path);
             var path = UniquePath(desiredName, option, Directory.Exists);
             if (option == CreationCollisionOption.ReplaceExisting && Directory.Exists(path))
                 Directory.Delete(path, true);
@@ -80,7 +79,6 @@ namespace PCLStorage
 
         public Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option)
         {
-            Directory.CreateDirectory(Path);
             var path = UniquePath(desiredName, option, File.Exists);
             if (option != CreationCollisionOption.OpenIfExists || !File.Exists(path))
                 File.WriteAllBytes(path, new byte[0]);
