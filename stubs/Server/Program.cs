@@ -32,7 +32,7 @@ namespace PridalorServer
             if (!log) builder.Logging.ClearProviders();
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             var app = builder.Build();
-            var store = Store.FromEmbeddedData();
+            var store = Store.FromEmbeddedData($"http://127.0.0.1:{port}/");
 
             void Post(string path, Func<JObject, object> reply) => app.MapPost("/api/" + path, async (HttpRequest req) =>
             {
@@ -64,8 +64,12 @@ namespace PridalorServer
             Post("CropAdvisory/GetCropAdvisoryFavouriteRatingList", store.CropAdvisories);
             Post("CropAdvisory/GetCropAdvisoryFavouriteList", store.FavouriteList);
             Post("CropAdvisory/GetCrops", store.Crops);
+            Post("CropAdvisory/GetCropAdvisoryAttachments", store.Attachments);
+            app.MapGet("/files/{name}", (string name) => Store.File(name) is byte[] bytes
+                ? Results.File(bytes, name.EndsWith(".wav") ? "audio/wav" : "image/png") : Results.NotFound());
             Post("CropAdvisory/SaveCropAdvisoryFavouriteList", store.SaveFavourite);
             Post("CropAdvisory/SaveCropAdvisoryFeedbackList", store.SaveFeedback);
+            Post("CropAdvisory/RemoveCropAdvisoryFavouriteList", store.RemoveFavourite);
             Post("Notifications/GetDistrictNowCast", store.DistrictNowcasts);
             Post("Notifications/GetDistrictWarnings", store.DistrictWarnings);
             Post("Notifications/AddOrUpdateMobileTokens", store.SaveToken);

@@ -253,7 +253,7 @@ namespace PridalorServer
                 Title = text.GetValueOrDefault("Title", ""), CropName = NameOf(crop, lang), VarietyName = crop.Variety,
                 State = state, District = dname, Block = block, AsdName = asd,
                 Location = string.Join(", ", new[] { block, asd, dname, state }.Where(s => s != "")),
-                Category = NameOf(data.CropCategories.FirstOrDefault(c => c.CategoryID == crop.CategoryID), lang), CategoryIcon = "", CropImageURL = crop.ImageURL,
+                Category = NameOf(data.CropCategories.FirstOrDefault(c => c.CategoryID == crop.CategoryID), lang), CategoryIcon = "", CropImageURL = FileUrl(crop.Image),
                 CreatedDate = created.ToString("dd-MM-yyyy"), RefreshDateTime = created.ToString("yyyy-MM-dd"),
                 PeriodStartDate = created.ToString("dd-MM-yyyy"), PeriodEndDate = created.AddDays(a.ValidDays).ToString("dd-MM-yyyy"),
                 a.YouTubeLink, LanguageType = lang, Type = "Farmer", RegionalLanguage = data.RegionalLanguage,
@@ -319,12 +319,29 @@ namespace PridalorServer
                 ids.Select(id => data.Advisories.FirstOrDefault(a => a.CropAdvisoryID == id)).Where(a => a != null).Select(a => AdvisoryRow(a, lang, profile)));
         }
 
+        /// <summary>api/CropAdvisory/GetCropAdvisoryAttachments: an advisory's images or audio (Type), as file addresses
+        /// with the image itself as a data-URL thumbnail.</summary>
+        public object Attachments(JObject b)
+        {
+            int id = I(b, "CropAdvisoryID"); var type = Str(b, "Type");
+            var created = data.Advisories.FirstOrDefault(a => a.CropAdvisoryID == id) is Advisory adv ? Today.AddDays(-adv.DaysAgo) : Today;
+            var items = data.Attachments.Where(a => a.CropAdvisoryID == id && (type == "" || a.Type == type)).Select(a => JObject.FromObject(new
+            {
+                a.CAAID, a.CropAdvisoryID, a.Type, ImagePath = FileUrl(a.File), ByteStream = "",
+                ThumbNailImageName = a.Type == "Audio" ? "" : "data:image/png;base64," + Convert.ToBase64String(File(a.File) ?? Array.Empty<byte>()),
+                Createdby = 0, Updatedby = 0, RefreshDateTime = created.ToString("yyyy-MM-dd"), CreatedDate = created.ToString("dd-MM-yyyy"),
+            })).ToList();
+            var reply = (JObject)AdvisoryReply(true, null, Enumerable.Empty<JObject>());
+            reply["ObjCropAdvisoryImageList"] = JArray.FromObject(items);
+            return reply;
+        }
+
         /// <summary>api/CropAdvisory/GetCrops: the crops that have advisories, in the category sent (0 = all).</summary>
         public object Crops(JObject b)
         {
             int cat = I(b, "CropCategoryID"); var lang = Lang(b);
             var crops = data.Crops.Where(c => (cat == 0 || c.CategoryID == cat) && data.Advisories.Any(a => a.CropID == c.CropID))
-                .Select(c => new { c.CropID, CropName = NameOf(c, lang), VarietyName = c.Variety, CropImageURL = c.ImageURL, CropCategoryID = c.CategoryID, LanguageType = lang });
+                .Select(c => new { c.CropID, CropName = NameOf(c, lang), VarietyName = c.Variety, CropImageURL = FileUrl(c.Image), CropCategoryID = c.CategoryID, LanguageType = lang });
             return Reply(true, null, new { ObjCropAdvisoryCropMappList = crops.ToList() });
         }
 
@@ -339,6 +356,19 @@ namespace PridalorServer
                 if (favourites.Any(f => f.ProfileID == profile && f.CropAdvisoryID == id)) return Reply(false, "This advisory is already in your favourites.");
                 var fav = new Favourite(nextId++, profile, id);
                 favourites.Add(fav);
+                return Reply(true, null, new { NewID = fav.CAFLID });
+            }
+        }
+
+        /// <summary>api/CropAdvisory/RemoveCropAdvisoryFavouriteList: takes an advisory (CropAdvisoryID) off the farmer's favourites.</summary>
+        public object RemoveFavourite(JObject b)
+        {
+            int profile = I(b, "UserProfileID"), id = I(b, "CropAdvisoryID");
+            lock (gate)
+            {
+                var fav = favourites.FirstOrDefault(f => f.ProfileID == profile && f.CropAdvisoryID == id);
+                if (fav == null) return Reply(false, "This advisory is not in your favourites.");
+                favourites.Remove(fav);
                 return Reply(true, null, new { NewID = fav.CAFLID });
             }
         }

@@ -14,7 +14,8 @@ namespace PridalorServer
     public class Asd : Named { public int AsdID, DistrictID; }
     public class Gender : Named { public int GenderID; }
     public class CropCategory : Named { public int CategoryID; }
-    public class Crop : Named { public int CropID, CategoryID; public string Variety = "", ImageURL = ""; }
+    public class Crop : Named { public int CropID, CategoryID; public string Variety = "", Image = ""; }
+    public class Attachment { public int CAAID, CropAdvisoryID; public string Type, File; }
     public class Language { public int LanguageID; public string Name; }
     public class Advisory
     {
@@ -39,6 +40,7 @@ namespace PridalorServer
         public List<CropCategory> CropCategories = new();
         public List<Crop> Crops = new();
         public List<Advisory> Advisories = new();
+        public List<Attachment> Attachments = new();
         public Dictionary<string, string[]> CloudTexts = new();
         public string[] WeatherColumns = Array.Empty<string>();
         public List<WeatherPlace> Weather = new();
@@ -73,14 +75,29 @@ namespace PridalorServer
         readonly List<MobileToken> tokens = new();
         int nextId = 1;
 
-        public Store(string json) { data = JsonConvert.DeserializeObject<Data>(json); }
+        readonly string baseUrl;
 
-        public static Store FromEmbeddedData()
+        /// <summary>The data of data.json; baseUrl ("http://127.0.0.1:port/") makes the media file addresses.</summary>
+        public Store(string json, string baseUrl) { data = JsonConvert.DeserializeObject<Data>(json); this.baseUrl = baseUrl; }
+
+        public static Store FromEmbeddedData(string baseUrl)
         {
             using var s = typeof(Store).Assembly.GetManifestResourceStream("data.json");
             using var r = new StreamReader(s);
-            return new Store(r.ReadToEnd());
+            return new Store(r.ReadToEnd(), baseUrl);
         }
+
+        /// <summary>A media file shipped in files/ (advisory images and audio), or null.</summary>
+        public static byte[] File(string name)
+        {
+            using var s = typeof(Store).Assembly.GetManifestResourceStream("files/" + name);
+            if (s == null) return null;
+            using var m = new MemoryStream();
+            s.CopyTo(m);
+            return m.ToArray();
+        }
+
+        string FileUrl(string name) => string.IsNullOrEmpty(name) ? "" : baseUrl + "files/" + name;
 
         static DateTime Today => DateTime.Today;
         static string Lang(JObject b) { var l = Str(b, "LanguageType"); return string.IsNullOrEmpty(l) ? "English" : l; }
