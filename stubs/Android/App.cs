@@ -92,7 +92,7 @@ namespace Android.Content.PM
     {
         public string PackageName { get; set; }
         public string VersionName { get; set; }
-        [Obsolete] public int VersionCode { get; set; }
+        [Obsolete("deprecated")] public int VersionCode { get; set; }
     }
 }
 

@@ -41,6 +41,8 @@ namespace Xamarin.Forms
         public static void Init(Context activity, Bundle bundle)
         {
             context = activity;
+            // Android gives each app its personal folder; here the user's is made if it is missing.
+            Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
             if (!IsInitialized)
             {
                 IsInitialized = true;
