@@ -125,7 +125,7 @@ namespace PridalorServer
         Block BlockOf(int id) => data.Blocks.FirstOrDefault(x => x.BlockID == id);
         Asd AsdOf(int id) => data.Asds.FirstOrDefault(x => x.AsdID == id);
         string NameOf(Named n, string lang) => n == null ? "" : L(n.Name, lang);
-        Farmer FarmerOf(int profileId) => farmers.FirstOrDefault(f => f.ProfileID == profileId);
+        Farmer FarmerOf(int profileId) { lock (gate) return farmers.FirstOrDefault(f => f.ProfileID == profileId); }
 
         /// <summary>The place a request names: StateID (or the district's state), DistrictID and BlockID or AsdID.</summary>
         Place PlaceOf(JObject b)
