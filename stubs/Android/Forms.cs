@@ -71,12 +71,17 @@ namespace Xamarin.Forms
         static void Register()
         {
             var registerDependency = typeof(DependencyService).GetMethods().Single(m => m.Name == "Register" && m.GetGenericArguments().Length == 1);
+            var registerPair = typeof(DependencyService).GetMethods().Single(m => m.Name == "Register" && m.GetGenericArguments().Length == 2);
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
                 if (assembly.IsDynamic || !scanned.Add(assembly) || !assembly.GetReferencedAssemblies().Any(n => n.Name == "Xamarin.Forms.Core")) continue;
                 var attributes = assembly.GetCustomAttributesData();
-                foreach (var d in attributes.Where(d => d.AttributeType == typeof(DependencyAttribute)))
-                    registerDependency.MakeGenericMethod((Type)d.ConstructorArguments[0].Value).Invoke(null, null);
+                foreach (var implementor in attributes.Where(d => d.AttributeType == typeof(DependencyAttribute)).Select(d => (Type)d.ConstructorArguments[0].Value))
+                {
+                    registerDependency.MakeGenericMethod(implementor).Invoke(null, null);
+                    // Also for each interface, so an earlier lookup that found nothing is not kept.
+                    foreach (var contract in implementor.GetInterfaces()) registerPair.MakeGenericMethod(contract, implementor).Invoke(null, null);
+                }
                 Registrar.RegisterRenderers(assembly.GetCustomAttributes<HandlerAttribute>().ToArray());
                 var effects = assembly.GetCustomAttributes<ExportEffectAttribute>().ToArray();
                 var group = attributes.FirstOrDefault(d => d.AttributeType == typeof(ResolutionGroupNameAttribute))?.ConstructorArguments[0].Value as string;
