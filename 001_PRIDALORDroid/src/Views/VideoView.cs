@@ -18,7 +18,7 @@ namespace PRIDALOR.Droid.Views
     public class VideoView : Activity
     {
         public static VideoView _context;
-        Resources res;
+        Android.Content.Res.Resources res;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
