@@ -53,7 +53,6 @@ namespace Android.Content
         public Intent AddCategory(string category) { Categories.Add(category); return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
-        public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
         public Intent PutExtra(string name, string value) => Put(name, value);
         public Intent PutExtra(string name, bool value) => Put(name, value);
         Intent Put(string name, object value) { (Extras = Extras ?? new Bundle()).Values[name] = value; return this; }

@@ -9,9 +9,7 @@ namespace Android.OS
     public class Bundle : Java.Lang.Object
     {
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
-        public void PutString(string key, string value) => Values[key] = value;
         public string GetString(string key) => Values.TryGetValue(key, out var value) ? value as string : null;
-        public bool ContainsKey(string key) => Values.ContainsKey(key);
     }
 
     public enum BuildVersionCodes { Lollipop = 21, O = 26, Tiramisu = 33 }

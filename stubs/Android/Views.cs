@@ -32,13 +32,13 @@ namespace Android.Views
         public string ContentDescription { get; set; }
         public Android.OS.IBinder WindowToken => null;
         public Android.Graphics.Drawables.Drawable Background { get; set; }
-        public bool HasFocus { get; private set; }
         public event EventHandler Click;
         public void SetBackground(Android.Graphics.Drawables.Drawable background) => Background = background;
         public void SetBackgroundColor(Android.Graphics.Color color) => Background = new Android.Graphics.Drawables.ColorDrawable(color);
         public void SetOnClickListener(IOnClickListener listener) => clickListener = listener;
         public bool PerformClick() { Click?.Invoke(this, EventArgs.Empty); clickListener?.OnClick(this); return true; }
-        public void ClearFocus() => HasFocus = false;
+        // No view holds focus here (nothing is on a screen).
+        public void ClearFocus() { }
     }
 
     public class ViewGroup : View, IViewParent
@@ -47,8 +47,6 @@ namespace Android.Views
         public ViewGroup(Context context) : base(context) { }
         public bool DisallowIntercept { get; private set; }
         public DescendantFocusability DescendantFocusability { get; set; }
-        public int ChildCount => children.Count;
-        public View GetChildAt(int index) => children[index];
         public void AddView(View child) { children.Add(child); child.Parent = this; }
         public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
         public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) => DisallowIntercept = disallowIntercept;
@@ -77,8 +75,8 @@ namespace Android.Views.InputMethods
     public enum HideSoftInputFlags { None = 0 }
     public class InputMethodManager : Java.Lang.Object
     {
-        public bool IsKeyboardShown { get; private set; }
-        public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) { var was = IsKeyboardShown; IsKeyboardShown = false; return was; }
+        // No soft keyboard is ever shown here, so there is none to hide.
+        public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) => false;
     }
 }
 
