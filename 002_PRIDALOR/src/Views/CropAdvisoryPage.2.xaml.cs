@@ -9,6 +9,9 @@ using PRIDALOR.Services.DataBase;
 using PRIDALOR.Services.DataBase.DBServices;
 using PRIDALOR.Services.DataBase.Tables;
 using PRIDALOR.Services.WebAPI;
+using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
+using DBServices = PRIDALOR.Services.DataBase.DBServices;
+using DBInterfaces = PRIDALOR.Services.DataBase.DBInterfaces;
 using PRIDALOR.Views.BaseView;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json.Linq;
@@ -17,7 +20,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace PRIDALOR.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CropAdvisoryPage : BasePage
     {
         /// <summary>

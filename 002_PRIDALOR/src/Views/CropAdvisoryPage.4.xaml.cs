@@ -1,27 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using PRIDALOR.Api;
 using PRIDALOR.Services;
 using PRIDALOR.Services.DataBase.Tables;
-using PRIDALOR.Services.Responses;
 using PRIDALOR.ViewModels;
 using PRIDALOR.Views.BaseView;
-using PRIDALOR.Views.CropAdvisory.CropAdvisoryDetailsView;
 using CarouselView.FormsPlugin.Abstractions;
 using Microsoft.AppCenter.Analytics;
 using PCLStorage;
 using Plugin.Connectivity;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PRIDALOR.Views.CropAdvisory;
 using PRIDALOR.Services.DataBase;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
-using static PRIDALOR.Api.Constants;
-using PRIDALOR.Assets;
 using Xamarin.Forms.PancakeView;
-using PRIDALOR.Classes;
 using Newtonsoft.Json;
 
 namespace PRIDALOR.Views
@@ -128,60 +121,6 @@ namespace PRIDALOR.Views
         }
         #endregion
 
-        #region image clicked event
-        /// <summary>
-        /// Tap gesture handler of the image carousel
-        /// </summary>
-        private void OnImageClick(object sender, EventArgs e)
-        {
-            // Any failure, such as a wrong parameter type or a navigation error, is swallowed here
-            // and the tap does nothing.
-            try
-            {
-                // The cast throws if the tap parameter is not a CropAdvisoryImage, and the catch
-                // below handles it.
-                CropAdvisoryImage dependant = (CropAdvisoryImage)((TappedEventArgs)e).Parameter;
-                var element = sender as Image; // Refacting sender to an image control
-                // Taps on a hidden image are ignored.
-                if (element != null && element.IsVisible) // Checking for null reference and visibility is true
-                {
-                    // Only the CAAID id is passed, so the image page has to load the picture by
-                    // that id.
-                    Navigation.PushAsync(new ImagePage(dependant.CAAID)); // Navigating to the next page (Image Page)
-                }
-            }
-            catch (Exception ex)
-            {
-                _ = ex.Message;
-        }
-        }
-        #endregion
-
-        #region audio clicked event
-        /// <summary>
-        /// Tap gesture handler of the audio carousel
-        /// </summary>
-        private void OnAudioClicked(object sender, EventArgs e)
-        {
-            try
-            {
-                // Same cast rule as the image handler: any other parameter type ends up in the
-                // catch.
-                CropAdvisoryImage dependant = (CropAdvisoryImage)((TappedEventArgs)e).Parameter;
-                var element = sender as Image; // Refactoring sender to an Image controler
-                if (element != null && element.IsVisible) // Checking for null reference and visibility is true
-                {
-                    // The platform player is looked up on every tap and given the file path of the
-                    // recording.
-                    Xamarin.Forms.DependencyService.Get<IMediaPlayer>().MediaPlay(dependant.AudioPath); // Playing the audio file
-                }
-            }
-            catch (Exception ex)
-            {
-                _ = ex.Message;
-            }
-        }
-        #endregion 
         #endregion
 }
 

@@ -1,13 +1,11 @@
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using PRIDALOR.PCLUtils;
 using System.Collections.Generic;
 using PRIDALOR.Services.DataBase.Tables;
 using PRIDALOR.Models;
 using PRIDALOR.Services.DataBase.DBServices;
-using PRIDALOR.PCLUtils.Interfaces;
 using PRIDALOR.Services.WebAPI.WebApiServices;
 using System.Collections.ObjectModel;
 using FFImageLoading.Forms;

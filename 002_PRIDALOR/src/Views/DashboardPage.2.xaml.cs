@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using PRIDALOR.Models;
 using PRIDALOR.PCLUtils;
-using PRIDALOR.PCLUtils.Mapper;
 using PRIDALOR.Resx;
 using PRIDALOR.Services.DataBase.DBInterfaces;
 using PRIDALOR.Services.DataBase.DBServices;

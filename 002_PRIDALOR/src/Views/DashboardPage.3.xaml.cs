@@ -12,7 +12,6 @@ using PRIDALOR.Services.DataBase.Tables;
 using PRIDALOR.Services.WebAPI.WebApiServices;
 using PRIDALOR.Views.Authentication;
 using PRIDALOR.Views.BaseView;
-using PRIDALOR.Views.Cell;
 using PRIDALOR.Views.OnBoard;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

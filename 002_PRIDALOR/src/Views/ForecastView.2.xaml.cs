@@ -216,7 +216,7 @@ namespace PRIDALOR.Views
 
         private void WeatherRecognizer_Tapped(ObjWeatherForecastList objWeatherForecastList)
         {
-            IDeviceCordinates cordinates = APIConstants.CurrenLocationPosition;
+            var cordinates = APIConstants.CurrenLocationPosition;
             if (objWeatherForecastList != null)
             {
                 // Matches the tapped row's place name, upper-cased, against the page's
@@ -266,6 +266,7 @@ namespace PRIDALOR.Views
         private void InitializeComponent()
         {
             this.@this = this;
+            var nameScope = new NameScope(); NameScope.SetNameScope(this, nameScope); nameScope.RegisterName("this", this);
             BackgroundColor = (Color)Application.Current.Resources["WhiteColor"];
 
             var grid = new Grid
@@ -282,7 +283,7 @@ namespace PRIDALOR.Views
                 IndicatorsShape = IndicatorsShape.Square,
                 IndicatorsTintColor = (Color)Application.Current.Resources["GrayColor"],
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                ItemTemplate = new DataTemplate(LoadDataTemplate)
+                ItemTemplate = new DataTemplate(new fc { root = this, parentValues = new object[] { this } }.LoadDataTemplate)
             };
             Grid.SetRow(forecastCarousel, 0);
 

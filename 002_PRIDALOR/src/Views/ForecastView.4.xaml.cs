@@ -4,11 +4,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using PRIDALOR.ViewModels;
-using PRIDALOR.Helpers;
 
 namespace PRIDALOR.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ForecastView :BaseView.BasePage
 	{
 

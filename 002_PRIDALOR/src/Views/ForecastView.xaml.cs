@@ -6,6 +6,7 @@ using PRIDALOR.Models;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Resx;
 using PRIDALOR.Services.WebAPI.WebApiServices;
+using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
 using PRIDALOR.Views.BaseView;
 using PRIDALOR.Views.Search;
 using CarouselView.FormsPlugin.Abstractions;

@@ -1,17 +1,16 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using PRIDALOR.CustomNavigation;
 using PRIDALOR.Models;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Resx;
 using PRIDALOR.Services.WebAPI.WebApiServices;
+using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using PRIDALOR.Views.BaseView;
 using PRIDALOR.Views.Controls;
-using PRIDALOR.Views.TermsandConditions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -9,7 +9,6 @@ using static PRIDALOR.PCLUtils.APIConstants;
 using PRIDALOR.Resx;
 using PRIDALOR.Models;
 using PRIDALOR.Dependencies;
-using PRIDALOR.Services.DataBase.TableHelpers;
 using PRIDALOR.Services.DataBase.Tables;
 using PRIDALOR.ViewModels.Authentication;
 using System.Collections.ObjectModel;
@@ -17,7 +16,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using PRIDALOR.PCLUtils;
 using System.Net.Http;
-using PRIDALOR.ViewModels.BaseViewModel;
 using PRIDALOR.Views.BaseView;
 using System.Globalization;
 
@@ -479,10 +477,10 @@ namespace PRIDALOR.Views.Authentication
                 {
                     foreach (var data in ASDMasterList)
                     {
-                        if (data.ASDName == title)
+                        if (data.AsdName == title)
                         {
-                            SelectedBlockID = data.ASDID;
-                            SelectedBlockName = data.ASDName;
+                            SelectedBlockID = data.AsdID;
+                            SelectedBlockName = data.AsdName;
                         }
                     }
                 }
