@@ -352,6 +352,8 @@ namespace PRIDALOR.Views
             {
 
                 AdvisoryID = CropAdvisoryAllList[Position].CropAdvisoryID;
+                await GetAdvisoryAttachments(); await GetAdvisoryAttachmentAudio();
+                await GetAdvisoryImagesDB(); await GetAdvisoryAudioDB();
                 lbl_texttitle.Text = CropAdvisoryAllList[Position].Title;
                 lbl_textcateg.Text = CropAdvisoryAllList[Position].Category;
                 lbl_location.Text = CropAdvisoryAllList[Position].Location;
@@ -520,10 +522,9 @@ namespace PRIDALOR.Views
             return status;
         }
         /// <summary>
-        /// async void: callers cannot await it, and exceptions are logged here instead of reaching
-        /// them.
+        /// Exceptions are logged here instead of reaching the caller.
         /// </summary>
-        async void GetAdvisoryImagesDB()
+        async System.Threading.Tasks.Task GetAdvisoryImagesDB()
         {
             try
             {
@@ -627,7 +628,7 @@ namespace PRIDALOR.Views
         /// Unlike the image loader, this does not fall back to the network when the database has no
         /// rows.
         /// </summary>
-        async void GetAdvisoryAudioDB()
+        async System.Threading.Tasks.Task GetAdvisoryAudioDB()
         {
             try
             {

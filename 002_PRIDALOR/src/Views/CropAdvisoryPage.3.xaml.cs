@@ -18,7 +18,7 @@ namespace PRIDALOR.Views
         {
             if (Utils.CheckInternet())
             {
-                await Navigation.PushPopupAsync(new AudioPopupPageBottom(CropAdvisoryAllList[CropAdvisoryPage.Position]), true);
+                await Navigation.PushPopupAsync(new AudioPopupPageBottom(CropAdvisoryAllList[CropAdvisoryPage.Position], (((Image)sender).BindingContext as AdvAudioImage)?.AudioPath), true);
             }
             else
             {

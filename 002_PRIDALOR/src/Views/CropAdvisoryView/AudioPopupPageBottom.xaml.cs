@@ -13,9 +13,11 @@ namespace PRIDALOR.Views.CropAdvisoryView
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class AudioPopupPageBottom : PopupPage
     {
-        public AudioPopupPageBottom(ObjCropAdvisoryDetail objCropAdvisoryDetail)
+        string audioPath;
+        public AudioPopupPageBottom(ObjCropAdvisoryDetail objCropAdvisoryDetail, string audioPath)
         {
             InitializeComponent();
+            this.audioPath = audioPath;
 
             if (string.IsNullOrEmpty(objCropAdvisoryDetail.CropImageURL))
             {
@@ -144,7 +146,7 @@ namespace PRIDALOR.Views.CropAdvisoryView
 
         async Task InitPlay()
         {
-            var mediaItem = await CrossMediaManager.Current.Play("https://ia800806.us.archive.org/15/items/Mp3Playlist_555/AaronNeville-CrazyLove.mp3");
+            var mediaItem = await CrossMediaManager.Current.Play(audioPath);
             SliderSongPlayDisplay.Maximum = mediaItem.Duration.TotalSeconds;
         }
         void SetupCurrentMediaDetails(MediaManager.Library.IMediaItem currentMediaItem)
