@@ -31,7 +31,7 @@ namespace PRIDALOR.Views
                 var warningStack = new StackLayout { Children = { warning } };
                 warningStack.SetBinding(VisualElement.IsVisibleProperty, "IsAlertExist");
                 warningStack.SetBinding(VisualElement.BackgroundColorProperty, "ColorCode");
-                warningStack.SetBinding(Layout.PaddingProperty, "AlertStackHeight");
+                warningStack.SetBinding(Xamarin.Forms.Layout.PaddingProperty, "AlertStackHeight");
 
                 // Weather of the place; a tap opens the forecast
                 var date = TextLabel("Date", "DarkGreenRegular16");

@@ -266,7 +266,7 @@ namespace PRIDALOR.Views
         private void InitializeComponent()
         {
             this.@this = this;
-            var nameScope = new NameScope(); NameScope.SetNameScope(this, nameScope); nameScope.RegisterName("this", this);
+            INameScope nameScope = new NameScope(); NameScope.SetNameScope(this, nameScope); nameScope.RegisterName("this", this);
             BackgroundColor = (Color)Application.Current.Resources["WhiteColor"];
 
             var grid = new Grid
