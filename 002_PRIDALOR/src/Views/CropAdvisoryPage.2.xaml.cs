@@ -9,6 +9,9 @@ using PRIDALOR.Services.DataBase;
 using PRIDALOR.Services.DataBase.DBServices;
 using PRIDALOR.Services.DataBase.Tables;
 using PRIDALOR.Services.WebAPI;
+using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
+using DBServices = PRIDALOR.Services.DataBase.DBServices;
+using DBInterfaces = PRIDALOR.Services.DataBase.DBInterfaces;
 using PRIDALOR.Views.BaseView;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json.Linq;
@@ -17,7 +20,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace PRIDALOR.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CropAdvisoryPage : BasePage
     {
         /// <summary>
@@ -350,6 +352,8 @@ namespace PRIDALOR.Views
             {
 
                 AdvisoryID = CropAdvisoryAllList[Position].CropAdvisoryID;
+                await GetAdvisoryAttachments(); await GetAdvisoryAttachmentAudio();
+                await GetAdvisoryImagesDB(); await GetAdvisoryAudioDB();
                 lbl_texttitle.Text = CropAdvisoryAllList[Position].Title;
                 lbl_textcateg.Text = CropAdvisoryAllList[Position].Category;
                 lbl_location.Text = CropAdvisoryAllList[Position].Location;
@@ -518,10 +522,9 @@ namespace PRIDALOR.Views
             return status;
         }
         /// <summary>
-        /// async void: callers cannot await it, and exceptions are logged here instead of reaching
-        /// them.
+        /// Exceptions are logged here instead of reaching the caller.
         /// </summary>
-        async void GetAdvisoryImagesDB()
+        async System.Threading.Tasks.Task GetAdvisoryImagesDB()
         {
             try
             {
@@ -625,7 +628,7 @@ namespace PRIDALOR.Views
         /// Unlike the image loader, this does not fall back to the network when the database has no
         /// rows.
         /// </summary>
-        async void GetAdvisoryAudioDB()
+        async System.Threading.Tasks.Task GetAdvisoryAudioDB()
         {
             try
             {
