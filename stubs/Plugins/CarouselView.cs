@@ -126,7 +126,8 @@ namespace CarouselView.FormsPlugin.Abstractions
         void ShowCurrent()
         {
             var items = ItemsSource?.Cast<object>().ToList();
-            var position = Position;
+            // A position outside the items shows the nearest one, as Android's pager does.
+            var position = items == null ? -1 : Math.Max(0, Math.Min(Position, items.Count - 1));
             var item = items != null && position >= 0 && position < items.Count ? items[position] : null;
             SelectedItem = item;
             if (item == null || ItemTemplate == null)

@@ -144,14 +144,32 @@ namespace MediaManager
             PositionChanged?.Invoke(this, new PositionChangedEventArgs(position));
         }
 
-        public Task<IMediaItem> Play(string uri)
+        public async Task<IMediaItem> Play(string uri)
         {
             SetState(MediaPlayerState.Loading);
-            item = new MediaItem(uri);
+            item = new MediaItem(uri) { Duration = await LengthOf(uri) };
             SetPosition(TimeSpan.Zero);
             MediaItemChanged?.Invoke(this, new MediaItemEventArgs(item));
             SetState(MediaPlayerState.Playing);
-            return Task.FromResult(item);
+            return item;
+        }
+
+        // Loading the media tells its length; a WAV's length is its data size over its byte rate.
+        static async Task<TimeSpan> LengthOf(string uri)
+        {
+            try
+            {
+                var bytes = uri.StartsWith("http") ? await new System.Net.Http.HttpClient().GetByteArrayAsync(uri) : System.IO.File.ReadAllBytes(uri);
+                if (bytes.Length < 44 || System.Text.Encoding.ASCII.GetString(bytes, 8, 4) != "WAVE")
+                    return TimeSpan.Zero;
+                for (int i = 12; i + 8 <= bytes.Length; i += 8 + BitConverter.ToInt32(bytes, i + 4))
+                    if (System.Text.Encoding.ASCII.GetString(bytes, i, 4) == "data")
+                        return TimeSpan.FromSeconds((double)BitConverter.ToInt32(bytes, i + 4) / BitConverter.ToInt32(bytes, 28));
+            }
+            catch (Exception)
+            {
+            }
+            return TimeSpan.Zero;
         }
 
         public Task Play()
