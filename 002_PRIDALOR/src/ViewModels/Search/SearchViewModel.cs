@@ -18,9 +18,9 @@ using PRIDALOR.Services.WebAPI;
 using PRIDALOR.ViewModels.Shared;
 using PRIDALOR.Views;
 using PRIDALOR.Views.Search;
-using PRIDALOR.Views.Shared;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
 
 namespace PRIDALOR.ViewModels.Search
 {
