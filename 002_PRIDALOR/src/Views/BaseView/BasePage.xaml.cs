@@ -8,6 +8,7 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace PRIDALOR.Views.BaseView
 {
+    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class BasePage : ContentPage
     {
         public BasePage()
