@@ -1,0 +1,344 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using CarouselView.FormsPlugin.Abstractions;
+using MediaManager;
+using Newtonsoft.Json.Linq;
+using PRIDALOR.Models;
+using PRIDALOR.PCLUtils;
+using PRIDALOR.Resx;
+using PRIDALOR.Services.DataBase.Tables;
+using PRIDALOR.Services.WebAPI.WebApiServices;
+using PRIDALOR.Views;
+using PRIDALOR.Views.Authentication;
+using PRIDALOR.Views.Controls;
+using PRIDALOR.Views.CropAdvisoryView;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xunit;
+
+namespace PRIDALOR.Tests
+{
+    /// <summary>
+    /// The registration, advisory, feedback, dashboard and forecast pages doing their jobs through
+    /// their handlers, in the app as the Android stand-in starts it, against the web API stand-in.
+    /// </summary>
+    [Collection("App")]
+    public class PagesTests : IClassFixture<ServerFixture>, IDisposable
+    {
+        readonly string home;
+        readonly string oldHome;
+        readonly List<string> alerts = new List<string>();
+
+        public PagesTests(ServerFixture server)
+        {
+            oldHome = Environment.GetEnvironmentVariable("HOME");
+            home = Path.Combine(Path.GetTempPath(), "pridalor-pages-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            APIConstants.CurrentSelectedLang = "English";
+            APIConstants.Current_Lang = "en";
+            APIConstants.PreviousClicked = BottomTabs.Home;
+            // The app's tables are made before the app starts, which then reads them at once.
+            Forms.Init(new Droid.MainActivity(), null);
+            var c = DependencyService.Get<PRIDALOR.SQLite.ISQLite>().GetConnection();
+            Task.WaitAll(c.CreateTableAsync<Weatherforecast_report>(), c.CreateTableAsync<UserLoginDetails>(), c.CreateTableAsync<CurrentLanguage>(),
+                c.CreateTableAsync<LastRefreshApi>(), c.CreateTableAsync<CropAdvisoryDetails>(), c.CreateTableAsync<CropAdvisoryImage>(),
+                c.CreateTableAsync<CropAdvisoryAudio>(), c.CreateTableAsync<CropAdvisoryCrop>(), c.CreateTableAsync<NotificationsDetails>(),
+                c.CreateTableAsync<WeatherForecastLocation>(), c.CreateTableAsync<WeatherCurrentLocation>(), c.CreateTableAsync<CropAdvisoryCurrentDetails>(),
+                c.CreateTableAsync<FCMTokenModel>(), c.CreateTableAsync<InfoScreenModal>());
+            // Started as the launcher starts it.
+            var launcher = typeof(Droid.MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
+            Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, a) => { lock (alerts) alerts.Add(a.Message); });
+        }
+
+        public void Dispose()
+        {
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            Droid.MainActivity.context?.Finish();
+            APIConstants._gbconnection.CloseAsync().Wait();
+            Environment.SetEnvironmentVariable("HOME", oldHome);
+            try { Directory.Delete(home, true); } catch (IOException) { }
+        }
+
+        static async Task Until(Func<bool> done)
+        {
+            for (int i = 0; i < 250 && !done(); i++) await Task.Delay(20);
+            Assert.True(done());
+        }
+
+        static async Task<T> Until<T>(Func<T> found) where T : class
+        {
+            await Until(() => found() != null);
+            return found();
+        }
+
+        bool Alerted(string message) { lock (alerts) return alerts.Contains(message); }
+
+        static void Tap(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+
+        static IEnumerable<Element> All(Element root) =>
+            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
+
+        static IEnumerable<string> Texts(Element root) => All(root).OfType<Label>()
+            .Select(l => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text);
+
+        // A farmer registered at Shamshabad block (Rangareddy, Telangana), signed in on this device.
+        static async Task<string> SignedInFarmer(string mobile)
+        {
+            var body = new JObject
+            {
+                { "TitleId", 0 }, { "GenderID", 1 }, { "DOB", "" }, { "FirstName", "Ravi" }, { "MobileNumber", mobile }, { "LanguageID", 2 },
+                { "StateID", 1 }, { "DistrictID", 101 }, { "BlockID", 1011 }, { "VillageName", "" }, { "PanchayatName", "" }, { "UserId", 0 },
+                { "Latitude", "" }, { "Longitude", "" }, { "VillageID", 0 }, { "CreatedBy", 0 }, { "UpdatedBy", 0 },
+            };
+            Assert.True((await UserinfoApiServices.SaveUserDetails(body, APIConstants.SaveFarmer)).IsSuccessful);
+            var user = (await UserinfoApiServices.GettingLoginDetails(new JObject { { "LogInId", mobile }, { "LogInPassword", "" },
+                { "LanguageType", "English" }, { "Refreshdatetime", "2016-01-01" } }, APIConstants.GetUserLoginDetails)).ObjUserList[0];
+            await APIConstants._gbconnection.InsertAsync(new UserLoginDetails { UserId = user.UserId, TypeOfRole = user.TypeOfRole, LogInId = mobile,
+                FirstName = user.FirstName, StateID = 1, DistrictID = 101, BlockID = 1011, IsLogout = false });
+            return user.TypeOfRole;
+        }
+
+        static async Task<List<ObjCropAdvisoryDetail>> Advisories(string profile) =>
+            (await CropAdvisoryApiServices.GetCropAdvisoryDetails(new JObject { { "Id", profile }, { "LanguageType", "English" },
+                { "Type", "Farmer" }, { "RefreshDateTime", "2019-01-01" } }, APIConstants.GetCropAdvisoryTopValues)).ObjCropAdvisoryDetailsList;
+
+        static App App => (App)Application.Current;
+
+        // The registration page as the login page's sign-up button opens it.
+        static RegistrationView RegistrationFromLogin()
+        {
+            var login = new LoginView();
+            App.MainPage = login;
+            ((IButtonController)login.FindByName<Button>("btn_signUp")).SendClicked();
+            return (RegistrationView)((NavigationPage)App.MainPage.Navigation.ModalStack.Last()).CurrentPage;
+        }
+
+        static FloatingLabelInput Input(Page page, string name) => page.FindByName<FloatingLabelInput>(name);
+
+        [Fact]
+        public async Task Registration_sends_the_farmer_with_the_chosen_place()
+        {
+            var page = RegistrationFromLogin();
+            var state = page.FindByName<Picker>("cpic_state");
+            await Until(() => state.Items.Contains("Telangana"));
+            state.SelectedIndex = state.Items.IndexOf("Telangana");
+            var district = page.FindByName<Picker>("cpic_district");
+            await Until(() => district.Items.Contains("Rangareddy"));
+            district.SelectedIndex = district.Items.IndexOf("Rangareddy");
+            var block = page.FindByName<Picker>("cpic_block");
+            await Until(() => block.Items.Contains("Chevella"));
+            block.SelectedIndex = block.Items.IndexOf("Chevella");
+            Input(page, "cent_fullname").Text = "Lakshmi";
+            Input(page, "cent_mobile").Text = "9876512340";
+            Input(page, "cent_Village").Text = "Kothur";
+            Input(page, "cent_Panchayat").Text = "Kothur";
+            page.FindByName<CheckBox>("checkBox").IsChecked = true;
+
+            ((IButtonController)page.FindByName<Button>("btn_register")).SendClicked();
+
+            await Until(() => App.MainPage.Navigation.ModalStack.Count == 0);
+            Assert.True(Alerted(AppResources.regdnsucs));
+            var login = await UserinfoApiServices.GettingLoginDetails(new JObject { { "LogInId", "9876512340" }, { "LogInPassword", "" },
+                { "LanguageType", "English" }, { "Refreshdatetime", "2016-01-01" } }, APIConstants.GetUserLoginDetails);
+            Assert.Equal(1012, login.ObjUserList[0].BlockID);
+            Assert.Equal("Lakshmi", login.ObjUserList[0].FirstName);
+        }
+
+        [Fact]
+        public async Task Registration_without_a_mobile_number_is_refused()
+        {
+            var page = RegistrationFromLogin();
+            Input(page, "cent_mobile").Text = "";
+
+            ((IButtonController)page.FindByName<Button>("btn_register")).SendClicked();
+
+            await Until(() => Alerted(AppResources.plsentmbnum));
+            Assert.Single(App.MainPage.Navigation.ModalStack);
+        }
+
+        // The details page of the signed-in farmer's advisory with the given id, shown in the app.
+        async Task<(CropAdvisoryPage page, NavigationPage nav, ObjCropAdvisoryDetail advisory, string profile)> AdvisoryShown(string mobile, int id)
+        {
+            var profile = await SignedInFarmer(mobile);
+            var advisory = (await Advisories(profile)).Single(a => a.CropAdvisoryID == id);
+            APIConstants.CropAdvisoryDetailsALLList = new List<ObjCropAdvisoryDetail> { advisory };
+            var page = new CropAdvisoryPage(0, advisory.StateID, advisory.DistrictID, advisory.BlockID);
+            var nav = new NavigationPage(page);
+            App.MainPage = nav;
+            await Until(() => page.FindByName<Label>("lbl_texttitle").Text == advisory.Title);
+            return (page, nav, advisory, profile);
+        }
+
+        static View Item(ListView list) => list.TemplatedItems.Select(c => ((ViewCell)c).View).First();
+
+        [Fact]
+        public async Task Advisory_page_shows_the_advisory_and_its_image_attachment()
+        {
+            var (page, nav, advisory, _) = await AdvisoryShown("9876512341", 1);
+
+            Assert.Equal(advisory.Category, page.FindByName<Label>("lbl_textcateg").Text);
+            Assert.Equal(advisory.Location, page.FindByName<Label>("lbl_location").Text);
+            Assert.Equal(advisory.WeatherCondition, page.FindByName<Label>("lbl_wthrcondition").Text);
+            Assert.Equal(advisory.Recommendations, page.FindByName<Label>("lbl_recomdtns").Text);
+            var images = page.FindByName<ListView>("lv_images");
+            await Until(() => images.IsVisible);
+
+            // Tapping the image opens the preview of that attachment.
+            Tap(Item(images));
+            var preview = Assert.IsType<ImagesPreview>(nav.CurrentPage);
+            await Until(() => preview.FindByName<Image>("imv_View").Source is UriImageSource);
+            Assert.EndsWith("/files/paddy-field.png", ((UriImageSource)preview.FindByName<Image>("imv_View").Source).Uri.ToString());
+        }
+
+        [Fact]
+        public async Task Audio_pop_up_plays_the_advisory_audio_attachment()
+        {
+            var (page, _, _, _) = await AdvisoryShown("9876512342", 1);
+            var audios = page.FindByName<ListView>("lv_audios");
+            await Until(() => audios.IsVisible);
+            string played = null;
+            EventHandler<MediaManager.Media.MediaItemEventArgs> changed = (s, e) => played = ((MediaManager.Library.MediaItem)e.MediaItem).MediaUri;
+            CrossMediaManager.Current.MediaItemChanged += changed;
+            try
+            {
+                Tap(Item(audios));
+                var popup = Assert.IsType<AudioPopupPageBottom>(Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Last());
+                Tap(popup.FindByName<Image>("playPauseImage"));
+
+                await Until(() => played != null);
+                Assert.EndsWith("/files/advisory-audio.wav", played);
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
+            }
+            finally { CrossMediaManager.Current.MediaItemChanged -= changed; }
+        }
+
+        // The tappable frame that shows the given text.
+        static View Button(Page page, string text) => All(page).OfType<Frame>().Single(f => f.GestureRecognizers.Count > 0 && Texts(f).Contains(text));
+
+        [Fact]
+        public async Task Feedback_from_the_advisory_sends_the_chosen_rating()
+        {
+            var (page, nav, advisory, profile) = await AdvisoryShown("9876512343", 1);
+            Tap(Button(page, AppResources.feedback));
+            var feedback = Assert.IsType<CropAdvisoryFeedbackView>(nav.CurrentPage);
+
+            Tap(feedback.FindByName<Image>("starBlankFour"));
+            Assert.True(feedback.FindByName<Image>("starSelectedFour").IsVisible);
+            Tap(Button(feedback, AppResources.submit));
+
+            await Until(() => nav.CurrentPage == page);
+            Assert.True(advisory.FeedbackID > 0);
+            Assert.Equal(4, advisory.AvgFeedback);
+            var again = (await Advisories(profile)).Single(a => a.CropAdvisoryID == 1);
+            Assert.Equal(advisory.FeedbackID, again.FeedbackID);
+            Assert.Equal(4, again.Rating);
+        }
+
+        [Fact]
+        public async Task Feedback_without_a_rating_is_refused()
+        {
+            var list = await Advisories(await SignedInFarmer("9876512344"));
+            var feedback = new CropAdvisoryFeedbackView(list[0], list);
+            App.MainPage = feedback;
+            APIConstants.FeedBackValue = 0;
+
+            Tap(Button(feedback, AppResources.submit));
+
+            await Until(() => Alerted(AppResources.starratingaler));
+            Assert.Equal(0, list[0].FeedbackID);
+        }
+
+        // The dashboard as the app shows it after sign-in, once its first card has its advisories.
+        async Task<(DashboardPage page, NavigationPage nav, CarouselViewControl carousel)> DashboardShown(string mobile)
+        {
+            await SignedInFarmer(mobile);
+            var master = new MasterPage();
+            App.MainPage = master;
+            var nav = (NavigationPage)master.Detail;
+            var page = (DashboardPage)nav.RootPage;
+            var carousel = All(page).OfType<CarouselViewControl>().Single();
+            await Until(() => carousel.SelectedItem is DashboardModel m && m.Crops?.Count > 0);
+            return (page, nav, carousel);
+        }
+
+        [Fact]
+        public async Task Dashboard_card_shows_the_place_weather_and_its_advisories()
+        {
+            var (page, nav, carousel) = await DashboardShown("9876512345");
+
+            var card = (DashboardModel)carousel.SelectedItem;
+            var texts = Texts(carousel.Content).ToList();
+            Assert.Equal("Shamshabad", card.PlaceName);
+            Assert.Contains("Shamshabad", texts);
+            Assert.Contains(card.WindSpeed, texts);
+            Assert.Contains(card.RainFall, texts);
+            Assert.Contains(texts, t => t != null && t.Contains(card.MaxTemp));
+
+            // Choosing an advisory of the card opens its details.
+            var list = All(carousel.Content).OfType<ListView>().Single();
+            list.SelectedItem = card.Crops.First();
+            await Until(() => nav.CurrentPage is CropAdvisoryPage);
+        }
+
+        [Fact]
+        public async Task Dashboard_card_tabs_switch_between_the_district_and_the_block_advisories()
+        {
+            var (page, nav, carousel) = await DashboardShown("9876512347");
+            var card = (DashboardModel)carousel.SelectedItem;
+            Label Tab(string text) => All(carousel.Content).OfType<Label>().Single(l => l.Text == text && l.GestureRecognizers.Count > 0);
+
+            Tap(Tab(card.DistrictTab));
+            await Until(() => card.Crops?.Count > 0 && card.Crops.All(c => c.BlockID == 0));
+            Assert.Equal("Rangareddy", card.PlaceName);
+
+            Tap(Tab(card.BlockAsdTab));
+            await Until(() => card.Crops?.Count > 0 && card.Crops.All(c => c.BlockID == 1011));
+            Assert.Equal("Shamshabad", card.PlaceName);
+        }
+
+        // The days a forecast page shows for its first place, once loaded.
+        static async Task<(List<ObjWeatherForecastList> days, List<string> texts)> DaysShown(ForecastView forecast)
+        {
+            var pages = All(forecast).OfType<CarouselViewControl>().Single();
+            await Until(() => pages.SelectedItem is WeatherTemplateCollection w && w.IsLoaded);
+            return (((WeatherTemplateCollection)pages.SelectedItem).Weathercollection.ToList(), Texts(pages.Content).ToList());
+        }
+
+        [Fact]
+        public async Task Forecast_from_the_dashboard_lists_the_days_of_the_place()
+        {
+            var (page, nav, carousel) = await DashboardShown("9876512346");
+
+            Tap(All(carousel.Content).OfType<Grid>().First(g => g.GestureRecognizers.Count > 0));
+
+            var forecast = await Until(() => nav.CurrentPage as ForecastView);
+            var (days, texts) = await DaysShown(forecast);
+            Assert.True(days.Count > 1);
+            foreach (var day in days) Assert.Contains(day.Date, texts);
+            Assert.Contains("Shamshabad (" + AppResources.block + ")", texts);
+        }
+
+        [Fact]
+        public async Task Past_weather_tab_lists_the_observed_days_of_the_place()
+        {
+            var (page, nav, carousel) = await DashboardShown("9876512348");
+
+            Tap(All(page).OfType<StackLayout>().Single(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(AppResources.pastweth_dash)));
+
+            var past = await Until(() => nav.CurrentPage as ForecastView);
+            var (days, texts) = await DaysShown(past);
+            Assert.True(days.Count > 1);
+            foreach (var day in days)
+            {
+                Assert.Contains(day.Date, texts);
+                Assert.True(DateTime.ParseExact(day.Date, "dd-MM-yyyy", null) < DateTime.Today);
+            }
+        }
+    }
+}
