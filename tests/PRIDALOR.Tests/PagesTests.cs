@@ -263,7 +263,8 @@ namespace PRIDALOR.Tests
             var nav = (NavigationPage)master.Detail;
             var page = (DashboardPage)nav.RootPage;
             var carousel = All(page).OfType<CarouselViewControl>().Single();
-            await Until(() => carousel.SelectedItem is DashboardModel m && m.Crops?.Count > 0);
+            // The app's loads finish off the test's thread, so the card is read once it is built.
+            await Until(() => carousel.SelectedItem is DashboardModel m && m.Crops?.Count > 0 && carousel.Content?.BindingContext == m);
             return (page, nav, carousel);
         }
 
@@ -306,7 +307,7 @@ namespace PRIDALOR.Tests
         static async Task<(List<ObjWeatherForecastList> days, List<string> texts)> DaysShown(ForecastView forecast)
         {
             var pages = All(forecast).OfType<CarouselViewControl>().Single();
-            await Until(() => pages.SelectedItem is WeatherTemplateCollection w && w.IsLoaded);
+            await Until(() => pages.SelectedItem is WeatherTemplateCollection w && w.IsLoaded && pages.Content?.BindingContext == w);
             return (((WeatherTemplateCollection)pages.SelectedItem).Weathercollection.ToList(), Texts(pages.Content).ToList());
         }
 
