@@ -130,7 +130,7 @@ namespace Android.App
     public class Application : Context
     {
         static readonly Application instance = new Application();
-        // The assembly of the first activity started: the app's own.
+        // The assembly of the app's activities.
         internal static Assembly AppAssembly;
         public static Context Context => instance;
     }
@@ -149,6 +149,8 @@ namespace Android.App
         public int ThemeResId { get; private set; }
         public int ContentViewResId { get; private set; }
         public bool IsFinishing { get; private set; }
+
+        public Activity() { if (GetType().Assembly != typeof(Activity).Assembly) Application.AppAssembly = GetType().Assembly; }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -194,7 +196,6 @@ namespace Android.App
             else
             {
                 var activity = (Activity)Activator.CreateInstance(intent.Component);
-                Application.AppAssembly = Application.AppAssembly ?? intent.Component.Assembly;
                 activity.Intent = intent;
                 Running.Add(activity);
                 activity.OnCreate(null);
