@@ -308,6 +308,9 @@ namespace PRIDALOR.Tests
         {
             var pages = All(forecast).OfType<CarouselViewControl>().Single();
             await Until(() => pages.SelectedItem is WeatherTemplateCollection w && w.IsLoaded && pages.Content?.BindingContext == w);
+            // The page's appearing ends once its places are loaded; the test ends after it.
+            var viewLoaded = typeof(ForecastView).GetField("IsViewLoaded", BindingFlags.NonPublic | BindingFlags.Instance);
+            await Until(() => (bool)viewLoaded.GetValue(forecast));
             return (((WeatherTemplateCollection)pages.SelectedItem).Weathercollection.ToList(), Texts(pages.Content).ToList());
         }
 
