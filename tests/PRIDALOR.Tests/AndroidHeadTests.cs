@@ -82,10 +82,17 @@ namespace PRIDALOR.Tests
         }
 
         [Fact]
-        public void Launcher_starts_on_language_selection_then_on_onboarding()
+        public async Task Launcher_starts_on_language_selection_then_onboarding_then_the_dashboard()
         {
             Assert.Contains("Page: LanguageSelectionView", Launch());
             Assert.Contains("Page: OnBoardScreenOne", Launch());
+
+            // Onboarded and logged in, as the onboarding and login pages store it.
+            var db = new global::SQLite.SQLiteAsyncConnection(Path.Combine(home, "Documents", "Pridalorsql.db3"), true);
+            await db.InsertAsync(new InfoScreenModal { OnBoard = "GetOnBoard" });
+            await db.InsertAsync(new UserLoginDetails { UserId = 5, FirstName = "Ravi", LogInId = "9000000001", IsLogout = false });
+            await db.CloseAsync();
+            Assert.Contains("Page: MasterPage > NavigationPage > DashboardPage", Launch());
         }
 
         // The launcher in a process of its own, as a start of the app, on this test's HOME; no
