@@ -7,14 +7,16 @@ using PRIDALOR.Models;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Services.DataBase.DBServices;
 using PRIDALOR.Services.DataBase.Tables;
-using SQLite;
+using PRIDALOR.Services.WebAPI.WebApiServices;
+using PRIDALOR.SQLite;
+using Xamarin.Forms;
 using Xunit;
 
 namespace PRIDALOR.Tests
 {
     /// <summary>
-    /// The DB services against a real SQLite file in a fresh HOME of the test's own, at the path
-    /// the Android ISQLite gives. The connection and the tables are made as App.CreateDb makes them.
+    /// The DB services against the app's database file in a fresh HOME of the test's own. The
+    /// connection and the tables are made as App.CreateDb makes them.
     /// </summary>
     [Collection("App")]
     public class DataLayerTests : IDisposable
@@ -26,13 +28,10 @@ namespace PRIDALOR.Tests
         {
             oldHome = Environment.GetEnvironmentVariable("HOME");
             home = Path.Combine(Path.GetTempPath(), "pridalor-data-" + Guid.NewGuid().ToString("N"));
-            // On Linux the documents folder is $HOME/Documents when it exists, else "" (the
-            // current directory).
-            Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
-            var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Pridalorsql.db3");
-            Assert.StartsWith(home, path);
-            APIConstants._gbconnection = new SQLiteAsyncConnection(path, true);
+            Xamarin.Forms.Forms.Init(new Droid.MainActivity(), null);
+            APIConstants._gbconnection = DependencyService.Get<ISQLite>().GetConnection();
+            Assert.StartsWith(home, APIConstants._gbconnection.DatabasePath);
             var c = APIConstants._gbconnection;
             Task.WaitAll(
                 c.CreateTableAsync<Weatherforecast_report>(),
@@ -101,6 +100,27 @@ namespace PRIDALOR.Tests
             var row = (await UserinfoDbServices.GetUserLogindetails())[0];
             Assert.Equal("tok-1", row.RefreshedToken);
             Assert.Equal("pw", row.DecryptedPassword);
+        }
+
+        [Fact]
+        public async Task Signing_in_anew_empties_the_local_tables_but_keeps_onboarding_and_token()
+        {
+            UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { User(9, "9876543210") });
+            await LoginRowsWhen(r => r.Count == 1);
+            LastRefreshDBServices.Insertapi(LastRefreshDBServices.LastrefreshDefaultList());
+            await UserinfoDbServices.InsertUserLocationWeather(new List<ObjWeatherForecastList> { Weather(7, 11, "33") });
+            await CropAdvisorydbServices.InsertCropAdvisoryDetails(new List<ObjCropAdvisoryDetail> { Advisory(2, 60, 8, 3, null) });
+            await UserinfoDbServices.InseartInfoScreen("GetOnBoard");
+            await UserinfoDbServices.InsertFCMToken("tok");
+
+            Assert.True(await UserinfoApiServices.DeleteALLTables());
+
+            Assert.Empty(await UserinfoDbServices.GetUserLogindetails());
+            Assert.Empty(await LastRefreshDBServices.GetLastrefreshapi());
+            Assert.Empty(await UserinfoDbServices.GetUserLocationWeather());
+            Assert.Empty(await CropAdvisorydbServices.GetAdvisoryDetails());
+            Assert.Equal("GetOnBoard", UserinfoDbServices.GetInforScreen());
+            Assert.Equal("tok", UserinfoDbServices.GetFCMToken());
         }
 
         [Fact]
