@@ -40,6 +40,11 @@ namespace Xamarin.Forms
 
         public static void Init(Context activity, Bundle bundle)
         {
+            lock (scanned) InitLocked(activity);
+        }
+
+        static void InitLocked(Context activity)
+        {
             context = activity;
             // Android gives each app its personal folder; here the user's is made if it is missing.
             Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
