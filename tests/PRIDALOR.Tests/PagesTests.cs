@@ -162,6 +162,16 @@ namespace PRIDALOR.Tests
             Assert.Single(App.MainPage.Navigation.ModalStack);
         }
 
+        [Fact]
+        public async Task Back_to_login_closes_the_registration()
+        {
+            var page = RegistrationFromLogin();
+
+            Tap(All(page).OfType<StackLayout>().Single(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(AppResources.backTo)));
+
+            await Until(() => App.MainPage.Navigation.ModalStack.Count == 0);
+        }
+
         // The details page of the signed-in farmer's advisory with the given id, shown in the app.
         async Task<(CropAdvisoryPage page, NavigationPage nav, ObjCropAdvisoryDetail advisory, string profile)> AdvisoryShown(string mobile, int id)
         {

@@ -500,7 +500,7 @@ namespace PRIDALOR.Views.Authentication
 
         private void BackToLogin_Tapped(object sender, EventArgs e)
         {
-            Navigation.PopAsync();
+            Navigation.PopModalAsync();
         }
 
         /// <summary>
