@@ -46,7 +46,7 @@ namespace PRIDALOR.Droid
     /// </summary>
     [IntentFilter(new[] { Intent.ActionView },
         DataScheme = "http",
-        DataHost = "www.agro-advisory.example",
+        DataHost = APIConstants.DataHostDeep,
         AutoVerify = true,
         DataPathPrefix = "/",
         Categories = new[] {
@@ -55,7 +55,7 @@ namespace PRIDALOR.Droid
     })]
     [IntentFilter(new[] { Intent.ActionView },
        DataScheme = "https",
-       DataHost = "www.agro-advisory.example",
+       DataHost = APIConstants.DataHostDeep,
        AutoVerify = true,
        DataPathPrefix = "/",
        Categories = new[] {

@@ -188,7 +188,7 @@ namespace PRIDALOR
             // A shared link needs exactly four path segments. For "/s=12/d=34/b=56" the segments
             // are "/", "s=12/", "d=34/" and "b=56". Each of the last three must hold '=' followed
             // by an integer, or the parse throws.
-            if (uri.Host.EndsWith("www.forecastportal.example", StringComparison.OrdinalIgnoreCase) && uri.Segments != null && uri.Segments.Length == 4)
+            if (uri.Host.EndsWith(APIConstants.DataHostDeep, StringComparison.OrdinalIgnoreCase) && uri.Segments != null && uri.Segments.Length == 4)
             {
                 // Replace strips the trailing slash before splitting, so "s=12/" gives 12.
                 APIConstants.ShareStateId = int.Parse(uri.Segments[1].Replace("/", "").Split('=')[1]);

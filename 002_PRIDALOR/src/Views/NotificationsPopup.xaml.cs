@@ -146,6 +146,9 @@ namespace PRIDALOR.Views
                     {
                         if (NotificationsDetailsApi.ObjDistrictwiseNowcastList != null && NotificationsDetailsApi.ObjDistrictwiseNowcastList.Count > 0)
                         {
+                            // The full nowcast list is kept for NotificationViewPage, which shows
+                            // every nowcast of the tapped district.
+                            APIConstants.NotificationDetailsALLList = NotificationsDetailsApi.ObjDistrictwiseNowcastList;
                             // Keeps the first entry per State_District, so each district appears
                             // once in the order the service returned it.
                             ObjDistrictwiseNowcastList = NotificationsDetailsApi.ObjDistrictwiseNowcastList.GroupBy(o =>

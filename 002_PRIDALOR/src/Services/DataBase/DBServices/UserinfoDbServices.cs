@@ -27,7 +27,7 @@ namespace PRIDALOR.Services.DataBase.DBServices
                 {
                     // Only one login row is meant to exist, so existing rows are cleared before
                     // the new one is stored.
-                    APIConstants._gbconnection.ExecuteAsync("Delete from UserLoginDetails");
+                    APIConstants._gbconnection.ExecuteAsync("Delete from UserLoginDetails").Wait();
                     UserLoginDetails loginDetails = ReturningUserDetails(objUserList);
                     try
                     {
@@ -169,7 +169,7 @@ namespace PRIDALOR.Services.DataBase.DBServices
                 {
                     try
                     {
-                        APIConstants._gbconnection.ExecuteAsync("Delete from CurrentLanguage");
+                        APIConstants._gbconnection.ExecuteAsync("Delete from CurrentLanguage").Wait();
 
                         APIConstants._gbconnection.InsertAsync(objUserList);
 

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using PRIDALOR.Models;
+using PRIDALOR.PCLUtils;
+using PRIDALOR.Resx;
+using PRIDALOR.Services.DataBase.DBServices;
+using PRIDALOR.Services.DataBase.Tables;
+using PRIDALOR.Services.WebAPI.WebApiServices;
+using PRIDALOR.ViewModels.MenuView;
+using PRIDALOR.Views;
+using PRIDALOR.Views.Authentication;
+using PRIDALOR.Views.Controls;
+using Xamarin.Forms;
+using Xunit;
+
+namespace PRIDALOR.Tests
+{
+    /// <summary>
+    /// The login, app-link, language, favourites and nowcast rules of the shared pages, in the app as
+    /// the Android stand-in starts it, against the web API stand-in.
+    /// </summary>
+    [Collection("App")]
+    public class ViewsTests : IClassFixture<ServerFixture>, IDisposable
+    {
+        readonly string home;
+        readonly string oldHome;
+
+        public ViewsTests(ServerFixture server)
+        {
+            oldHome = Environment.GetEnvironmentVariable("HOME");
+            home = Path.Combine(Path.GetTempPath(), "pridalor-views-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            APIConstants.CurrentSelectedLang = "English";
+            APIConstants.Current_Lang = "en";
+            APIConstants.SelectedLanguageIndex = 0;
+            APIConstants.RefreshDateTime = "";
+            Forms.Init(new Droid.MainActivity(), null);
+            var launcher = typeof(Droid.MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
+            Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
+        }
+
+        public void Dispose()
+        {
+            APIConstants.IsShare = false;
+            APIConstants.ShareStateId = APIConstants.ShareDistrictId = APIConstants.ShareBlockId = 0;
+            Droid.MainActivity.context?.Finish();
+            APIConstants._gbconnection.CloseAsync().Wait();
+            Environment.SetEnvironmentVariable("HOME", oldHome);
+            try { Directory.Delete(home, true); } catch (IOException) { }
+        }
+
+        static App App => (App)Application.Current;
+
+        static async Task Until(Func<bool> done)
+        {
+            for (int i = 0; i < 250 && !done(); i++) await Task.Delay(20);
+            Assert.True(done());
+        }
+
+        static string Printed(Action act)
+        {
+            var old = Console.Out;
+            var printed = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(printed));
+            try { act(); } finally { Console.SetOut(old); }
+            return printed.ToString();
+        }
+
+        static async Task<ObjUserList> RegisteredFarmer(string mobile)
+        {
+            var body = new JObject
+            {
+                { "TitleId", 0 }, { "GenderID", 1 }, { "DOB", "" }, { "FirstName", "Ravi" }, { "MobileNumber", mobile }, { "LanguageID", 2 },
+                { "StateID", 1 }, { "DistrictID", 101 }, { "BlockID", 1011 }, { "VillageName", "" }, { "PanchayatName", "" }, { "UserId", 0 },
+                { "Latitude", "" }, { "Longitude", "" }, { "VillageID", 0 }, { "CreatedBy", 0 }, { "UpdatedBy", 0 },
+            };
+            Assert.True((await UserinfoApiServices.SaveUserDetails(body, APIConstants.SaveFarmer)).IsSuccessful);
+            return (await UserinfoApiServices.GettingLoginDetails(new JObject { { "LogInId", mobile }, { "LogInPassword", "1234" },
+                { "LanguageType", "English" }, { "Refreshdatetime", "2016-01-01" } }, APIConstants.GetUserLoginDetails)).ObjUserList[0];
+        }
+
+        // The farmer as the login page stores a signed-in user.
+        static async Task<string> SignedInFarmer(string mobile)
+        {
+            UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { await RegisteredFarmer(mobile) });
+            await Until(() => UserinfoDbServices.GetUserLogindetails().Result.Count == 1);
+            return UserinfoDbServices.GetUserLogindetails().Result[0].TypeOfRole;
+        }
+
+        static void SignIn(LoginView login, string mobile)
+        {
+            login.FindByName<FloatingLabelInput>("cent_loginid").Text = mobile;
+            ((IButtonController)login.FindByName<Button>("btn_signin")).SendClicked();
+        }
+
+        [Fact]
+        public async Task Login_with_a_registered_mobile_number_opens_the_main_page()
+        {
+            await RegisteredFarmer("9876520001");
+            var login = new LoginView();
+            App.MainPage = login;
+
+            SignIn(login, "9876520001");
+
+            await Until(() => App.MainPage is MasterPage);
+            Assert.Equal("9876520001", (await UserinfoDbServices.GetUserLogindetails()).Single().LogInId);
+        }
+
+        [Fact]
+        public void Login_refuses_a_number_that_is_not_ten_digits()
+        {
+            var login = new LoginView();
+            App.MainPage = login;
+
+            var printed = Printed(() => SignIn(login, "987652000"));
+
+            Assert.Contains("[toast] " + AppResources.plsentervaliduserid, printed);
+            Assert.Same(login, App.MainPage);
+        }
+
+        [Fact]
+        public async Task Login_page_keeps_the_stored_language()
+        {
+            UserinfoDbServices.InsertCurrentLanguage(new CurrentLanguage { CurrentLanguageId = 2, LanguageName = "Telugu" });
+            await Until(() => UserinfoDbServices.GetCurentLanguage().Result.Count == 1);
+
+            var login = new LoginView();
+            App.MainPage = login;
+
+            Assert.Equal(1, login.FindByName<Picker>("PickerCtl").SelectedIndex);
+            Assert.Equal("Telugu", APIConstants.CurrentSelectedLang);
+            await Until(() => UserinfoDbServices.GetCurentLanguage().Result.SingleOrDefault()?.LanguageName == "Telugu");
+        }
+
+        [Fact]
+        public void Language_names_map_to_cultures_with_mizo_as_ar_EG_and_english_for_any_other()
+        {
+            try
+            {
+                APIConstants.CurrentSelectedLang = "Mizoram";
+                App.GetCurrentLanguage();
+                Assert.Equal("ar-EG", APIConstants.Current_Lang);
+                Assert.Equal("ar-EG", AppResources.Culture.Name);
+
+                // Matching is exact: a name in other case is not known.
+                APIConstants.CurrentSelectedLang = "telugu";
+                App.GetCurrentLanguage();
+                Assert.Equal("en", APIConstants.Current_Lang);
+                Assert.Equal("English", APIConstants.CurrentSelectedLang);
+            }
+            finally
+            {
+                AppResources.Culture = null;
+            }
+        }
+
+        [Fact]
+        public void A_shared_advisory_link_opens_the_app_on_that_place()
+        {
+            // The link as the advisory page's share builds it.
+            var shared = new Uri(APIConstants.DeepLink + "StateID=1/DistrictID=101/BlockID=1011");
+
+            App.SendOnAppLinkRequestReceived(shared);
+
+            Assert.True(APIConstants.IsShare);
+            Assert.Equal((1, 101, 1011), (APIConstants.ShareStateId, APIConstants.ShareDistrictId, APIConstants.ShareBlockId));
+            // Nobody is signed in on this device, so the app opens on the login page.
+            Assert.IsType<LoginView>(App.MainPage);
+        }
+
+        [Fact]
+        public void A_link_of_another_host_is_ignored()
+        {
+            var before = App.MainPage;
+
+            App.SendOnAppLinkRequestReceived(new Uri("https://www.example.org/StateID=1/DistrictID=101/BlockID=1011"));
+
+            Assert.False(APIConstants.IsShare);
+            Assert.Same(before, App.MainPage);
+        }
+
+        [Fact]
+        public async Task Removing_a_favourite_removes_it_on_the_server_and_from_the_list()
+        {
+            var profile = await SignedInFarmer("9876520003");
+            Assert.True((await CropCategoryApiServices.SavetoFavoriteListAPI(new JObject { { "CAFLID", 0 }, { "CropAdvisoryID", 1 },
+                { "UserProfileID", profile }, { "Createdby", profile }, { "Updatedby", profile } }, APIConstants.SaveCropAdvisoryFavouriteList)).IsSuccessful);
+            var page = new FavouriteAdvisoryListView();
+            App.MainPage = new NavigationPage(page);
+            var vm = (FavouriteAdvisoryListViewModel)page.BindingContext;
+            await Until(() => vm.LocationsList.Count == 1);
+
+            // The swipe's remove item runs the command on the swiped favourite.
+            vm.DeleteLocationCommand.Execute(vm.LocationsList[0]);
+
+            await Until(() => vm.LocationsList.Count == 0);
+            Assert.True(vm.IsNoData);
+            var left = await CropAdvisoryApiServices.GetCropAdvisoryFavoriteList(new JObject { { "Id", profile }, { "LanguageType", "English" },
+                { "RefreshDateTime", "2019-01-01" } }, APIConstants.GetCropAdvisoryFavouriteList);
+            Assert.Empty(left.ObjCropAdvisoryFavList ?? new List<ObjCropAdvisoryFavList>());
+        }
+
+        [Fact]
+        public async Task Nowcast_detail_page_shows_the_nowcasts_the_popup_lists()
+        {
+            await SignedInFarmer("9876520004");
+            LastRefreshDBServices.Insertapi(LastRefreshDBServices.LastrefreshDefaultList());
+            var popup = new NotificationsPopup();
+            App.MainPage = new NavigationPage(popup);
+            var list = popup.FindByName<ListView>("lv_NotifiList");
+            await Until(() => (list.ItemsSource as List<ObjDistrictwiseNowcast>)?.Any() == true);
+
+            list.SelectedItem = ((List<ObjDistrictwiseNowcast>)list.ItemsSource).First(n => n.NotifyType == "Nowcast");
+
+            var detail = (NotificationViewPage)((NavigationPage)App.MainPage.Navigation.ModalStack.Last()).CurrentPage;
+            await Until(() => !string.IsNullOrEmpty(detail.FindByName<Label>("lbl_cmpltmsge").Text));
+            Assert.Contains("thunderstorm", detail.FindByName<Label>("lbl_cmpltmsge").Text);
+            Assert.Equal("Telangana - Rangareddy", detail.FindByName<Label>("lbl_location").Text);
+        }
+    }
+}
