@@ -51,20 +51,20 @@ namespace PRIDALOR
             try
             {
                 _gbconnection = Xamarin.Forms.DependencyService.Get<ISQLite>().GetConnection();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.Weatherforecast_report>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.UserLoginDetails>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CurrentLanguage>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.LastRefreshApi>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CropAdvisoryDetails>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CropAdvisoryImage>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CropAdvisoryAudio>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CropAdvisoryCrop>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.NotificationsDetails>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.WeatherForecastLocation>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.WeatherCurrentLocation>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CropAdvisoryCurrentDetails>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.FCMTokenModel>();
-                _gbconnection.CreateTableAsync<Services.DataBase.Tables.InfoScreenModal>();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.Weatherforecast_report>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.UserLoginDetails>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CurrentLanguage>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.LastRefreshApi>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CropAdvisoryDetails>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CropAdvisoryImage>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CropAdvisoryAudio>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CropAdvisoryCrop>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.NotificationsDetails>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.WeatherForecastLocation>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.WeatherCurrentLocation>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.CropAdvisoryCurrentDetails>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.FCMTokenModel>().Wait();
+                _gbconnection.CreateTableAsync<Services.DataBase.Tables.InfoScreenModal>().Wait();
             }
             catch (Exception ex)
             {

@@ -15,6 +15,8 @@ using PRIDALOR.ViewModels.MenuView;
 using PRIDALOR.Views;
 using PRIDALOR.Views.Authentication;
 using PRIDALOR.Views.Controls;
+using PRIDALOR.Views.OnBoard;
+using PRIDALOR.ViewModels;
 using Xamarin.Forms;
 using Xunit;
 
@@ -204,6 +206,68 @@ namespace PRIDALOR.Tests
             var left = await CropAdvisoryApiServices.GetCropAdvisoryFavoriteList(new JObject { { "Id", profile }, { "LanguageType", "English" },
                 { "RefreshDateTime", "2019-01-01" } }, APIConstants.GetCropAdvisoryFavouriteList);
             Assert.Empty(left.ObjCropAdvisoryFavList ?? new List<ObjCropAdvisoryFavList>());
+        }
+
+        [Fact]
+        public async Task First_run_language_choice_is_kept_and_onboarding_follows_in_it()
+        {
+            // The launcher's first start shows the language choice.
+            var choice = Assert.IsType<LanguageSelectionView>(App.MainPage);
+            choice.FindByName<Picker>("PickerCtl").SelectedIndex = 1;
+
+            ((IButtonController)choice.FindByName<Button>("btn_signin")).SendClicked();
+
+            await Until(() => App.MainPage.Navigation.ModalStack.LastOrDefault() is NavigationPage nav && nav.CurrentPage is OnBoardScreenOne);
+            Assert.Equal("te", AppResources.Culture.Name);
+            await Until(() => UserinfoDbServices.GetCurentLanguage().Result.SingleOrDefault()?.LanguageName == "Telugu");
+            AppResources.Culture = null;
+        }
+
+        [Fact]
+        public async Task Notifications_list_the_farmers_nowcasts_and_warnings_and_clear_them()
+        {
+            var profile = await SignedInFarmer("9876520005");
+            var page = new NotificationsView(false);
+            App.MainPage = new NavigationPage(page);
+            var vm = (NotificationViewModel)page.BindingContext;
+            await Until(() => vm.NotificationList?.Count == 2);
+            Assert.Contains(vm.NotificationList, n => n.NotificationTitle == "Nowcast: Rangareddy");
+
+            var clear = page.FindByName<Label>("clearLbl");
+            clear.GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command.Execute(null);
+
+            await Until(() => vm.NotificationList.Count == 0);
+            Assert.Empty(await NotificationServices.UserNotificationsAPI(int.Parse(profile)));
+        }
+
+        static async Task<T> Until<T>(Func<T> found) where T : class
+        {
+            await Until(() => found() != null);
+            return found();
+        }
+
+        [Fact]
+        public async Task All_crops_from_the_menu_lead_to_the_advisories_of_the_tapped_crop()
+        {
+            await SignedInFarmer("9876520006");
+            var master = new MasterPage();
+            App.MainPage = master;
+            var menu = ((MasterPageMaster)master.Master).ListView;
+            var nav = (NavigationPage)master.Detail;
+
+            menu.SelectedItem = ((IEnumerable<MasterPageMenuItem>)menu.ItemsSource).Single(m => m.PageType == ItemType.AllCrops);
+
+            var crops = await Until(() => nav.CurrentPage as CropCategoryPage);
+            var grid = crops.FindByName<ListView>("lv_CropsList");
+            var row = await Until(() => grid.TemplatedItems.Cast<ViewCell>().FirstOrDefault()?.View as Grid);
+            var cropTile = row.Children[0];
+            var crop = (objPopListByCropCategoryId)cropTile.BindingContext;
+            cropTile.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(cropTile);
+
+            var advisories = await Until(() => nav.CurrentPage as AdvisoryListPage);
+            var list = advisories.FindByName<ListView>("lv_AdvisoryList");
+            await Until(() => (list.ItemsSource as IEnumerable<ObjCropAdvisoryDetail>)?.Any() == true);
+            Assert.All((IEnumerable<ObjCropAdvisoryDetail>)list.ItemsSource, a => Assert.Equal(crop.CropID, a.CropID));
         }
 
         [Fact]
