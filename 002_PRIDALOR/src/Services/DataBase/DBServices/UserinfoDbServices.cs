@@ -31,7 +31,7 @@ namespace PRIDALOR.Services.DataBase.DBServices
                     UserLoginDetails loginDetails = ReturningUserDetails(objUserList);
                     try
                     {
-                        APIConstants._gbconnection.InsertOrReplaceAsync(loginDetails);
+                        APIConstants._gbconnection.InsertOrReplaceAsync(loginDetails).Wait();
 
                     }
                     catch (Exception ex)
@@ -171,7 +171,7 @@ namespace PRIDALOR.Services.DataBase.DBServices
                     {
                         APIConstants._gbconnection.ExecuteAsync("Delete from CurrentLanguage").Wait();
 
-                        APIConstants._gbconnection.InsertAsync(objUserList);
+                        APIConstants._gbconnection.InsertAsync(objUserList).Wait();
 
                     }
                     catch (Exception ex)
