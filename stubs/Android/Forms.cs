@@ -211,9 +211,18 @@ namespace Xamarin.Forms.Platform.Android
             this.application = application ?? throw new ArgumentNullException(nameof(application));
             Application.SetCurrentApplication(application);
             application.PropertyChanging += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) Disappear(application.MainPage); };
-            application.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage) && !IsFinishing) Appear(application.MainPage); };
+            application.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage) && !IsFinishing) { ClearModals(); Appear(application.MainPage); } };
             application.ModalPushed += (s, e) => { var stack = application.MainPage.Navigation.ModalStack; Disappear(stack.Count > 1 ? stack[stack.Count - 2] : application.MainPage); Appear(e.Modal); };
-            application.ModalPopped += (s, e) => { Disappear(e.Modal); Appear(application.MainPage.Navigation.ModalStack.LastOrDefault() ?? application.MainPage); };
+            application.ModalPopped += (s, e) => { Disappear(e.Modal); if (!replacing) Appear(application.MainPage.Navigation.ModalStack.LastOrDefault() ?? application.MainPage); };
+        }
+
+        // As Android's platform does, a new main page starts with no modal pages over it.
+        bool replacing;
+        void ClearModals()
+        {
+            replacing = true;
+            for (int i = application.MainPage.Navigation.ModalStack.Count; i > 0; i--) application.MainPage.Navigation.PopModalAsync(false).Wait();
+            replacing = false;
         }
 
         protected override void OnStart() { base.OnStart(); application?.SendStart(); }
