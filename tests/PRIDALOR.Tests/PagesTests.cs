@@ -162,6 +162,16 @@ namespace PRIDALOR.Tests
             Assert.Single(App.MainPage.Navigation.ModalStack);
         }
 
+        [Fact]
+        public async Task Back_to_login_closes_the_registration()
+        {
+            var page = RegistrationFromLogin();
+
+            Tap(All(page).OfType<StackLayout>().Single(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(AppResources.backTo)));
+
+            await Until(() => App.MainPage.Navigation.ModalStack.Count == 0);
+        }
+
         // The details page of the signed-in farmer's advisory with the given id, shown in the app.
         async Task<(CropAdvisoryPage page, NavigationPage nav, ObjCropAdvisoryDetail advisory, string profile)> AdvisoryShown(string mobile, int id)
         {
@@ -308,6 +318,9 @@ namespace PRIDALOR.Tests
         {
             var pages = All(forecast).OfType<CarouselViewControl>().Single();
             await Until(() => pages.SelectedItem is WeatherTemplateCollection w && w.IsLoaded && pages.Content?.BindingContext == w);
+            // The page's appearing ends once its places are loaded; the test ends after it.
+            var viewLoaded = typeof(ForecastView).GetField("IsViewLoaded", BindingFlags.NonPublic | BindingFlags.Instance);
+            await Until(() => (bool)viewLoaded.GetValue(forecast));
             return (((WeatherTemplateCollection)pages.SelectedItem).Weathercollection.ToList(), Texts(pages.Content).ToList());
         }
 
