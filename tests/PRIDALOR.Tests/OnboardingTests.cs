@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using PRIDALOR.PCLUtils;
+using PRIDALOR.Services.DataBase.DBServices;
+using PRIDALOR.Services.DataBase.Tables;
+using PRIDALOR.Views.Authentication;
+using PRIDALOR.Views.OnBoard;
+using Xamarin.Forms;
+using Xunit;
+
+namespace PRIDALOR.Tests
+{
+    /// <summary>The first run's language choice and the three onboarding screens, as the user goes through them.</summary>
+    [Collection("App")]
+    public class OnboardingTests : IDisposable
+    {
+        readonly string home;
+        readonly string oldHome;
+
+        public OnboardingTests()
+        {
+            oldHome = Environment.GetEnvironmentVariable("HOME");
+            home = Path.Combine(Path.GetTempPath(), "pridalor-onboard-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            Forms.Init(new Droid.MainActivity(), null);
+            var c = DependencyService.Get<PRIDALOR.SQLite.ISQLite>().GetConnection();
+            Task.WaitAll(c.CreateTableAsync<UserLoginDetails>(), c.CreateTableAsync<CurrentLanguage>(), c.CreateTableAsync<LastRefreshApi>(),
+                c.CreateTableAsync<InfoScreenModal>());
+            var launcher = typeof(Droid.MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
+            Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
+        }
+
+        public void Dispose()
+        {
+            Droid.MainActivity.context?.Finish();
+            APIConstants._gbconnection.CloseAsync().Wait();
+            Environment.SetEnvironmentVariable("HOME", oldHome);
+            try { Directory.Delete(home, true); } catch (IOException) { }
+        }
+
+        static Page Shown => Application.Current.MainPage.Navigation.ModalStack.Select(p => ((NavigationPage)p).CurrentPage).LastOrDefault() ?? Application.Current.MainPage;
+
+        static void Next(Page page) => ((IButtonController)page.Descendants().OfType<Button>().First()).SendClicked();
+
+        [Fact]
+        public async Task Onboarding_after_the_language_choice_ends_on_the_login_page()
+        {
+            var language = new LanguageSelectionView(false);
+            Application.Current.MainPage = language;
+            language.FindByName<Picker>("PickerCtl").SelectedIndex = 0;
+
+            Next(language);
+            Next(Assert.IsType<OnBoardScreenOne>(Shown));
+            Next(Assert.IsType<OnBoardScreenTwo>(Shown));
+            Next(Assert.IsType<OnBoardScreenThress>(Shown));
+
+            Assert.IsType<LoginView>(Shown);
+            Assert.Empty(Application.Current.MainPage.Navigation.ModalStack);
+            for (int i = 0; i < 100 && UserinfoDbServices.GetInforScreen() != "GetOnBoard"; i++) await Task.Delay(20);
+            Assert.Equal("GetOnBoard", UserinfoDbServices.GetInforScreen());
+        }
+    }
+}
