@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using CarouselView.FormsPlugin.Abstractions;
 using Newtonsoft.Json.Linq;
 using PRIDALOR.Models;
 using PRIDALOR.PCLUtils;
@@ -95,6 +96,14 @@ namespace PRIDALOR.Tests
             return UserinfoDbServices.GetUserLogindetails().Result[0].TypeOfRole;
         }
 
+        // The dashboard of a shown main page once its card is built: its start-up loads have ended.
+        static async Task DashboardBuilt()
+        {
+            var dashboard = (DashboardPage)((NavigationPage)((MasterPage)App.MainPage).Detail).RootPage;
+            var carousel = All(dashboard).OfType<CarouselViewControl>().Single();
+            await Until(() => carousel.SelectedItem is DashboardModel m && m.Crops?.Count > 0 && carousel.Content?.BindingContext == m);
+        }
+
         static void SignIn(LoginView login, string mobile)
         {
             login.FindByName<FloatingLabelInput>("cent_loginid").Text = mobile;
@@ -112,6 +121,7 @@ namespace PRIDALOR.Tests
 
             await Until(() => App.MainPage is MasterPage);
             Assert.Equal("9876520001", (await UserinfoDbServices.GetUserLogindetails()).Single().LogInId);
+            await DashboardBuilt();
         }
 
         [Fact]
@@ -252,6 +262,7 @@ namespace PRIDALOR.Tests
             await SignedInFarmer("9876520006");
             var master = new MasterPage();
             App.MainPage = master;
+            await DashboardBuilt();
             var menu = ((MasterPageMaster)master.Master).ListView;
             var nav = (NavigationPage)master.Detail;
 
@@ -268,6 +279,39 @@ namespace PRIDALOR.Tests
             var list = advisories.FindByName<ListView>("lv_AdvisoryList");
             await Until(() => (list.ItemsSource as IEnumerable<ObjCropAdvisoryDetail>)?.Any() == true);
             Assert.All((IEnumerable<ObjCropAdvisoryDetail>)list.ItemsSource, a => Assert.Equal(crop.CropID, a.CropID));
+        }
+
+        static IEnumerable<Element> All(Element root) =>
+            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
+
+        static async Task Choose(Picker picker, string item)
+        {
+            await Until(() => picker.Items.Contains(item));
+            picker.SelectedIndex = picker.Items.IndexOf(item);
+        }
+
+        [Fact]
+        public async Task A_place_added_on_the_locations_page_is_saved_for_the_farmer()
+        {
+            var profile = await SignedInFarmer("9876520007");
+            var places = new LocationsView(new List<DashboardModel>());
+            App.MainPage = new NavigationPage(places);
+            var add = All(places).OfType<Frame>().Single(f => All(f).OfType<Label>().Any(l => l.Text == AppResources.addlocation));
+
+            add.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(add);
+
+            var sheet = await Until(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.OfType<PopUpPageFromBottom>().LastOrDefault());
+            var pickers = All(sheet).OfType<Picker>().ToList();
+            await Choose(pickers[0], "Telangana");
+            await Choose(pickers[1], "Rangareddy");
+            await Choose(pickers[2], "Chevella");
+            ((IButtonController)All(sheet).OfType<Button>().Single(b => b.Text == AppResources.add)).SendClicked();
+
+            await Until(() => App.MainPage is MasterPage);
+            await DashboardBuilt();
+            var weather = await WeatherApiServices.GetWeatherForastDetails(new JObject { { "Id", profile }, { "LanguageType", "English" },
+                { "RefreshDateTime", DateTime.Today.ToString("yyyy-MM-dd") } }, APIConstants.GetWeatherDetailsByLocation);
+            Assert.Contains(weather.ObjWeatherForecastNextList, r => r.BlockID == 1012);
         }
 
         [Fact]
