@@ -75,12 +75,13 @@ namespace PRIDALOR.Tests
             return printed.ToString();
         }
 
-        static async Task<ObjUserList> RegisteredFarmer(string mobile)
+        // Registered at Shamshabad block (Rangareddy, Telangana) unless another place is given.
+        static async Task<ObjUserList> RegisteredFarmer(string mobile, int state = 1, int district = 101, int place = 1011)
         {
             var body = new JObject
             {
                 { "TitleId", 0 }, { "GenderID", 1 }, { "DOB", "" }, { "FirstName", "Ravi" }, { "MobileNumber", mobile }, { "LanguageID", 2 },
-                { "StateID", 1 }, { "DistrictID", 101 }, { "BlockID", 1011 }, { "VillageName", "" }, { "PanchayatName", "" }, { "UserId", 0 },
+                { "StateID", state }, { "DistrictID", district }, { state == 28 ? "AsdID" : "BlockID", place }, { "VillageName", "" }, { "PanchayatName", "" }, { "UserId", 0 },
                 { "Latitude", "" }, { "Longitude", "" }, { "VillageID", 0 }, { "CreatedBy", 0 }, { "UpdatedBy", 0 },
             };
             Assert.True((await UserinfoApiServices.SaveUserDetails(body, APIConstants.SaveFarmer)).IsSuccessful);
@@ -89,9 +90,9 @@ namespace PRIDALOR.Tests
         }
 
         // The farmer as the login page stores a signed-in user.
-        static async Task<string> SignedInFarmer(string mobile)
+        static async Task<string> SignedInFarmer(string mobile, int state = 1, int district = 101, int place = 1011)
         {
-            UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { await RegisteredFarmer(mobile) });
+            UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { await RegisteredFarmer(mobile, state, district, place) });
             await Until(() => UserinfoDbServices.GetUserLogindetails().Result.Count == 1);
             return UserinfoDbServices.GetUserLogindetails().Result[0].TypeOfRole;
         }
@@ -330,6 +331,21 @@ namespace PRIDALOR.Tests
             await Until(() => !string.IsNullOrEmpty(detail.FindByName<Label>("lbl_cmpltmsge").Text));
             Assert.Contains("thunderstorm", detail.FindByName<Label>("lbl_cmpltmsge").Text);
             Assert.Equal("Telangana - Rangareddy", detail.FindByName<Label>("lbl_location").Text);
+        }
+
+        [Fact]
+        public async Task Nowcast_popup_lists_the_nowcasts_of_a_district_without_warnings()
+        {
+            // Dharwad (Karnataka) has a nowcast and no warning.
+            await SignedInFarmer("9876520008", 28, 281, 2811);
+            LastRefreshDBServices.Insertapi(LastRefreshDBServices.LastrefreshDefaultList());
+            var popup = new NotificationsPopup();
+            App.MainPage = new NavigationPage(popup);
+            var list = popup.FindByName<ListView>("lv_NotifiList");
+
+            await Until(() => (list.ItemsSource as List<ObjDistrictwiseNowcast>)?.Any() == true);
+            Assert.Equal("Karnataka - Dharwad", Assert.Single((List<ObjDistrictwiseNowcast>)list.ItemsSource).State_District);
+            Assert.False(popup.FindByName<Label>("lbl_nodata").IsVisible);
         }
     }
 }

@@ -275,8 +275,6 @@ namespace PRIDALOR.Views
                                     ObjDistrictwiseNowcastList.Add(_obj);
                                 }
                             }
-                        // Binding only happens when warnings exist. With nowcasts but no warnings
-                        // the nowcasts are never shown.
                         lv_NotifiList.ItemsSource = ObjDistrictwiseNowcastList;
                         // Removing before adding keeps exactly one handler attached when
                         // OnAppearing runs again, such as on returning from a detail page.
@@ -292,7 +290,11 @@ namespace PRIDALOR.Views
                         }
                         else
                         {
-                            lbl_nodata.IsVisible = true;
+                            // With no warnings the nowcasts alone are listed.
+                            lv_NotifiList.ItemsSource = ObjDistrictwiseNowcastList;
+                            lv_NotifiList.ItemSelected -= lv_NotifiList_ItemSelected;
+                            lv_NotifiList.ItemSelected += lv_NotifiList_ItemSelected;
+                            lbl_nodata.IsVisible = !ObjDistrictwiseNowcastList.Any();
                             ai_loader.IsRunning = false;
                             ai_loader.IsVisible = false;
                             ai_loader.IsEnabled = false;
