@@ -52,6 +52,7 @@ namespace PRIDALOR.Tests
         {
             APIConstants.IsShare = false;
             APIConstants.ShareStateId = APIConstants.ShareDistrictId = APIConstants.ShareBlockId = 0;
+            APIConstants.IsFromAddDeleteSearchLoc = false;
             Droid.MainActivity.context?.Finish();
             APIConstants._gbconnection.CloseAsync().Wait();
             Environment.SetEnvironmentVariable("HOME", oldHome);
@@ -346,6 +347,31 @@ namespace PRIDALOR.Tests
             await Until(() => (list.ItemsSource as List<ObjDistrictwiseNowcast>)?.Any() == true);
             Assert.Equal("Karnataka - Dharwad", Assert.Single((List<ObjDistrictwiseNowcast>)list.ItemsSource).State_District);
             Assert.False(popup.FindByName<Label>("lbl_nodata").IsVisible);
+        }
+
+        [Fact]
+        public async Task Deleting_a_saved_place_on_the_locations_page_removes_it_for_the_farmer()
+        {
+            var profile = await SignedInFarmer("9876520009");
+            Assert.True((await CropCategoryApiServices.SaveLocationAPI(new JObject { { "UALID", 0 }, { "UserProfileID", profile }, { "StateID", 1 },
+                { "DistrictID", 101 }, { "Createdby", profile }, { "Updatedby", profile }, { "BlockID", 1012 } }, APIConstants.SaveUserLocations)).IsSuccessful);
+            var master = new MasterPage();
+            App.MainPage = master;
+            await DashboardBuilt();
+            // The Locations tab's page, on the places the dashboard loaded.
+            var places = new LocationsView(APIConstants.LocationWeatherList);
+            await ((NavigationPage)master.Detail).PushAsync(places);
+            var vm = (LocationsViewModel)places.BindingContext;
+            var chevella = vm.LocationsList.Single(l => l.BlockId == 1012);
+
+            // The swipe's delete item runs the command on the swiped place.
+            vm.DeleteLocationCommand.Execute(chevella);
+
+            await Until(() => !vm.LocationsList.Contains(chevella));
+            var weather = await WeatherApiServices.GetWeatherForastDetails(new JObject { { "Id", profile }, { "LanguageType", "English" },
+                { "RefreshDateTime", DateTime.Today.ToString("yyyy-MM-dd") } }, APIConstants.GetWeatherDetailsByLocation);
+            Assert.DoesNotContain(weather.ObjWeatherForecastNextList, r => r.BlockID == 1012);
+            Assert.Contains(weather.ObjWeatherForecastNextList, r => r.BlockID == 1011);
         }
     }
 }
