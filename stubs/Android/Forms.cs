@@ -210,6 +210,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             this.application = application ?? throw new ArgumentNullException(nameof(application));
             Application.SetCurrentApplication(application);
+            CheckForAppLink(Intent);
             application.PropertyChanging += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) Disappear(application.MainPage); };
             application.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage) && !IsFinishing) { ClearModals(); Appear(application.MainPage); } };
             application.ModalPushed += (s, e) => { var stack = application.MainPage.Navigation.ModalStack; Disappear(stack.Count > 1 ? stack[stack.Count - 2] : application.MainPage); Appear(e.Modal); };
@@ -223,6 +224,14 @@ namespace Xamarin.Forms.Platform.Android
             replacing = true;
             for (int i = application.MainPage.Navigation.ModalStack.Count; i > 0; i--) application.MainPage.Navigation.PopModalAsync(false).Wait();
             replacing = false;
+        }
+
+        protected override void OnNewIntent(Intent intent) { base.OnNewIntent(intent); CheckForAppLink(intent); }
+
+        // As Forms' Android activity does, a link the activity is opened with goes to the app.
+        void CheckForAppLink(Intent intent)
+        {
+            if (intent?.Action == Intent.ActionView && !string.IsNullOrWhiteSpace(intent.Data?.ToString())) application?.SendOnAppLinkRequestReceived(new Uri(intent.Data.ToString()));
         }
 
         protected override void OnStart() { base.OnStart(); application?.SendStart(); }
