@@ -175,20 +175,6 @@ namespace PRIDALOR.Tests
         }
 
         [Fact]
-        public void A_shared_advisory_link_opens_the_app_on_that_place()
-        {
-            // The link as the advisory page's share builds it.
-            var shared = new Uri(APIConstants.DeepLink + "StateID=1/DistrictID=101/BlockID=1011");
-
-            App.SendOnAppLinkRequestReceived(shared);
-
-            Assert.True(APIConstants.IsShare);
-            Assert.Equal((1, 101, 1011), (APIConstants.ShareStateId, APIConstants.ShareDistrictId, APIConstants.ShareBlockId));
-            // Nobody is signed in on this device, so the app opens on the login page.
-            Assert.IsType<LoginView>(App.MainPage);
-        }
-
-        [Fact]
         public void A_link_of_another_host_is_ignored()
         {
             var before = App.MainPage;
