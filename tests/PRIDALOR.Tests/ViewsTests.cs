@@ -359,5 +359,23 @@ namespace PRIDALOR.Tests
             Assert.DoesNotContain(weather.ObjWeatherForecastNextList, r => r.BlockID == 1012);
             Assert.Contains(weather.ObjWeatherForecastNextList, r => r.BlockID == 1011);
         }
+
+        [Fact]
+        public async Task The_menu_header_opens_the_profile_of_the_signed_in_farmer()
+        {
+            await SignedInFarmer("9876520010");
+            var master = new MasterPage();
+            App.MainPage = master;
+            await DashboardBuilt();
+            var header = ((MasterPageMaster)master.Master).FindByName<Grid>("profileGrid");
+
+            header.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(header);
+
+            var profile = await Until(() => ((NavigationPage)master.Detail).CurrentPage as ProfileView);
+            await Until(() => profile.FindByName<Label>("number").Text == "9876520010");
+            Assert.Equal("Ravi", profile.FindByName<Label>("name").Text);
+            Assert.Equal(("Telangana", "Rangareddy", "Shamshabad"),
+                (profile.FindByName<Label>("stateLbl").Text, profile.FindByName<Label>("districtLbl").Text, profile.FindByName<Label>("blockLbl").Text));
+        }
     }
 }
