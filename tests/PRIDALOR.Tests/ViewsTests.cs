@@ -17,6 +17,8 @@ using PRIDALOR.Views;
 using PRIDALOR.Views.Authentication;
 using PRIDALOR.Views.Controls;
 using PRIDALOR.Views.OnBoard;
+using PRIDALOR.Views.Search;
+using PRIDALOR.ViewModels.Search;
 using PRIDALOR.ViewModels;
 using Xamarin.Forms;
 using Xunit;
@@ -376,6 +378,29 @@ namespace PRIDALOR.Tests
             Assert.Equal("Ravi", profile.FindByName<Label>("name").Text);
             Assert.Equal(("Telangana", "Rangareddy", "Shamshabad"),
                 (profile.FindByName<Label>("stateLbl").Text, profile.FindByName<Label>("districtLbl").Text, profile.FindByName<Label>("blockLbl").Text));
+        }
+
+        [Fact]
+        public async Task A_block_added_from_the_search_is_saved_for_the_farmer()
+        {
+            var profile = await SignedInFarmer("9876520011");
+            var master = new MasterPage();
+            App.MainPage = master;
+            await DashboardBuilt();
+            var search = new SearchView(true);
+            await ((NavigationPage)master.Detail).PushAsync(search);
+            await Choose(search.FindByName<Picker>("cpic_state"), "Telangana");
+            await Choose(search.FindByName<Picker>("cpic_district"), "Rangareddy");
+            var vm = (SearchViewModel)search.BindingContext;
+            var chevella = await Until(() => vm.BlockList?.SingleOrDefault(b => b.BlockName == "Chevella"));
+
+            // The row's "Add" runs the command on its block.
+            vm.AddedLocationCommand.Execute(chevella);
+
+            await Until(() => chevella.Favourite);
+            var weather = await WeatherApiServices.GetWeatherForastDetails(new JObject { { "Id", profile }, { "LanguageType", "English" },
+                { "RefreshDateTime", DateTime.Today.ToString("yyyy-MM-dd") } }, APIConstants.GetWeatherDetailsByLocation);
+            Assert.Contains(weather.ObjWeatherForecastNextList, r => r.BlockID == 1012);
         }
     }
 }
