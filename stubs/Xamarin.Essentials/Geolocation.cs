@@ -1,7 +1,9 @@
 // Stands in for Xamarin.Essentials' Geolocation and Geocoding with their data types. The GPS is a
-// device: this one has no fix, so no location comes back, and no location has place names.
+// device: its fix is the "latitude,longitude" named in PRIDALOR_LOCATION, else it has no fix and no
+// location comes back; no location has place names.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -40,9 +42,15 @@ namespace Xamarin.Essentials
 
     public static class Geolocation
     {
-        public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult<Location>(null);
+        public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Fix());
 
-        public static Task<Location> GetLocationAsync(GeolocationRequest request) => Task.FromResult<Location>(null);
+        public static Task<Location> GetLocationAsync(GeolocationRequest request) => Task.FromResult(Fix());
+
+        static Location Fix()
+        {
+            var at = Environment.GetEnvironmentVariable("PRIDALOR_LOCATION")?.Split(',');
+            return at?.Length == 2 ? new Location(double.Parse(at[0], CultureInfo.InvariantCulture), double.Parse(at[1], CultureInfo.InvariantCulture)) : null;
+        }
     }
 
     public static class Geocoding

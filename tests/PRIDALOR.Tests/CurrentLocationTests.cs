@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using CarouselView.FormsPlugin.Abstractions;
+using Newtonsoft.Json.Linq;
+using PRIDALOR.Models;
+using PRIDALOR.PCLUtils;
+using PRIDALOR.Services.DataBase.Tables;
+using PRIDALOR.Services.WebAPI.WebApiServices;
+using PRIDALOR.Views;
+using PRIDALOR.Views.Search;
+using Xamarin.Forms;
+using Xunit;
+
+namespace PRIDALOR.Tests
+{
+    /// <summary>The search page's "choose current location", on a device whose GPS has a fix, against the web API stand-in.</summary>
+    [Collection("App")]
+    public class CurrentLocationTests : IClassFixture<ServerFixture>, IDisposable
+    {
+        readonly string home;
+        readonly string oldHome;
+
+        public CurrentLocationTests(ServerFixture server)
+        {
+            oldHome = Environment.GetEnvironmentVariable("HOME");
+            home = Path.Combine(Path.GetTempPath(), "pridalor-gps-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            APIConstants.CurrentSelectedLang = "English";
+            APIConstants.Current_Lang = "en";
+            APIConstants.PreviousClicked = BottomTabs.Home;
+            Forms.Init(new Droid.MainActivity(), null);
+            var launcher = typeof(Droid.MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
+            Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PRIDALOR_LOCATION", null);
+            APIConstants.IsCurrentLocation = false;
+            Droid.MainActivity.context?.Finish();
+            APIConstants._gbconnection.CloseAsync().Wait();
+            Environment.SetEnvironmentVariable("HOME", oldHome);
+            try { Directory.Delete(home, true); } catch (IOException) { }
+        }
+
+        static async Task Until(Func<bool> done)
+        {
+            for (int i = 0; i < 250 && !done(); i++) await Task.Delay(20);
+            Assert.True(done());
+        }
+
+        static CarouselViewControl Cards(Page master) =>
+            ((NavigationPage)((MasterPage)master).Detail).RootPage.Descendants().OfType<CarouselViewControl>().Single();
+
+        [Fact]
+        public async Task Choosing_the_current_location_adds_its_card_to_the_dashboard()
+        {
+            // A farmer of Shamshabad block, signed in on this device, standing near Dharwad.
+            var body = new JObject { { "FirstName", "Ravi" }, { "MobileNumber", "9876512360" }, { "LanguageID", 2 }, { "StateID", 1 }, { "DistrictID", 101 }, { "BlockID", 1011 } };
+            Assert.True((await UserinfoApiServices.SaveUserDetails(body, APIConstants.SaveFarmer)).IsSuccessful);
+            var user = (await UserinfoApiServices.GettingLoginDetails(new JObject { { "LogInId", "9876512360" }, { "LogInPassword", "" },
+                { "LanguageType", "English" }, { "Refreshdatetime", "2016-01-01" } }, APIConstants.GetUserLoginDetails)).ObjUserList[0];
+            await APIConstants._gbconnection.InsertAsync(new UserLoginDetails { UserId = user.UserId, TypeOfRole = user.TypeOfRole, LogInId = "9876512360",
+                FirstName = "Ravi", StateID = 1, DistrictID = 101, BlockID = 1011, IsLogout = false });
+            Environment.SetEnvironmentVariable("PRIDALOR_LOCATION", "15.46,75.01");
+            var master = new MasterPage();
+            Application.Current.MainPage = master;
+            var search = new SearchView(false);
+            await ((NavigationPage)master.Detail).PushAsync(search, false);
+
+            var current = search.FindByName<StackLayout>("currentLocationStk");
+            current.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(current);
+
+            await Until(() => Application.Current.MainPage is MasterPage shown && shown != master);
+            var cards = Cards(Application.Current.MainPage);
+            await Until(() => cards.ItemsSource?.Cast<DashboardModel>().Any(c => c.IsCurrentLocation) == true);
+            Assert.Equal("Dharwad", cards.ItemsSource.Cast<DashboardModel>().Single(c => c.IsCurrentLocation).PlaceName);
+        }
+    }
+}
