@@ -127,6 +127,21 @@ namespace PRIDALOR.Tests
         }
 
         [Fact]
+        public async Task Signing_in_where_there_are_only_nowcasts_opens_the_nowcast_popup()
+        {
+            // Dharwad (Karnataka) has a nowcast and no warning.
+            await RegisteredFarmer("9876520031", 28, 281, 2811);
+            var login = new LoginView();
+            App.MainPage = login;
+
+            SignIn(login, "9876520031");
+
+            await Until(() => App.MainPage is MasterPage);
+            await Until(() => App.MainPage.Navigation.ModalStack.OfType<NotificationsPopup>().Any());
+            await DashboardBuilt();
+        }
+
+        [Fact]
         public void Login_refuses_a_number_that_is_not_ten_digits()
         {
             var login = new LoginView();

@@ -58,8 +58,7 @@ namespace PRIDALOR.Views
                                 Params.Add("LanguageType", APIConstants.CurrentSelectedLang);
                                 Params.Add("RefreshDateTime", ObjLastRefresh[0].RefreshDateTime);
                                 // NotificationsDetailsApi is a shared field. The warnings call
-                                // below overwrites it, so the popup check at the end sees the
-                                // warnings response.
+                                // below overwrites it, so the nowcast response is kept first.
                                 NotificationsDetailsApi = await UserinfoApiServices.GettingNotifications(Params, URL);
                                 if (NotificationsDetailsApi != null && NotificationsDetailsApi.ObjDistrictwiseNowcastList != null && NotificationsDetailsApi.ObjDistrictwiseNowcastList.Any())
                                 {
@@ -100,6 +99,7 @@ namespace PRIDALOR.Views
                                 }
                             }
 
+                            var NowcastDetailsApi = NotificationsDetailsApi;
                             // The warnings row is indexed without its own null or empty check. An
                             // empty result throws here and is handled by the catch below.
                             if (ObjLastRefresh1[0].RefreshDateTime == "2015-01-01")
@@ -146,9 +146,10 @@ namespace PRIDALOR.Views
                                 }
                             }
 
-                            // Both lists are read from the last response. A null list throws, and
-                            // the exception is logged by the catch, so the popup is skipped.
-                            if (NotificationsDetailsApi.ObjDistrictwiseNowcastList.Any() || NotificationsDetailsApi.ObjDistrictWarningsList.Any())
+                            // The nowcasts are read from the nowcast response, the warnings from the
+                            // last one. A null list throws, and the exception is logged by the catch,
+                            // so the popup is skipped.
+                            if (NowcastDetailsApi.ObjDistrictwiseNowcastList.Any() || NotificationsDetailsApi.ObjDistrictWarningsList.Any())
                             {
                                 // The popup is pushed modally with no animation, over whatever
                                 // page is current.

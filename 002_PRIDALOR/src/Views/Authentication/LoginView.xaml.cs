@@ -306,6 +306,7 @@ namespace PRIDALOR.Views.Authentication
                 try
                 {
                     await UserinfoApiServices.DeleteALLTables();
+                    GetCreateLastRefresh();
                     Password = "1234";
                     var apiUrl = APIConstants.GetUserLoginDetails;
                     JObject jObject = new JObject();
