@@ -244,10 +244,11 @@ namespace Xamarin.Forms.Platform.Android
             if (page is MasterDetailPage shown) { Disappear(shown.Master); Disappear(shown.Detail); }
         }
 
-        // A shown page gets its platform (so its alerts and action sheets show) and appears.
+        // A shown page gets its platform (so its alerts and action sheets show) and appears; a finished
+        // activity has no window, so nothing appears in it any more.
         void Appear(Page page)
         {
-            if (page == null) return;
+            if (page == null || IsFinishing) return;
             foreach (var p in new Element[] { page }.Concat(page.Descendants()).OfType<Page>())
             {
                 p.IsPlatformEnabled = true;

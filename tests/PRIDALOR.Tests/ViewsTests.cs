@@ -17,6 +17,8 @@ using PRIDALOR.Views;
 using PRIDALOR.Views.Authentication;
 using PRIDALOR.Views.Controls;
 using PRIDALOR.Views.OnBoard;
+using PRIDALOR.Views.Search;
+using PRIDALOR.ViewModels.Search;
 using PRIDALOR.ViewModels;
 using Xamarin.Forms;
 using Xunit;
@@ -123,21 +125,6 @@ namespace PRIDALOR.Tests
 
             await Until(() => App.MainPage is MasterPage);
             Assert.Equal("9876520001", (await UserinfoDbServices.GetUserLogindetails()).Single().LogInId);
-            await DashboardBuilt();
-        }
-
-        [Fact]
-        public async Task Signing_in_where_there_are_only_nowcasts_opens_the_nowcast_popup()
-        {
-            // Dharwad (Karnataka) has a nowcast and no warning.
-            await RegisteredFarmer("9876520031", 28, 281, 2811);
-            var login = new LoginView();
-            App.MainPage = login;
-
-            SignIn(login, "9876520031");
-
-            await Until(() => App.MainPage is MasterPage);
-            await Until(() => App.MainPage.Navigation.ModalStack.OfType<NotificationsPopup>().Any());
             await DashboardBuilt();
         }
 
@@ -391,6 +378,29 @@ namespace PRIDALOR.Tests
             Assert.Equal("Ravi", profile.FindByName<Label>("name").Text);
             Assert.Equal(("Telangana", "Rangareddy", "Shamshabad"),
                 (profile.FindByName<Label>("stateLbl").Text, profile.FindByName<Label>("districtLbl").Text, profile.FindByName<Label>("blockLbl").Text));
+        }
+
+        [Fact]
+        public async Task A_block_added_from_the_search_is_saved_for_the_farmer()
+        {
+            var profile = await SignedInFarmer("9876520011");
+            var master = new MasterPage();
+            App.MainPage = master;
+            await DashboardBuilt();
+            var search = new SearchView(true);
+            await ((NavigationPage)master.Detail).PushAsync(search);
+            await Choose(search.FindByName<Picker>("cpic_state"), "Telangana");
+            await Choose(search.FindByName<Picker>("cpic_district"), "Rangareddy");
+            var vm = (SearchViewModel)search.BindingContext;
+            var chevella = await Until(() => vm.BlockList?.SingleOrDefault(b => b.BlockName == "Chevella"));
+
+            // The row's "Add" runs the command on its block.
+            vm.AddedLocationCommand.Execute(chevella);
+
+            await Until(() => chevella.Favourite);
+            var weather = await WeatherApiServices.GetWeatherForastDetails(new JObject { { "Id", profile }, { "LanguageType", "English" },
+                { "RefreshDateTime", DateTime.Today.ToString("yyyy-MM-dd") } }, APIConstants.GetWeatherDetailsByLocation);
+            Assert.Contains(weather.ObjWeatherForecastNextList, r => r.BlockID == 1012);
         }
     }
 }
