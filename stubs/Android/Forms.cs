@@ -245,7 +245,7 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         // A shown page gets its platform (so its alerts and action sheets show) and appears; a finished
-        // activity shows nothing more.
+        // activity has no window, so nothing appears in it any more.
         void Appear(Page page)
         {
             if (page == null || IsFinishing) return;
