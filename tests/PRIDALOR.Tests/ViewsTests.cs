@@ -13,6 +13,7 @@ using PRIDALOR.Services.DataBase.DBServices;
 using PRIDALOR.Services.DataBase.Tables;
 using PRIDALOR.Services.WebAPI.WebApiServices;
 using PRIDALOR.ViewModels.MenuView;
+using PRIDALOR.CustomControls;
 using PRIDALOR.Views;
 using PRIDALOR.Views.Authentication;
 using PRIDALOR.Views.Controls;
@@ -401,6 +402,29 @@ namespace PRIDALOR.Tests
             var weather = await WeatherApiServices.GetWeatherForastDetails(new JObject { { "Id", profile }, { "LanguageType", "English" },
                 { "RefreshDateTime", DateTime.Today.ToString("yyyy-MM-dd") } }, APIConstants.GetWeatherDetailsByLocation);
             Assert.Contains(weather.ObjWeatherForecastNextList, r => r.BlockID == 1012);
+        }
+
+        [Fact]
+        public async Task About_and_disclaimer_from_the_menu_show_their_texts()
+        {
+            await SignedInFarmer("9876520012");
+            var master = new MasterPage();
+            App.MainPage = master;
+            await DashboardBuilt();
+            var menu = ((MasterPageMaster)master.Master).ListView;
+            var nav = (NavigationPage)master.Detail;
+
+            menu.SelectedItem = ((IEnumerable<MasterPageMenuItem>)menu.ItemsSource).Single(m => m.PageType == ItemType.About);
+            var about = await Until(() => nav.CurrentPage as AboutUsView);
+            Assert.Equal(AppResources.AboutUsText, about.FindByName<HyperlinkLabel>("x_area").RawText);
+            // The partners' logos move on every two seconds.
+            var logos = about.FindByName<Xamarin.Forms.CarouselView>("Carousel");
+            await Until(() => logos.Position == 1);
+
+            await nav.PopAsync();
+            menu.SelectedItem = ((IEnumerable<MasterPageMenuItem>)menu.ItemsSource).Single(m => m.PageType == ItemType.Disclaimer);
+            var disclaimer = await Until(() => nav.CurrentPage as DisclaimerPage);
+            Assert.Equal(AppResources.DisclaimerText, disclaimer.FindByName<Label>("x_area").Text);
         }
     }
 }
