@@ -364,7 +364,7 @@ namespace PRIDALOR.Tests
         }
 
         [Fact]
-        public async Task The_menu_header_opens_the_profile_of_the_signed_in_farmer()
+        public async Task The_menu_header_opens_the_profile_where_a_new_photo_is_kept()
         {
             await SignedInFarmer("9876520010");
             var master = new MasterPage();
@@ -379,6 +379,22 @@ namespace PRIDALOR.Tests
             Assert.Equal("Ravi", profile.FindByName<Label>("name").Text);
             Assert.Equal(("Telangana", "Rangareddy", "Shamshabad"),
                 (profile.FindByName<Label>("stateLbl").Text, profile.FindByName<Label>("districtLbl").Text, profile.FindByName<Label>("blockLbl").Text));
+
+            // The camera hands back this photo; the sheet is answered with its first choice, "take photo".
+            var photo = Path.Combine(home, "photo.jpg");
+            File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 });
+            Environment.SetEnvironmentVariable("PRIDALOR_PHOTO", photo);
+            try
+            {
+                var camera = All(profile).OfType<Grid>().Single(g => g.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+                camera.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(camera);
+
+                await Until(() => UserinfoDbServices.GetUserLogindetails().Result.Single().ImagePath == Convert.ToBase64String(File.ReadAllBytes(photo)));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PRIDALOR_PHOTO", null);
+            }
         }
 
         [Fact]
