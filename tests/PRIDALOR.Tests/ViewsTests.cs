@@ -442,5 +442,21 @@ namespace PRIDALOR.Tests
             var disclaimer = await Until(() => nav.CurrentPage as DisclaimerPage);
             Assert.Equal(AppResources.DisclaimerText, disclaimer.FindByName<Label>("x_area").Text);
         }
+
+        [Fact]
+        public async Task Logout_from_the_menu_returns_to_the_login_page()
+        {
+            await SignedInFarmer("9876520013");
+            var master = new MasterPage();
+            App.MainPage = master;
+            await DashboardBuilt();
+            var menu = ((MasterPageMaster)master.Master).ListView;
+
+            // The confirmation is answered with "yes".
+            menu.SelectedItem = ((IEnumerable<MasterPageMenuItem>)menu.ItemsSource).Single(m => m.PageType == ItemType.Logout);
+
+            await Until(() => App.MainPage is LoginView);
+            Assert.True((await UserinfoDbServices.GetUserLogindetails()).Single().IsLogout);
+        }
     }
 }
