@@ -46,7 +46,7 @@ namespace PRIDALOR.Views
         /// <summary>
         /// async void: exceptions escaping here cannot be awaited by the caller. The nowcast fetch
         /// must finish first, because the warnings fetch appends to ObjDistrictwiseNowcastList and
-        /// is the only step that binds the list to the view.
+        /// then binds the list to the view.
         /// </summary>
         protected override async void OnAppearing()
         {
