@@ -226,7 +226,7 @@ namespace Android.App
 
     public class Notification : Java.Lang.Object
     {
-        public const string ExtraTitle = "android.title", ExtraText = "android.text", ExtraBigText = "android.bigText";
+        public const string ExtraTitle = "android.title", ExtraBigText = "android.bigText";
         public Bundle Extras { get; } = new Bundle();
         public string ChannelId { get; internal set; }
         public int Color { get; internal set; }
@@ -239,7 +239,6 @@ namespace Android.App
             readonly Notification n = new Notification();
             public Builder(Context context) { }
             public Builder SetContentTitle(string title) { n.Extras.Values[ExtraTitle] = title; return this; }
-            public Builder SetContentText(string text) { n.Extras.Values[ExtraText] = text; return this; }
             public Builder SetSmallIcon(int icon) { n.Icon = icon; return this; }
             public Builder SetContentIntent(PendingIntent intent) { n.ContentIntent = intent; return this; }
             public Builder SetChannelId(string channelId) { n.ChannelId = channelId; return this; }
@@ -275,7 +274,7 @@ namespace Android.App
         {
             lock (shown) shown[id] = notification;
             Console.WriteLine("[notification] " + notification.Extras.GetString(Notification.ExtraTitle) + ": "
-                + (notification.Extras.GetString(Notification.ExtraBigText) ?? notification.Extras.GetString(Notification.ExtraText)));
+                + notification.Extras.GetString(Notification.ExtraBigText));
         }
         public void Cancel(int id) { lock (shown) shown.Remove(id); }
         public StatusBarNotification[] GetActiveNotifications() { lock (shown) return shown.Select(p => new StatusBarNotification(p.Key, p.Value)).ToArray(); }

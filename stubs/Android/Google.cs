@@ -110,7 +110,7 @@ namespace Android.Gms.Location
 
     public class LocationRequest : Java.Lang.Object
     {
-        public const int PriorityHighAccuracy = 100, PriorityBalancedPowerAccuracy = 102;
+        public const int PriorityBalancedPowerAccuracy = 102;
         public int Priority { get; private set; }
         public long Interval { get; private set; }
         public long FastestInterval { get; private set; }
@@ -200,9 +200,8 @@ namespace Firebase.Messaging
         public virtual void OnNewToken(string token) { }
         public virtual void OnMessageReceived(RemoteMessage message) { }
 
-        // What Firebase does on a new token or an incoming message: the app's messaging service
+        // What Firebase does on an incoming message: the app's messaging service
         // (the loaded subclass of this class) is created and called.
-        public static void DeliverToken(string token) => Create().OnNewToken(token);
         public static void DeliverMessage(RemoteMessage message) => Create().OnMessageReceived(message);
         static FirebaseMessagingService Create() => (FirebaseMessagingService)Activator.CreateInstance(AppDomain.CurrentDomain.GetAssemblies()
             .Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })

@@ -62,8 +62,6 @@ namespace Java.Util.Regex
 
     public sealed class Matcher : Java.Lang.Object
     {
-        internal readonly System.Text.RegularExpressions.Match Match;
-        internal Matcher(System.Text.RegularExpressions.Match match) { Match = match; }
-        public string Group() => Match.Value;
+        internal Matcher() { }
     }
 }

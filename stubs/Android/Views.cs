@@ -24,7 +24,6 @@ namespace Android.Views
     public class View : Java.Lang.Object
     {
         public interface IOnClickListener { void OnClick(View v); }
-        IOnClickListener clickListener;
         public View(Context context) { Context = context; }
         public Context Context { get; }
         public IViewParent Parent { get; internal set; }
@@ -35,8 +34,7 @@ namespace Android.Views
         public event EventHandler Click;
         public void SetBackground(Android.Graphics.Drawables.Drawable background) => Background = background;
         public void SetBackgroundColor(Android.Graphics.Color color) => Background = new Android.Graphics.Drawables.ColorDrawable(color);
-        public void SetOnClickListener(IOnClickListener listener) => clickListener = listener;
-        public bool PerformClick() { Click?.Invoke(this, EventArgs.Empty); clickListener?.OnClick(this); return true; }
+        public void SetOnClickListener(IOnClickListener listener) { }
         // No view holds focus here (nothing is on a screen).
         public void ClearFocus() { }
     }
@@ -109,7 +107,7 @@ namespace Android.Text.Util
         {
             foreach (System.Text.RegularExpressions.Match m in pattern.Regex.Matches(text.Text ?? ""))
                 if (matchFilter == null || matchFilter.AcceptMatch(null, m.Index, m.Index + m.Length))
-                    text.Links.Add(new Android.Widget.TextView.Link(m.Index, m.Length, scheme + (transformFilter?.TransformUrl(new Java.Util.Regex.Matcher(m), m.Value) ?? m.Value)));
+                    text.Links.Add(new Android.Widget.TextView.Link(m.Index, m.Length, scheme + (transformFilter?.TransformUrl(new Java.Util.Regex.Matcher(), m.Value) ?? m.Value)));
         }
     }
 }
