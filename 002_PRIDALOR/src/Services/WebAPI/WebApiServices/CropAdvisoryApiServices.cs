@@ -49,38 +49,7 @@ namespace PRIDALOR.Services.WebAPI.WebApiServices
             }
         }
 
-        // The user's favourite advisories (ObjCropAdvisoryFavList)
-        public static async Task<CropAdvisoryDetailsModel> GetCropAdvisoryFavoriteList(JObject jobjuser, string posturl)
-        {
-            HttpClient client = new HttpClient();
-            HttpContent http_ = new StringContent(jobjuser.ToString(), Encoding.UTF8, "application/json");
-            var response = await client.PostAsync(posturl, http_);
-
-
-            if (response.IsSuccessStatusCode)
-            {
-                using (Stream stream = await response.Content.ReadAsStreamAsync())
-                {
-                    using (StreamReader streamReader = new StreamReader(stream))
-                    {
-                        try
-                        {
-                            return JsonConvert.DeserializeObject<CropAdvisoryDetailsModel>(await streamReader.ReadToEndAsync());
-                        }
-                        catch (Exception ex)
-                        {
-                            string strerr = ex.Message.ToString();
-                            return null;
-                        }
-
-                    }
-                }
-
-            }
-            else
-            {
-                return null;
-            }
-        }
+        // The user's favourite advisories (ObjCropAdvisoryFavList): the same post and reply as the advisories
+        public static Task<CropAdvisoryDetailsModel> GetCropAdvisoryFavoriteList(JObject jobjuser, string posturl) => GetCropAdvisoryDetails(jobjuser, posturl);
     }
 }

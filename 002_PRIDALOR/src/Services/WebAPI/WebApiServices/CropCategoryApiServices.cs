@@ -49,39 +49,8 @@ namespace PRIDALOR.Services.WebAPI.WebApiServices
             }
         }
 
-        // Saves a place to the user's locations
-        public static async Task<WebAPICommnonResponse> SaveLocationAPI(JObject jobjuser, string posturl)
-        {
-            HttpClient client = new HttpClient();
-            HttpContent http_ = new StringContent(jobjuser.ToString(), Encoding.UTF8, "application/json");
-            var response = await client.PostAsync(posturl, http_);
-
-
-            if (response.IsSuccessStatusCode)
-            {
-                using (Stream stream = await response.Content.ReadAsStreamAsync())
-                {
-                    using (StreamReader streamReader = new StreamReader(stream))
-                    {
-                        try
-                        {
-                            return JsonConvert.DeserializeObject<WebAPICommnonResponse>(await streamReader.ReadToEndAsync());
-                        }
-                        catch (Exception ex)
-                        {
-                            string strerr = ex.Message.ToString();
-                            return null;
-                        }
-
-                    }
-                }
-
-            }
-            else
-            {
-                return null;
-            }
-        }
+        // Saves a place to the user's locations: the same post and reply as a favourite
+        public static Task<WebAPICommnonResponse> SaveLocationAPI(JObject jobjuser, string posturl) => SavetoFavoriteListAPI(jobjuser, posturl);
 
         // All crops (ObjCropAdvisoryCropMappList)
         public static async Task<GetCropModel> GetCropsDetails(JObject jobjuser, string posturl)

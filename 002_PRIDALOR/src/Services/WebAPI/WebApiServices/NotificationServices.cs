@@ -18,45 +18,16 @@ namespace PRIDALOR.Services.WebAPI.WebApiServices
     public class NotificationServices
     {
         // Registers the device token for the user profile
-        public static async Task<ServiceResponse<NotificationResponse>> AddOrUpdateMobileTokenAPI(NotificationModel notificationModel)
-        {
-            HttpClient client = new HttpClient();
-            HttpContent http_ = new StringContent(JsonConvert.SerializeObject(notificationModel), Encoding.UTF8, "application/json");
-            var response = await client.PostAsync(APIConstants.AddorUpdateMobileToken, http_);
-
-
-            if (response.IsSuccessStatusCode)
-            {
-                using (Stream stream = await response.Content.ReadAsStreamAsync())
-                {
-                    using (StreamReader streamReader = new StreamReader(stream))
-                    {
-                        try
-                        {
-                            return JsonConvert.DeserializeObject<ServiceResponse<NotificationResponse>>(await streamReader.ReadToEndAsync());
-                        }
-                        catch (Exception ex)
-                        {
-                            string strerr = ex.Message.ToString();
-                            return null;
-                        }
-
-                    }
-                }
-
-            }
-            else
-            {
-                return null;
-            }
-        }
+        public static Task<ServiceResponse<NotificationResponse>> AddOrUpdateMobileTokenAPI(NotificationModel notificationModel) => PostMobileToken(notificationModel, APIConstants.AddorUpdateMobileToken);
 
         // Removes the device token of the user profile
-        public static async Task<ServiceResponse<NotificationResponse>> DeleteMobileTokenAPI(NotificationModel notificationModel)
+        public static Task<ServiceResponse<NotificationResponse>> DeleteMobileTokenAPI(NotificationModel notificationModel) => PostMobileToken(notificationModel, APIConstants.DeleteMobileToken);
+
+        static async Task<ServiceResponse<NotificationResponse>> PostMobileToken(NotificationModel notificationModel, string posturl)
         {
             HttpClient client = new HttpClient();
             HttpContent http_ = new StringContent(JsonConvert.SerializeObject(notificationModel), Encoding.UTF8, "application/json");
-            var response = await client.PostAsync(APIConstants.DeleteMobileToken, http_);
+            var response = await client.PostAsync(posturl, http_);
 
 
             if (response.IsSuccessStatusCode)
@@ -86,43 +57,15 @@ namespace PRIDALOR.Services.WebAPI.WebApiServices
         }
 
         // The valid nowcasts of the user profile's places (the id goes on the query string)
-        public static async Task<List<UserNotifications>> NowCastAPI(int userProfileId)
-        {
-            HttpClient client = new HttpClient();
-            var response = await client.GetAsync(APIConstants.NowCastAPI + userProfileId);
-
-
-            if (response.IsSuccessStatusCode)
-            {
-                using (Stream stream = await response.Content.ReadAsStreamAsync())
-                {
-                    using (StreamReader streamReader = new StreamReader(stream))
-                    {
-                        try
-                        {
-                            return JsonConvert.DeserializeObject<ServiceResponse<List<UserNotifications>>>(await streamReader.ReadToEndAsync())?.data;
-                        }
-                        catch (Exception ex)
-                        {
-                            string strerr = ex.Message.ToString();
-                            return null;
-                        }
-
-                    }
-                }
-
-            }
-            else
-            {
-                return null;
-            }
-        }
+        public static Task<List<UserNotifications>> NowCastAPI(int userProfileId) => GetNotifications(APIConstants.NowCastAPI + userProfileId);
 
         // The user profile's notifications
-        public static async Task<List<UserNotifications>> UserNotificationsAPI(int userProfileId)
+        public static Task<List<UserNotifications>> UserNotificationsAPI(int userProfileId) => GetNotifications(APIConstants.UserNotificationAPI + userProfileId);
+
+        static async Task<List<UserNotifications>> GetNotifications(string url)
         {
             HttpClient client = new HttpClient();
-            var response = await client.GetAsync(APIConstants.UserNotificationAPI + userProfileId);
+            var response = await client.GetAsync(url);
 
 
             if (response.IsSuccessStatusCode)
