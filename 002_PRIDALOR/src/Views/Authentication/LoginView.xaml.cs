@@ -64,9 +64,10 @@ namespace PRIDALOR.Views.Authentication
 
             PickerCtl.SelectedIndexChanged += PickerItemChanged;
             var currentLanguages = Services.DataBase.DBServices.UserinfoDbServices.GetCurentLanguage().Result;
-            // A stored language (applied by CheckUserInLogin) starts the picker, in the order of Languages.
+            // A stored language (applied by CheckUserInLogin) starts the picker: StoreLanguageId numbers
+            // the languages from 1 in the order of Languages.
             if (currentLanguages != null && currentLanguages.Any())
-                APIConstants.SelectedLanguageIndex = new List<string> { "English", "Telugu", "Hindi", "Assamese", "Gujarati", "Kannada", "Malayalam", "Marathi", "Oriya", "Tamil", "Punjabi", "Bengali", "Mizoram" }.IndexOf(APIConstants.CurrentSelectedLang);
+                APIConstants.SelectedLanguageIndex = StoreLanguageId(new CurrentLanguage()) - 1;
             PickerCtl.SelectedIndex = APIConstants.SelectedLanguageIndex;
         }
 
