@@ -146,8 +146,6 @@ namespace Android.App
         public Android.Views.Window Window { get; } = new Android.Views.Window();
         public Android.Views.View CurrentFocus => null;
         public string Title { get; set; }
-        public int ThemeResId { get; private set; }
-        public int ContentViewResId { get; private set; }
         public bool IsFinishing { get; private set; }
 
         public Activity() { if (GetType().Assembly != typeof(Activity).Assembly) Application.AppAssembly = GetType().Assembly; }
@@ -160,8 +158,8 @@ namespace Android.App
         public virtual void OnBackPressed() => Finish();
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Permission[] grantResults) { }
 
-        public void SetTheme(int resId) => ThemeResId = resId;
-        public void SetContentView(int layoutResId) { ContentViewResId = layoutResId; views.Clear(); }
+        public void SetTheme(int resId) { }
+        public void SetContentView(int layoutResId) => views.Clear();
         // The views of a layout are made when first looked up, of the type the caller names.
         public T FindViewById<T>(int id) where T : Android.Views.View =>
             (T)(views.TryGetValue(id, out var view) ? view : views[id] = (T)Activator.CreateInstance(typeof(T), this));
@@ -217,10 +215,7 @@ namespace Android.App
 
     public class NotificationChannel : Java.Lang.Object
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
-        public string Id { get; }
-        public string Name { get; }
-        public NotificationImportance Importance { get; }
+        public NotificationChannel(string id, string name, NotificationImportance importance) { }
         public string Description { get; set; }
     }
 
@@ -228,23 +223,19 @@ namespace Android.App
     {
         public const string ExtraTitle = "android.title", ExtraBigText = "android.bigText";
         public Bundle Extras { get; } = new Bundle();
-        public string ChannelId { get; internal set; }
         public int Color { get; internal set; }
-        public int Icon { get; internal set; }
-        public bool AutoCancel { get; internal set; }
-        public PendingIntent ContentIntent { get; internal set; }
 
         public class Builder : Java.Lang.Object
         {
             readonly Notification n = new Notification();
             public Builder(Context context) { }
             public Builder SetContentTitle(string title) { n.Extras.Values[ExtraTitle] = title; return this; }
-            public Builder SetSmallIcon(int icon) { n.Icon = icon; return this; }
-            public Builder SetContentIntent(PendingIntent intent) { n.ContentIntent = intent; return this; }
-            public Builder SetChannelId(string channelId) { n.ChannelId = channelId; return this; }
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetContentIntent(PendingIntent intent) => this;
+            public Builder SetChannelId(string channelId) => this;
             public Builder SetColor(int argb) { n.Color = argb; return this; }
             public Builder SetStyle(Style style) { style.Apply(n); return this; }
-            public Builder SetAutoCancel(bool autoCancel) { n.AutoCancel = autoCancel; return this; }
+            public Builder SetAutoCancel(bool autoCancel) => this;
             public Notification Build() => n;
         }
 
@@ -267,9 +258,8 @@ namespace Android.App
 
     public class NotificationManager : Java.Lang.Object
     {
-        readonly Dictionary<string, NotificationChannel> channels = new Dictionary<string, NotificationChannel>();
         readonly Dictionary<int, Notification> shown = new Dictionary<int, Notification>();
-        public void CreateNotificationChannel(NotificationChannel channel) { lock (channels) channels[channel.Id] = channel; }
+        public void CreateNotificationChannel(NotificationChannel channel) { }
         public void Notify(int id, Notification notification)
         {
             lock (shown) shown[id] = notification;

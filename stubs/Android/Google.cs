@@ -1,7 +1,7 @@
 // Stands in for AndroidX (AppCompat, Core), Google Play services (Common, Location) and Firebase
 // (App, Analytics, Messaging). Play services are present; the location settings are satisfied
 // while the device's location is on, else the resolution dialog is answered "OK". Firebase hands
-// tokens and messages to the app's messaging service through FirebaseMessagingService.Deliver*.
+// messages to the app's messaging service through FirebaseMessagingService.DeliverMessage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -111,25 +111,19 @@ namespace Android.Gms.Location
     public class LocationRequest : Java.Lang.Object
     {
         public const int PriorityBalancedPowerAccuracy = 102;
-        public int Priority { get; private set; }
-        public long Interval { get; private set; }
-        public long FastestInterval { get; private set; }
         public static LocationRequest Create() => new LocationRequest();
-        public LocationRequest SetPriority(int priority) { Priority = priority; return this; }
-        public LocationRequest SetInterval(long millis) { Interval = millis; return this; }
-        public LocationRequest SetFastestInterval(long millis) { FastestInterval = millis; return this; }
+        public LocationRequest SetPriority(int priority) => this;
+        public LocationRequest SetInterval(long millis) => this;
+        public LocationRequest SetFastestInterval(long millis) => this;
     }
 
     public class LocationSettingsRequest : Java.Lang.Object
     {
-        public bool AlwaysShow { get; private set; }
-        public List<LocationRequest> Requests { get; } = new List<LocationRequest>();
         public class Builder : Java.Lang.Object
         {
-            readonly LocationSettingsRequest request = new LocationSettingsRequest();
-            public Builder AddLocationRequest(LocationRequest r) { request.Requests.Add(r); return this; }
-            public Builder SetAlwaysShow(bool show) { request.AlwaysShow = show; return this; }
-            public LocationSettingsRequest Build() => request;
+            public Builder AddLocationRequest(LocationRequest r) => this;
+            public Builder SetAlwaysShow(bool show) => this;
+            public LocationSettingsRequest Build() => new LocationSettingsRequest();
         }
     }
 

@@ -114,15 +114,10 @@ namespace Android.Graphics.Drawables
     public enum ShapeType { Rectangle = 0, Oval = 1 }
     public class GradientDrawable : Drawable
     {
-        public ShapeType Shape { get; private set; }
-        public int Color { get; private set; }
-        public int StrokeWidth { get; private set; }
-        public int StrokeColor { get; private set; }
-        public float CornerRadius { get; private set; }
-        public void SetShape(ShapeType shape) => Shape = shape;
-        public void SetColor(int argb) => Color = argb;
-        public void SetStroke(int width, int color) { StrokeWidth = width; StrokeColor = color; }
-        public void SetCornerRadius(float radius) => CornerRadius = radius;
+        public void SetShape(ShapeType shape) { }
+        public void SetColor(int argb) { }
+        public void SetStroke(int width, int color) { }
+        public void SetCornerRadius(float radius) { }
     }
 }
 

@@ -34,14 +34,8 @@ namespace AndroidHUD
     public class AndHUD
     {
         public static AndHUD Shared { get; } = new AndHUD();
-        public string Status { get; private set; }
-        public bool IsShowing { get; private set; }
-        public void Show(Context context, string status = null, int progress = -1, MaskType maskType = MaskType.Black)
-        {
-            Status = status; IsShowing = true;
-            Console.WriteLine("[loader] " + status);
-        }
-        public void Dismiss(Context context = null) => IsShowing = false;
+        public void Show(Context context, string status = null, int progress = -1, MaskType maskType = MaskType.Black) => Console.WriteLine("[loader] " + status);
+        public void Dismiss(Context context = null) { }
     }
 }
 

@@ -41,23 +41,19 @@ namespace Android.Views
 
     public class ViewGroup : View, IViewParent
     {
-        readonly List<View> children = new List<View>();
         public ViewGroup(Context context) : base(context) { }
-        public bool DisallowIntercept { get; private set; }
         public DescendantFocusability DescendantFocusability { get; set; }
-        public void AddView(View child) { children.Add(child); child.Parent = this; }
+        public void AddView(View child) => child.Parent = this;
         public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
-        public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) => DisallowIntercept = disallowIntercept;
+        public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { }
     }
 
     public class Window : Java.Lang.Object
     {
-        public WindowManagerFlags Attributes { get; private set; }
-        public Android.Graphics.Color StatusBarColor { get; private set; }
         public View DecorView { get; } = new ViewGroup(Android.App.Application.Context);
-        public void AddFlags(WindowManagerFlags flags) => Attributes |= flags;
-        public void ClearFlags(WindowManagerFlags flags) => Attributes &= ~flags;
-        public void SetStatusBarColor(Android.Graphics.Color color) => StatusBarColor = color;
+        public void AddFlags(WindowManagerFlags flags) { }
+        public void ClearFlags(WindowManagerFlags flags) { }
+        public void SetStatusBarColor(Android.Graphics.Color color) { }
     }
 
     public class ViewConfiguration : Java.Lang.Object
@@ -171,10 +167,9 @@ namespace Android.Widget
         public int MinValue { get; set; }
         public int MaxValue { get; set; }
         public bool WrapSelectorWheel { get; set; }
-        public string[] DisplayedValues { get; private set; }
         // The value is kept within MinValue..MaxValue.
         public int Value { get => value; set => this.value = Math.Max(MinValue, Math.Min(MaxValue, value)); }
-        public void SetDisplayedValues(string[] displayedValues) => DisplayedValues = displayedValues;
+        public void SetDisplayedValues(string[] displayedValues) { }
     }
 
     public enum ToastLength { Short = 0, Long = 1 }
@@ -195,9 +190,7 @@ namespace Android.Webkit
     {
         public WebView(Context context) : base(context) { }
         public WebSettings Settings { get; } = new WebSettings();
-        public WebChromeClient ChromeClient { get; private set; }
-        public string Url { get; private set; }
-        public void SetWebChromeClient(WebChromeClient client) => ChromeClient = client;
-        public void LoadUrl(string url) { Url = url; Console.WriteLine("[web] " + url); }
+        public void SetWebChromeClient(WebChromeClient client) { }
+        public void LoadUrl(string url) => Console.WriteLine("[web] " + url);
     }
 }

@@ -13,14 +13,7 @@ namespace Xamarin.Essentials
 
     public class GeolocationRequest
     {
-        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout)
-        {
-            DesiredAccuracy = accuracy;
-            Timeout = timeout;
-        }
-
-        public GeolocationAccuracy DesiredAccuracy { get; set; }
-        public TimeSpan Timeout { get; set; }
+        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout) { }
     }
 
     public class Location
@@ -35,10 +28,7 @@ namespace Xamarin.Essentials
         public double Longitude { get; set; }
     }
 
-    public class Placemark
-    {
-        public Location Location { get; set; }
-    }
+    public class Placemark { }
 
     public static class Geolocation
     {
