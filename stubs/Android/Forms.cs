@@ -342,7 +342,6 @@ namespace Xamarin.Forms.Platform.Android.AppLinks
 {
     public static class AndroidAppLinks
     {
-        public static global::Android.App.Activity Activity { get; private set; }
-        public static void Init(global::Android.App.Activity activity) => Activity = activity;
+        public static void Init(global::Android.App.Activity activity) { }
     }
 }

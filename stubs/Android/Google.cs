@@ -16,8 +16,7 @@ namespace AndroidX.AppCompat.App
     public class AlertDialog : Dialog
     {
         string title, positiveText, negativeText;
-        EventHandler<DialogClickEventArgs> positive, negative;
-        public Android.Views.View View { get; private set; }
+        EventHandler<DialogClickEventArgs> positive;
 
         // Printed, then answered as a user tapping the positive button.
         public override void Show()
@@ -31,10 +30,10 @@ namespace AndroidX.AppCompat.App
         {
             readonly AlertDialog dialog = new AlertDialog();
             public Builder(Context context) { }
-            public Builder SetView(Android.Views.View view) { dialog.View = view; return this; }
+            public Builder SetView(Android.Views.View view) => this;
             public Builder SetTitle(string title) { dialog.title = title; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.positiveText = text; dialog.positive = handler; return this; }
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.negativeText = text; dialog.negative = handler; return this; }
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.negativeText = text; return this; }
             public AlertDialog Create() => dialog;
         }
     }
@@ -92,8 +91,7 @@ namespace Android.Gms.Common.Apis
 
     public class GoogleApiClient : Java.Lang.Object
     {
-        public bool IsConnected { get; private set; }
-        public void Connect() => IsConnected = true;
+        public void Connect() { }
         public class Builder : Java.Lang.Object
         {
             readonly Context context;

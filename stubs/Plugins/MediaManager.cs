@@ -116,14 +116,13 @@ namespace MediaManager
         public event EventHandler<PositionChangedEventArgs> PositionChanged;
         public event EventHandler<MediaItemEventArgs> MediaItemChanged;
 
-        public bool IsInitialized { get; private set; }
         public MediaPlayerState State { get; private set; } = MediaPlayerState.Stopped;
         public TimeSpan Position { get; private set; }
         public TimeSpan Duration => item?.Duration ?? TimeSpan.Zero;
         public TimeSpan StepSizeForward { get; set; } = TimeSpan.FromSeconds(10);
         public TimeSpan StepSizeBackward { get; set; } = TimeSpan.FromSeconds(10);
 
-        public void Init() => IsInitialized = true;
+        public void Init() { }
 
         void SetState(MediaPlayerState state)
         {

@@ -145,11 +145,8 @@ namespace Rg.Plugins.Popup
 {
     public static class Popup
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(object context)
         {
-            IsInitialized = true;
         }
 
         /// <summary>

@@ -5,11 +5,8 @@ namespace Xamarin.Essentials
 {
     public static class Platform
     {
-        public static object CurrentActivity { get; private set; }
-
         public static void Init(object activity, object bundle)
         {
-            CurrentActivity = activity;
         }
 
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, object grantResults)
