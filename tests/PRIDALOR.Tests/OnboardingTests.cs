@@ -27,9 +27,6 @@ namespace PRIDALOR.Tests
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
             Forms.Init(new Droid.MainActivity(), null);
-            var c = DependencyService.Get<PRIDALOR.SQLite.ISQLite>().GetConnection();
-            Task.WaitAll(c.CreateTableAsync<UserLoginDetails>(), c.CreateTableAsync<CurrentLanguage>(), c.CreateTableAsync<LastRefreshApi>(),
-                c.CreateTableAsync<InfoScreenModal>());
             var launcher = typeof(Droid.MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
             Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
         }

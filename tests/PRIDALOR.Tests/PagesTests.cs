@@ -42,14 +42,7 @@ namespace PRIDALOR.Tests
             APIConstants.CurrentSelectedLang = "English";
             APIConstants.Current_Lang = "en";
             APIConstants.PreviousClicked = BottomTabs.Home;
-            // The app's tables are made before the app starts, which then reads them at once.
             Forms.Init(new Droid.MainActivity(), null);
-            var c = DependencyService.Get<PRIDALOR.SQLite.ISQLite>().GetConnection();
-            Task.WaitAll(c.CreateTableAsync<Weatherforecast_report>(), c.CreateTableAsync<UserLoginDetails>(), c.CreateTableAsync<CurrentLanguage>(),
-                c.CreateTableAsync<LastRefreshApi>(), c.CreateTableAsync<CropAdvisoryDetails>(), c.CreateTableAsync<CropAdvisoryImage>(),
-                c.CreateTableAsync<CropAdvisoryAudio>(), c.CreateTableAsync<CropAdvisoryCrop>(), c.CreateTableAsync<NotificationsDetails>(),
-                c.CreateTableAsync<WeatherForecastLocation>(), c.CreateTableAsync<WeatherCurrentLocation>(), c.CreateTableAsync<CropAdvisoryCurrentDetails>(),
-                c.CreateTableAsync<FCMTokenModel>(), c.CreateTableAsync<InfoScreenModal>());
             // Started as the launcher starts it.
             var launcher = typeof(Droid.MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
             Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
