@@ -114,7 +114,6 @@ namespace PridalorServer
             return int.TryParse(t.ToString().Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : 0;
         }
         static string Str(JObject b, string key) => b?.GetValue(key, StringComparison.OrdinalIgnoreCase)?.ToString() ?? "";
-        static bool Has(JObject b, string key) => b?.GetValue(key, StringComparison.OrdinalIgnoreCase) != null;
         static double? D(JObject b, string key) =>
             double.TryParse(Str(b, key), NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : null;
         static DateTime Date(string s, DateTime fallback) =>
