@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using CarouselView.FormsPlugin.Abstractions;
 using Newtonsoft.Json.Linq;
@@ -13,6 +12,7 @@ using PRIDALOR.Views;
 using PRIDALOR.Views.Search;
 using Xamarin.Forms;
 using Xunit;
+using static PRIDALOR.Tests.TestApp;
 
 namespace PRIDALOR.Tests
 {
@@ -33,8 +33,7 @@ namespace PRIDALOR.Tests
             APIConstants.Current_Lang = "en";
             APIConstants.PreviousClicked = BottomTabs.Home;
             Forms.Init(new Droid.MainActivity(), null);
-            var launcher = typeof(Droid.MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
-            Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
+            Launch();
         }
 
         public void Dispose()
@@ -45,12 +44,6 @@ namespace PRIDALOR.Tests
             APIConstants._gbconnection.CloseAsync().Wait();
             Environment.SetEnvironmentVariable("HOME", oldHome);
             try { Directory.Delete(home, true); } catch (IOException) { }
-        }
-
-        static async Task Until(Func<bool> done)
-        {
-            for (int i = 0; i < 250 && !done(); i++) await Task.Delay(20);
-            Assert.True(done());
         }
 
         static CarouselViewControl Cards(Page master) =>

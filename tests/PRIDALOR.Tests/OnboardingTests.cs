@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Services.DataBase.DBServices;
@@ -10,6 +9,7 @@ using PRIDALOR.Views.Authentication;
 using PRIDALOR.Views.OnBoard;
 using Xamarin.Forms;
 using Xunit;
+using static PRIDALOR.Tests.TestApp;
 
 namespace PRIDALOR.Tests
 {
@@ -27,8 +27,7 @@ namespace PRIDALOR.Tests
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
             Forms.Init(new Droid.MainActivity(), null);
-            var launcher = typeof(Droid.MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
-            Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
+            Launch();
         }
 
         public void Dispose()

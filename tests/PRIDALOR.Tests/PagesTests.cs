@@ -19,6 +19,7 @@ using PRIDALOR.Views.CropAdvisoryView;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
+using static PRIDALOR.Tests.TestApp;
 
 namespace PRIDALOR.Tests
 {
@@ -43,9 +44,7 @@ namespace PRIDALOR.Tests
             APIConstants.Current_Lang = "en";
             APIConstants.PreviousClicked = BottomTabs.Home;
             Forms.Init(new Droid.MainActivity(), null);
-            // Started as the launcher starts it.
-            var launcher = typeof(Droid.MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
-            Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
+            Launch();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, a) => { lock (alerts) alerts.Add(a.Message); });
         }
 
@@ -56,18 +55,6 @@ namespace PRIDALOR.Tests
             APIConstants._gbconnection.CloseAsync().Wait();
             Environment.SetEnvironmentVariable("HOME", oldHome);
             try { Directory.Delete(home, true); } catch (IOException) { }
-        }
-
-        static async Task Until(Func<bool> done)
-        {
-            for (int i = 0; i < 250 && !done(); i++) await Task.Delay(20);
-            Assert.True(done());
-        }
-
-        static async Task<T> Until<T>(Func<T> found) where T : class
-        {
-            await Until(() => found() != null);
-            return found();
         }
 
         bool Alerted(string message) { lock (alerts) return alerts.Contains(message); }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using CarouselView.FormsPlugin.Abstractions;
 using Newtonsoft.Json.Linq;
@@ -23,6 +22,7 @@ using PRIDALOR.ViewModels.Search;
 using PRIDALOR.ViewModels;
 using Xamarin.Forms;
 using Xunit;
+using static PRIDALOR.Tests.TestApp;
 
 namespace PRIDALOR.Tests
 {
@@ -47,8 +47,7 @@ namespace PRIDALOR.Tests
             APIConstants.SelectedLanguageIndex = 0;
             APIConstants.RefreshDateTime = "";
             Forms.Init(new Droid.MainActivity(), null);
-            var launcher = typeof(Droid.MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
-            Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
+            Launch();
         }
 
         public void Dispose()
@@ -63,12 +62,6 @@ namespace PRIDALOR.Tests
         }
 
         static App App => (App)Application.Current;
-
-        static async Task Until(Func<bool> done)
-        {
-            for (int i = 0; i < 250 && !done(); i++) await Task.Delay(20);
-            Assert.True(done());
-        }
 
         static string Printed(Action act)
         {
@@ -239,12 +232,6 @@ namespace PRIDALOR.Tests
 
             await Until(() => vm.NotificationList.Count == 0);
             Assert.Empty(await NotificationServices.UserNotificationsAPI(int.Parse(profile)));
-        }
-
-        static async Task<T> Until<T>(Func<T> found) where T : class
-        {
-            await Until(() => found() != null);
-            return found();
         }
 
         [Fact]
