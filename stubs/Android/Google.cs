@@ -1,7 +1,8 @@
 // Stands in for AndroidX (AppCompat, Core), Google Play services (Common, Location) and Firebase
 // (App, Analytics, Messaging). Play services are present; the location settings are satisfied
 // while the device's location is on, else the resolution dialog is answered "OK". Firebase hands
-// messages to the app's messaging service through FirebaseMessagingService.DeliverMessage.
+// tokens and messages to the app's messaging service through FirebaseMessagingService.DeliverToken
+// and DeliverMessage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -195,6 +196,8 @@ namespace Firebase.Messaging
         // What Firebase does on an incoming message: the app's messaging service
         // (the loaded subclass of this class) is created and called.
         public static void DeliverMessage(RemoteMessage message) => Create().OnMessageReceived(message);
+        // What Firebase does when it gives the device a new token.
+        public static void DeliverToken(string token) => Create().OnNewToken(token);
         static FirebaseMessagingService Create() => (FirebaseMessagingService)Activator.CreateInstance(AppDomain.CurrentDomain.GetAssemblies()
             .Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
             .First(t => t.IsSubclassOf(typeof(FirebaseMessagingService)) && !t.IsAbstract));

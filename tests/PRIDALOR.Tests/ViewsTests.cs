@@ -130,6 +130,18 @@ namespace PRIDALOR.Tests
         }
 
         [Fact]
+        public async Task A_new_push_token_is_stored_for_the_signed_in_farmer()
+        {
+            await SignedInFarmer("9876520041");
+            App.MainPage = new MasterPage();
+            await DashboardBuilt();
+
+            Firebase.Messaging.FirebaseMessagingService.DeliverToken("push-token-41");
+
+            await Until(() => UserinfoDbServices.GetFCMToken() == "push-token-41");
+        }
+
+        [Fact]
         public void Login_refuses_a_number_that_is_not_ten_digits()
         {
             var login = new LoginView();
