@@ -27,6 +27,9 @@ namespace PRIDALOR.Tests
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
             Forms.Init(new Droid.MainActivity(), null);
+            var c = DependencyService.Get<PRIDALOR.SQLite.ISQLite>().GetConnection();
+            Task.WaitAll(c.CreateTableAsync<UserLoginDetails>(), c.CreateTableAsync<CurrentLanguage>(), c.CreateTableAsync<LastRefreshApi>(),
+                c.CreateTableAsync<InfoScreenModal>());
             Launch();
         }
 

@@ -43,7 +43,14 @@ namespace PRIDALOR.Tests
             APIConstants.CurrentSelectedLang = "English";
             APIConstants.Current_Lang = "en";
             APIConstants.PreviousClicked = BottomTabs.Home;
+            // The app's tables are made before the app starts, which then reads them at once.
             Forms.Init(new Droid.MainActivity(), null);
+            var c = DependencyService.Get<PRIDALOR.SQLite.ISQLite>().GetConnection();
+            Task.WaitAll(c.CreateTableAsync<Weatherforecast_report>(), c.CreateTableAsync<UserLoginDetails>(), c.CreateTableAsync<CurrentLanguage>(),
+                c.CreateTableAsync<LastRefreshApi>(), c.CreateTableAsync<CropAdvisoryDetails>(), c.CreateTableAsync<CropAdvisoryImage>(),
+                c.CreateTableAsync<CropAdvisoryAudio>(), c.CreateTableAsync<CropAdvisoryCrop>(), c.CreateTableAsync<NotificationsDetails>(),
+                c.CreateTableAsync<WeatherForecastLocation>(), c.CreateTableAsync<WeatherCurrentLocation>(), c.CreateTableAsync<CropAdvisoryCurrentDetails>(),
+                c.CreateTableAsync<FCMTokenModel>(), c.CreateTableAsync<InfoScreenModal>());
             Launch();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, a) => { lock (alerts) alerts.Add(a.Message); });
         }
