@@ -6,13 +6,12 @@ using System.Threading.Tasks;
 
 namespace PCLStorage
 {
-    public enum CreationCollisionOption { GenerateUniqueName, ReplaceExisting, FailIfExists, OpenIfExists }
+    public enum CreationCollisionOption { ReplaceExisting, OpenIfExists }
 
-    public enum FileAccess { Read, ReadAndWrite }
+    public enum FileAccess { ReadAndWrite }
 
     public interface IFolder
     {
-        string Name { get; }
         string Path { get; }
         Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option);
         Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option);
@@ -20,7 +19,6 @@ namespace PCLStorage
 
     public interface IFile
     {
-        string Name { get; }
         string Path { get; }
         Task<Stream> OpenAsync(FileAccess fileAccess);
     }
@@ -44,33 +42,11 @@ namespace PCLStorage
     {
         public LocalFolder(string path) { Path = path; }
 
-        public string Name => System.IO.Path.GetFileName(Path);
         public string Path { get; }
-
-        string UniquePath(string name, CreationCollisionOption option, Func<string, bool> exists)
-        {
-            var path = System.IO.Path.Combine(Path, name);
-            if (!exists(path)) return path;
-            switch (option)
-            {
-                case CreationCollisionOption.FailIfExists:
-                    throw new IOException("Already exists: " + path);
-                case CreationCollisionOption.GenerateUniqueName:
-                    var stem = System.IO.Path.GetFileNameWithoutExtension(name);
-                    var ext = System.IO.Path.GetExtension(name);
-                    for (int i = 2; ; i++)
-                    {
-                        var candidate = System.IO.Path.Combine(Path, stem + " (" + i + ")" + ext);
-                        if (!exists(candidate)) return candidate;
-                    }
-                default:
-                    return path;
-            }
-        }
 
         public Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option)
         {
-            var path = UniquePath(desiredName, option, Directory.Exists);
+            var path = System.IO.Path.Combine(Path, desiredName);
             if (option == CreationCollisionOption.ReplaceExisting && Directory.Exists(path))
                 Directory.Delete(path, true);
             Directory.CreateDirectory(path);
@@ -79,8 +55,8 @@ namespace PCLStorage
 
         public Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option)
         {
-            var path = UniquePath(desiredName, option, File.Exists);
-            if (option != CreationCollisionOption.OpenIfExists || !File.Exists(path))
+            var path = System.IO.Path.Combine(Path, desiredName);
+            if (option == CreationCollisionOption.ReplaceExisting || !File.Exists(path))
                 File.WriteAllBytes(path, new byte[0]);
             return Task.FromResult<IFile>(new LocalFile(path));
         }
@@ -90,15 +66,9 @@ namespace PCLStorage
     {
         public LocalFile(string path) { Path = path; }
 
-        public string Name => System.IO.Path.GetFileName(Path);
         public string Path { get; }
 
-        public Task<Stream> OpenAsync(FileAccess fileAccess)
-        {
-            Stream stream = fileAccess == FileAccess.Read
-                ? new FileStream(Path, FileMode.Open, System.IO.FileAccess.Read)
-                : new FileStream(Path, FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
-            return Task.FromResult(stream);
-        }
+        public Task<Stream> OpenAsync(FileAccess fileAccess) =>
+            Task.FromResult<Stream>(new FileStream(Path, FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite));
     }
 }
