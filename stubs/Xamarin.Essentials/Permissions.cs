@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
 {
-    public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
+    public enum PermissionStatus { Unknown, Denied, Granted }
 
     public static class Permissions
     {
