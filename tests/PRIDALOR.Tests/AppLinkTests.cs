@@ -31,7 +31,7 @@ namespace PRIDALOR.Tests
         {
             APIConstants.IsShare = false;
             APIConstants.ShareStateId = APIConstants.ShareDistrictId = APIConstants.ShareBlockId = 0;
-            Droid.MainActivity.context?.Finish();
+            TestApp.End();
             APIConstants._gbconnection.CloseAsync().Wait();
             Environment.SetEnvironmentVariable("HOME", oldHome);
             try { Directory.Delete(home, true); } catch (IOException) { }

@@ -40,7 +40,7 @@ namespace PRIDALOR.Tests
         {
             Environment.SetEnvironmentVariable("PRIDALOR_LOCATION", null);
             APIConstants.IsCurrentLocation = false;
-            Droid.MainActivity.context?.Finish();
+            TestApp.End();
             APIConstants._gbconnection.CloseAsync().Wait();
             Environment.SetEnvironmentVariable("HOME", oldHome);
             try { Directory.Delete(home, true); } catch (IOException) { }

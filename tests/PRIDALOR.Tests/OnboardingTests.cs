@@ -35,7 +35,7 @@ namespace PRIDALOR.Tests
 
         public void Dispose()
         {
-            Droid.MainActivity.context?.Finish();
+            TestApp.End();
             APIConstants._gbconnection.CloseAsync().Wait();
             Environment.SetEnvironmentVariable("HOME", oldHome);
             try { Directory.Delete(home, true); } catch (IOException) { }

@@ -58,7 +58,7 @@ namespace PRIDALOR.Tests
         public void Dispose()
         {
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
-            Droid.MainActivity.context?.Finish();
+            TestApp.End();
             APIConstants._gbconnection.CloseAsync().Wait();
             Environment.SetEnvironmentVariable("HOME", oldHome);
             try { Directory.Delete(home, true); } catch (IOException) { }

@@ -16,6 +16,15 @@ namespace PRIDALOR.Tests
             Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, launcher));
         }
 
+        // Ends the app as Android does when its activity finishes, then lets the work the app had
+        // started (such as the dashboard's notification fetch, which may push a pop-up) run out
+        // before the test's database goes.
+        internal static void End()
+        {
+            Droid.MainActivity.context?.Finish();
+            Task.Delay(500).Wait();
+        }
+
         internal static async Task Until(Func<bool> done)
         {
             for (int i = 0; i < 250 && !done(); i++) await Task.Delay(20);

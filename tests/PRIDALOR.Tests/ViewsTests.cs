@@ -55,7 +55,7 @@ namespace PRIDALOR.Tests
             APIConstants.IsShare = false;
             APIConstants.ShareStateId = APIConstants.ShareDistrictId = APIConstants.ShareBlockId = 0;
             APIConstants.IsFromAddDeleteSearchLoc = false;
-            Droid.MainActivity.context?.Finish();
+            TestApp.End();
             APIConstants._gbconnection.CloseAsync().Wait();
             Environment.SetEnvironmentVariable("HOME", oldHome);
             try { Directory.Delete(home, true); } catch (IOException) { }
