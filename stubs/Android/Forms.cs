@@ -1,10 +1,13 @@
 // Stands in for Xamarin.Forms.Platform.Android: Forms.Init installs the platform services the
-// real Xamarin.Forms core runs on (main-thread calls run inline, timers, named sizes, an
-// ISystemResourcesProvider), registers what the app's assemblies export ([assembly: Dependency],
-// ExportRenderer, ExportEffect), and answers page alerts and action sheets as a user tapping the
-// first button; FormsAppCompatActivity starts the app and shows its pages as the Android platform
-// does. Nothing is drawn: renderers and effects keep their state only.
+// real Xamarin.Forms core runs on (main-thread calls are posted to one main thread that runs them
+// in turn, timers, named sizes, an ISystemResourcesProvider), registers what the app's assemblies
+// export ([assembly: Dependency], ExportRenderer, ExportEffect), and answers page alerts and action
+// sheets as a user tapping the first button; FormsAppCompatActivity starts the app, shows its pages
+// (creating the renderer registered for each view and attaching the view's effects) and sends the
+// back button to the top modal page, as the Android platform does. Nothing is drawn: renderers and
+// effects keep their state only.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -55,6 +58,9 @@ namespace Xamarin.Forms
                 Device.Info = new PhoneInfo();
                 Device.PlatformServices = new PlatformServices();
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+                // The platform's own renderers of the views the app gives effects to.
+                Registrar.Registered.Register(typeof(Entry), typeof(Platform.Android.EntryRenderer));
+                Registrar.Registered.Register(typeof(Picker), typeof(Platform.Android.PickerRenderer));
                 MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, a) =>
                 {
                     Console.WriteLine("[alert] " + a.Title + ": " + a.Message + " [" + a.Accept + "] [" + a.Cancel + "] -> " + (a.Accept ?? a.Cancel));
@@ -128,10 +134,23 @@ namespace Xamarin.Forms
         {
             static readonly HttpClient http = new HttpClient();
             static readonly HashSet<Timer> timers = new HashSet<Timer>();
-            public bool IsInvokeRequired => false;
+            // Android's main looper: one thread runs the posted actions, one at a time, in order; its
+            // synchronization context posts there too, so awaits on it come back to it.
+            static readonly BlockingCollection<Action> posted = new BlockingCollection<Action>();
+            static readonly Thread looper = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new MainContext());
+                foreach (var action in posted.GetConsumingEnumerable()) action();
+            }) { IsBackground = true };
+            static PlatformServices() => looper.Start();
+            sealed class MainContext : SynchronizationContext
+            {
+                public override void Post(SendOrPostCallback d, object state) => posted.Add(() => d(state));
+            }
+            public bool IsInvokeRequired => Thread.CurrentThread != looper;
             public string RuntimePlatform => Device.Android;
             public OSAppTheme RequestedTheme => OSAppTheme.Light;
-            public void BeginInvokeOnMainThread(Action action) => action();
+            public void BeginInvokeOnMainThread(Action action) => posted.Add(action);
             public Ticker CreateTicker() => new TimerTicker();
             public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
             public string GetHash(string input) => GetMD5Hash(input);
@@ -236,7 +255,8 @@ namespace Xamarin.Forms.Platform.Android
 
         protected override void OnStart() { base.OnStart(); application?.SendStart(); }
         protected override void OnResume() { base.OnResume(); Appear(application?.MainPage); }
-        public override void OnBackPressed() { if (application?.MainPage?.SendBackButtonPressed() != true) base.OnBackPressed(); }
+        // As Android's platform does, back goes to the top modal page, else to the main page.
+        public override void OnBackPressed() { if ((application?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? application?.MainPage)?.SendBackButtonPressed() != true) base.OnBackPressed(); }
 
         static void Disappear(Page page)
         {
@@ -244,15 +264,29 @@ namespace Xamarin.Forms.Platform.Android
             if (page is MasterDetailPage shown) { Disappear(shown.Master); Disappear(shown.Detail); }
         }
 
-        // A shown page gets its platform (so its alerts and action sheets show) and appears; a finished
-        // activity has no window, so nothing appears in it any more.
+        // As Android's platform does, a view of a shown page gets the renderer registered for its type.
+        void Render(Element element)
+        {
+            if (!(element is View view) || Platform.GetRenderer(view) != null) return;
+            var type = Registrar.Registered.GetHandlerTypeForObject(view);
+            if (type == null) return;
+            var renderer = (IVisualElementRenderer)Activator.CreateInstance(type, this);
+            renderer.SetElement(view);
+            Platform.SetRenderer(view, renderer);
+        }
+
+        // A shown page gets its platform (so its alerts and action sheets show) and renderers for
+        // its views, also those added later, and appears; a finished activity has no window, so
+        // nothing appears in it any more.
         void Appear(Page page)
         {
             if (page == null || IsFinishing) return;
+            foreach (var element in page.Descendants()) Render(element);
             foreach (var p in new Element[] { page }.Concat(page.Descendants()).OfType<Page>())
             {
                 p.IsPlatformEnabled = true;
                 if (!hooked.Add(p)) continue;
+                p.DescendantAdded += (s, e) => Render(e.Element);
                 if (p is NavigationPage nav)
                 {
                     nav.Pushed += (s, e) => { var stack = nav.Navigation.NavigationStack; if (stack.Count > 1) Disappear(stack[stack.Count - 2]); Appear(e.Page); };
@@ -278,23 +312,39 @@ namespace Xamarin.Forms.Platform.Android
         public TElement NewElement { get; }
     }
 
-    public abstract class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup where TElement : VisualElement
+    public interface IVisualElementRenderer { void SetElement(VisualElement element); }
+
+    // Where the platform keeps each shown view's renderer.
+    public static class Platform
+    {
+        public static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
+        public static IVisualElementRenderer GetRenderer(VisualElement bindable) => (IVisualElementRenderer)bindable.GetValue(RendererProperty);
+        public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value) => bindable.SetValue(RendererProperty, value);
+    }
+
+    // As Android's renderers do, a renderer given its element attaches the element's effects.
+    public abstract class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup, IVisualElementRenderer, IEffectControlProvider where TElement : VisualElement
     {
         protected VisualElementRenderer(Context context) : base(context) { }
         public TElement Element { get; private set; }
+        void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TElement)element);
         public void SetElement(TElement element)
         {
             var old = Element;
             Element = element;
             OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
+            if (element != null) element.EffectControlProvider = this;
         }
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
+        void IEffectControlProvider.RegisterEffect(Effect effect) { if (effect is PlatformEffect platformEffect) OnRegisterEffect(platformEffect); }
+        protected virtual void OnRegisterEffect(PlatformEffect effect) => effect.SetContainer(this);
     }
 
     public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
     {
         protected ViewRenderer(Context context) : base(context) { }
         public TNativeView Control { get; private set; }
+        protected override void OnRegisterEffect(PlatformEffect effect) { base.OnRegisterEffect(effect); effect.SetControl(Control); }
         protected virtual TNativeView CreateNativeControl() => (TNativeView)Activator.CreateInstance(typeof(TNativeView), Context);
         protected void SetNativeControl(TNativeView control) { Control = control; AddView(control); }
     }
@@ -324,6 +374,15 @@ namespace Xamarin.Forms.Platform.Android
             if (Control == null) SetNativeControl(CreateNativeControl());
             Control.Hint = e.NewElement.Title;
             Control.Text = e.NewElement.SelectedIndex >= 0 && e.NewElement.SelectedIndex < e.NewElement.Items.Count ? e.NewElement.Items[e.NewElement.SelectedIndex] : null;
+        }
+    }
+
+    public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
+    {
+        public EntryRenderer(Context context) : base(context) { }
+        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        {
+            if (e.NewElement != null && Control == null) SetNativeControl(CreateNativeControl());
         }
     }
 

@@ -1,5 +1,6 @@
 // Stands in for Rg.Plugins.Popup: popup pages kept on a stack above the app's page navigation.
-// A pushed popup is parented to the application and appears; a popped one disappears.
+// A pushed popup is parented to the application, gets its platform (so its alerts show) and
+// appears; a popped one disappears.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -88,6 +89,7 @@ namespace Rg.Plugins.Popup.Services
                 stack.Add(page);
             }
             page.Parent = Application.Current;
+            page.IsPlatformEnabled = true;
             page.SendAppearing();
             return Task.CompletedTask;
         }

@@ -43,7 +43,7 @@ namespace PRIDALOR.Tests
 
         static Page Shown => Application.Current.MainPage.Navigation.ModalStack.Select(p => ((NavigationPage)p).CurrentPage).LastOrDefault() ?? Application.Current.MainPage;
 
-        static void Next(Page page) => ((IButtonController)page.Descendants().OfType<Button>().First()).SendClicked();
+        static async Task Next(Page page) => ((IButtonController)await Until(() => page.Descendants().OfType<Button>().FirstOrDefault())).SendClicked();
 
         [Fact]
         public async Task Onboarding_after_the_language_choice_ends_on_the_login_page()
@@ -52,10 +52,10 @@ namespace PRIDALOR.Tests
             Application.Current.MainPage = language;
             language.FindByName<Picker>("PickerCtl").SelectedIndex = 0;
 
-            Next(language);
-            Next(Assert.IsType<OnBoardScreenOne>(Shown));
-            Next(Assert.IsType<OnBoardScreenTwo>(Shown));
-            Next(Assert.IsType<OnBoardScreenThress>(Shown));
+            await Next(language);
+            await Next(Assert.IsType<OnBoardScreenOne>(Shown));
+            await Next(Assert.IsType<OnBoardScreenTwo>(Shown));
+            await Next(Assert.IsType<OnBoardScreenThress>(Shown));
 
             Assert.IsType<LoginView>(Shown);
             Assert.Empty(Application.Current.MainPage.Navigation.ModalStack);

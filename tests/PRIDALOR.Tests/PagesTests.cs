@@ -154,7 +154,7 @@ namespace PRIDALOR.Tests
         {
             var page = RegistrationFromLogin();
 
-            Tap(All(page).OfType<StackLayout>().Single(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(AppResources.backTo)));
+            Tap(await Until(() => All(page).OfType<StackLayout>().SingleOrDefault(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(AppResources.backTo))));
 
             await Until(() => App.MainPage.Navigation.ModalStack.Count == 0);
         }
@@ -216,18 +216,18 @@ namespace PRIDALOR.Tests
         }
 
         // The tappable frame that shows the given text.
-        static View Button(Page page, string text) => All(page).OfType<Frame>().Single(f => f.GestureRecognizers.Count > 0 && Texts(f).Contains(text));
+        static Task<Frame> Button(Page page, string text) => Until(() => All(page).OfType<Frame>().SingleOrDefault(f => f.GestureRecognizers.Count > 0 && Texts(f).Contains(text)));
 
         [Fact]
         public async Task Feedback_from_the_advisory_sends_the_chosen_rating()
         {
             var (page, nav, advisory, profile) = await AdvisoryShown("9876512343", 1);
-            Tap(Button(page, AppResources.feedback));
+            Tap(await Button(page, AppResources.feedback));
             var feedback = Assert.IsType<CropAdvisoryFeedbackView>(nav.CurrentPage);
 
             Tap(feedback.FindByName<Image>("starBlankFour"));
             Assert.True(feedback.FindByName<Image>("starSelectedFour").IsVisible);
-            Tap(Button(feedback, AppResources.submit));
+            Tap(await Button(feedback, AppResources.submit));
 
             await Until(() => nav.CurrentPage == page);
             Assert.True(advisory.FeedbackID > 0);
@@ -245,7 +245,7 @@ namespace PRIDALOR.Tests
             App.MainPage = feedback;
             APIConstants.FeedBackValue = 0;
 
-            Tap(Button(feedback, AppResources.submit));
+            Tap(await Button(feedback, AppResources.submit));
 
             await Until(() => Alerted(AppResources.starratingaler));
             Assert.Equal(0, list[0].FeedbackID);
@@ -259,7 +259,7 @@ namespace PRIDALOR.Tests
             App.MainPage = master;
             var nav = (NavigationPage)master.Detail;
             var page = (DashboardPage)nav.RootPage;
-            var carousel = All(page).OfType<CarouselViewControl>().Single();
+            var carousel = await Until(() => All(page).OfType<CarouselViewControl>().SingleOrDefault());
             // The app's loads finish off the test's thread, so the card is read once it is built.
             await Until(() => carousel.SelectedItem is DashboardModel m && m.Crops?.Count > 0 && carousel.Content?.BindingContext == m);
             return (page, nav, carousel);
@@ -300,15 +300,18 @@ namespace PRIDALOR.Tests
             Assert.Equal("Shamshabad", card.PlaceName);
         }
 
-        // The days a forecast page shows for its first place, once loaded.
+        // The days a forecast page shows for its selected place, once loaded.
         static async Task<(List<ObjWeatherForecastList> days, List<string> texts)> DaysShown(ForecastView forecast)
         {
-            var pages = All(forecast).OfType<CarouselViewControl>().Single();
+            var pages = await Until(() => All(forecast).OfType<CarouselViewControl>().SingleOrDefault());
             await Until(() => pages.SelectedItem is WeatherTemplateCollection w && w.IsLoaded && pages.Content?.BindingContext == w);
             // The page's appearing ends once its places are loaded; the test ends after it.
             var viewLoaded = typeof(ForecastView).GetField("IsViewLoaded", BindingFlags.NonPublic | BindingFlags.Instance);
             await Until(() => (bool)viewLoaded.GetValue(forecast));
-            return (((WeatherTemplateCollection)pages.SelectedItem).Weathercollection.ToList(), Texts(pages.Content).ToList());
+            // Its bindings take the loaded days on the main thread.
+            var days = ((WeatherTemplateCollection)pages.SelectedItem).Weathercollection.ToList();
+            await Until(() => days.All(d => Texts(pages.Content).Contains(d.Date)));
+            return (days, Texts(pages.Content).ToList());
         }
 
         [Fact]
@@ -340,6 +343,66 @@ namespace PRIDALOR.Tests
                 Assert.Contains(day.Date, texts);
                 Assert.True(DateTime.ParseExact(day.Date, "dd-MM-yyyy", null) < DateTime.Today);
             }
+        }
+
+        [Fact]
+        public async Task Back_on_the_terms_returns_to_the_registration()
+        {
+            var page = RegistrationFromLogin();
+            Tap(page.FindByName<StackLayout>("termsTotalLbl"));
+            await Until(() => App.MainPage.Navigation.ModalStack.Count == 2);
+
+            // The back key comes as Android brings it, on the main thread.
+            Device.BeginInvokeOnMainThread(Droid.MainActivity.context.OnBackPressed);
+
+            await Until(() => App.MainPage.Navigation.ModalStack.Count == 1);
+            Assert.Same(page, ((NavigationPage)App.MainPage.Navigation.ModalStack[0]).CurrentPage);
+            Assert.False(Droid.MainActivity.context.IsFinishing);
+        }
+
+        [Fact]
+        public async Task Adding_a_place_after_changing_its_district_asks_for_a_block()
+        {
+            await SignedInFarmer("9876512350");
+            var places = new LocationsView(new List<DashboardModel>());
+            App.MainPage = new NavigationPage(places);
+            Tap(await Until(() => All(places).OfType<Frame>().SingleOrDefault(f => Texts(f).Contains(AppResources.addlocation))));
+            var sheet = await Until(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.OfType<PopUpPageFromBottom>().LastOrDefault());
+            var pickers = All(sheet).OfType<Picker>().ToList();
+            foreach (var (picker, item) in new[] { (0, "Telangana"), (1, "Rangareddy"), (2, "Chevella"), (1, "Medak") })
+            {
+                await Until(() => pickers[picker].Items.Contains(item));
+                pickers[picker].SelectedIndex = pickers[picker].Items.IndexOf(item);
+            }
+
+            ((IButtonController)All(sheet).OfType<Button>().Single(b => b.Text == AppResources.add)).SendClicked();
+
+            await Until(() => Alerted(AppResources.plsblockselect));
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
+        }
+
+        [Fact]
+        public async Task Forecast_tab_shows_the_place_of_the_card_swiped_to()
+        {
+            var profile = await SignedInFarmer("9876512351");
+            foreach (var (district, block) in new[] { (101, 1012), (102, 1021) })
+                Assert.True((await CropCategoryApiServices.SaveLocationAPI(new JObject { { "UALID", 0 }, { "UserProfileID", profile }, { "StateID", 1 },
+                    { "DistrictID", district }, { "Createdby", profile }, { "Updatedby", profile }, { "BlockID", block } }, APIConstants.SaveUserLocations)).IsSuccessful);
+            var master = new MasterPage();
+            App.MainPage = master;
+            var nav = (NavigationPage)master.Detail;
+            var page = (DashboardPage)nav.RootPage;
+            var carousel = await Until(() => All(page).OfType<CarouselViewControl>().SingleOrDefault());
+            await Until(() => (carousel.ItemsSource as IEnumerable<DashboardModel>)?.Count() == 3 && carousel.SelectedItem is DashboardModel m && m.Crops?.Count > 0);
+
+            carousel.Position = 2;
+            var third = (DashboardModel)carousel.SelectedItem;
+            var tab = All(page).OfType<StackLayout>().Single(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(AppResources.forecast));
+            // The tap comes as Android brings it, on the main thread.
+            Device.BeginInvokeOnMainThread(() => Tap(tab));
+
+            var (_, texts) = await DaysShown(await Until(() => nav.CurrentPage as ForecastView));
+            Assert.Contains(third.BlockName + " (" + AppResources.block + ")", texts);
         }
     }
 }

@@ -98,7 +98,7 @@ namespace PRIDALOR.Tests
         static async Task DashboardBuilt()
         {
             var dashboard = (DashboardPage)((NavigationPage)((MasterPage)App.MainPage).Detail).RootPage;
-            var carousel = All(dashboard).OfType<CarouselViewControl>().Single();
+            var carousel = await Until(() => All(dashboard).OfType<CarouselViewControl>().SingleOrDefault());
             await Until(() => carousel.SelectedItem is DashboardModel m && m.Crops?.Count > 0 && carousel.Content?.BindingContext == m);
         }
 
@@ -286,7 +286,7 @@ namespace PRIDALOR.Tests
             var profile = await SignedInFarmer("9876520007");
             var places = new LocationsView(new List<DashboardModel>());
             App.MainPage = new NavigationPage(places);
-            var add = All(places).OfType<Frame>().Single(f => All(f).OfType<Label>().Any(l => l.Text == AppResources.addlocation));
+            var add = await Until(() => All(places).OfType<Frame>().SingleOrDefault(f => All(f).OfType<Label>().Any(l => l.Text == AppResources.addlocation)));
 
             add.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(add);
 
@@ -385,7 +385,7 @@ namespace PRIDALOR.Tests
             Environment.SetEnvironmentVariable("PRIDALOR_PHOTO", photo);
             try
             {
-                var camera = All(profile).OfType<Grid>().Single(g => g.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+                var camera = await Until(() => All(profile).OfType<Grid>().SingleOrDefault(g => g.GestureRecognizers.OfType<TapGestureRecognizer>().Any()));
                 camera.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(camera);
 
                 await Until(() => UserinfoDbServices.GetUserLogindetails().Result.Single().ImagePath == Convert.ToBase64String(File.ReadAllBytes(photo)));
@@ -432,6 +432,9 @@ namespace PRIDALOR.Tests
             menu.SelectedItem = ((IEnumerable<MasterPageMenuItem>)menu.ItemsSource).Single(m => m.PageType == ItemType.About);
             var about = await Until(() => nav.CurrentPage as AboutUsView);
             Assert.Equal(AppResources.AboutUsText, about.FindByName<HyperlinkLabel>("x_area").RawText);
+            // Android shows the text its renderer sets.
+            var shown = await Until(() => Xamarin.Forms.Platform.Android.Platform.GetRenderer(about.FindByName<HyperlinkLabel>("x_area")) as Droid.CustomRenderers.HyperlinkLabelRenderer);
+            Assert.Equal(AppResources.AboutUsText, shown.Control.Text);
             // The partners' logos move on every two seconds.
             var logos = about.FindByName<Xamarin.Forms.CarouselView>("Carousel");
             await Until(() => logos.Position == 1);
