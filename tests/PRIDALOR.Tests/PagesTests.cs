@@ -123,8 +123,7 @@ namespace PRIDALOR.Tests
             block.SelectedIndex = block.Items.IndexOf("Chevella");
             Input(page, "cent_fullname").Text = "Lakshmi";
             Input(page, "cent_mobile").Text = "9876512340";
-            Input(page, "cent_Village").Text = "Kothur";
-            Input(page, "cent_Panchayat").Text = "Kothur";
+            // Village and Panchayat, optional, are left untouched.
             page.FindByName<CheckBox>("checkBox").IsChecked = true;
 
             ((IButtonController)page.FindByName<Button>("btn_register")).SendClicked();

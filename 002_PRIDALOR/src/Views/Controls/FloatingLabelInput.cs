@@ -13,7 +13,7 @@ namespace PRIDALOR.Views.Controls
             BindableProperty.Create(nameof(Title), typeof(string), typeof(FloatingLabelInput), null);
 
         public static readonly BindableProperty TextProperty =
-            BindableProperty.Create(nameof(Text), typeof(string), typeof(FloatingLabelInput), null, BindingMode.TwoWay);
+            BindableProperty.Create(nameof(Text), typeof(string), typeof(FloatingLabelInput), string.Empty, BindingMode.TwoWay);
 
         public static readonly BindableProperty KeyboardProperty =
             BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(FloatingLabelInput), Keyboard.Default);
