@@ -277,10 +277,16 @@ namespace PRIDALOR.Tests
             Assert.Contains(card.RainFall, texts);
             Assert.Contains(texts, t => t != null && t.Contains(card.MaxTemp));
 
-            // Choosing an advisory of the card opens its details.
+            // Choosing an advisory of the card opens its details, with all its texts.
             var list = All(carousel.Content).OfType<ListView>().Single();
-            list.SelectedItem = card.Crops.First();
-            await Until(() => nav.CurrentPage is CropAdvisoryPage);
+            var chosen = card.Crops.First();
+            list.SelectedItem = chosen;
+            var details = await Until(() => nav.CurrentPage as CropAdvisoryPage);
+            var sent = (await Advisories((await APIConstants._gbconnection.Table<UserLoginDetails>().FirstAsync()).TypeOfRole)).Single(a => a.CropAdvisoryID == chosen.CropAdvisoryID);
+            await Until(() => details.FindByName<Label>("lbl_texttitle").Text == sent.Title);
+            Assert.Equal(sent.BriefText, details.FindByName<Label>("lbl_brieftext").Text);
+            ((IButtonController)details.FindByName<Button>("regionalLbl")).SendClicked();
+            Assert.Equal(sent.AgroAdvisoryDetailsRegional, details.FindByName<Label>("lbl_agrodetails").Text);
         }
 
         [Fact]

@@ -54,6 +54,7 @@ namespace PRIDALOR.Models
                 this.PeriodEndDate = cropAdvisoryDetails.PeriodEndDate;
                 this.WeatherCondition = cropAdvisoryDetails.WeatherCondition;                
                 this.AgroAdvisoryDetails = cropAdvisoryDetails.AgroAdvisoryDetails;
+                this.BriefText = cropAdvisoryDetails.BriefText;
                 this.YouTubeLink = cropAdvisoryDetails.YouTubeLink;                
                 // The five FeedBack flags and NoFeedBack are copied one by one; any new flag on
                 // the row must be added here too.
@@ -190,10 +191,6 @@ namespace PRIDALOR.Models
             public String AsdName { get; set; }
 
 
-            /// <summary>
-            /// BriefTextRegional is copied from the row but BriefText is not, so BriefText stays
-            /// null after construction.
-            /// </summary>
             public String BriefText { get; set; }
 
 

@@ -90,6 +90,7 @@ namespace PRIDALOR.Services.DataBase.DBServices
 
                             _CropAdvisoryDetails.WeatherConditionRegional = objCrpAdvsList[i].WeatherConditionRegional;
                             _CropAdvisoryDetails.AgroAdvisoryDetails = objCrpAdvsList[i].AgroAdvisoryDetails;
+                            _CropAdvisoryDetails.AgroAdvisoryDetailsRegional = objCrpAdvsList[i].AgroAdvisoryDetailsRegional;
                             _CropAdvisoryDetails.FavouriteID = objCrpAdvsList[i].FavouriteID;
                             _CropAdvisoryDetails.CAMID = objCrpAdvsList[i].CAMID;
                             _CropAdvisoryDetails.AvgFeedback = objCrpAdvsList[i].AvgFeedback;
