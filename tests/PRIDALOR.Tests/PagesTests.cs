@@ -346,5 +346,20 @@ namespace PRIDALOR.Tests
                 Assert.True(DateTime.ParseExact(day.Date, "dd-MM-yyyy", null) < DateTime.Today);
             }
         }
+
+        [Fact]
+        public async Task The_advisory_video_opens_its_own_link_once()
+        {
+            var (page, nav, advisory, _) = await AdvisoryShown("9876512349", 1);
+            var video = page.FindByName<Image>("imv_video");
+            Assert.True(video.IsVisible);
+
+            // A tap reaches every tap recognizer of the image.
+            foreach (var tap in video.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped(video);
+
+            await Until(() => nav.CurrentPage is VideoPreview);
+            var preview = Assert.Single(nav.Navigation.NavigationStack.OfType<VideoPreview>());
+            Assert.Equal(advisory.YouTubeLink, ((UrlWebViewSource)preview.FindByName<WebView>("wb_video").Source).Url);
+        }
     }
 }
