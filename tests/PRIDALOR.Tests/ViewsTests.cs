@@ -194,13 +194,18 @@ namespace PRIDALOR.Tests
         }
 
         [Fact]
-        public async Task Removing_a_favourite_removes_it_on_the_server_and_from_the_list()
+        public async Task Removing_a_favourite_removes_it_on_the_server_from_the_list_and_on_the_dashboard()
         {
             var profile = await SignedInFarmer("9876520003");
             Assert.True((await CropCategoryApiServices.SavetoFavoriteListAPI(new JObject { { "CAFLID", 0 }, { "CropAdvisoryID", 1 },
                 { "UserProfileID", profile }, { "Createdby", profile }, { "Updatedby", profile } }, APIConstants.SaveCropAdvisoryFavouriteList)).IsSuccessful);
+            var master = new MasterPage();
+            App.MainPage = master;
+            await DashboardBuilt();
+            var nav = (NavigationPage)master.Detail;
+            var carousel = All(nav.RootPage).OfType<CarouselViewControl>().Single();
             var page = new FavouriteAdvisoryListView();
-            App.MainPage = new NavigationPage(page);
+            await nav.PushAsync(page);
             var vm = (FavouriteAdvisoryListViewModel)page.BindingContext;
             await Until(() => vm.LocationsList.Count == 1);
 
@@ -212,6 +217,10 @@ namespace PRIDALOR.Tests
             var left = await CropAdvisoryApiServices.GetCropAdvisoryFavoriteList(new JObject { { "Id", profile }, { "LanguageType", "English" },
                 { "RefreshDateTime", "2019-01-01" } }, APIConstants.GetCropAdvisoryFavouriteList);
             Assert.Empty(left.ObjCropAdvisoryFavList ?? new List<ObjCropAdvisoryFavList>());
+
+            // Back on the dashboard, the advisory is no longer a favourite.
+            await nav.PopAsync();
+            await Until(() => (carousel.SelectedItem as DashboardModel)?.Crops?.Any(c => c.CropAdvisoryID == 1 && c.FavouriteID == 0) == true);
         }
 
         [Fact]

@@ -92,6 +92,7 @@ namespace PRIDALOR.ViewModels.MenuView
                             LocationsList.Remove(favourite);
                             APIConstants.CropAdvisoryFavouriteList.Remove(favourite);
                             IsNoData = !LocationsList.Any();
+                            APIConstants.IsFromAddDeleteSearchLoc = true;
                         }
                         else
                         {
