@@ -45,7 +45,7 @@ namespace PRIDALOR.Tests
             APIConstants.CurrentSelectedLang = "English";
             APIConstants.Current_Lang = "en";
             APIConstants.SelectedLanguageIndex = 0;
-            APIConstants.RefreshDateTime = "";
+            APIConstants.RefreshDateTime = APIConstants.RefreshDateTime1 = "";
             Forms.Init(new Droid.MainActivity(), null);
             Launch();
         }
@@ -465,6 +465,22 @@ namespace PRIDALOR.Tests
 
             await Until(() => App.MainPage is LoginView);
             Assert.True((await UserinfoDbServices.GetUserLogindetails()).Single().IsLogout);
+        }
+
+        [Fact]
+        public async Task Nowcast_popup_lists_a_warning_issued_since_the_stored_warnings_mark()
+        {
+            // Nowcasts were last fetched two hours ago, warnings four: Rangareddy's warning, three hours old, is new.
+            await SignedInFarmer("9876520014");
+            LastRefreshDBServices.Insertapi(new List<LastRefreshApi> {
+                new LastRefreshApi { ID = 110, ApiName = "GetDistrictNowCast", RefreshDateTime = DateTime.Now.AddHours(-2).ToString("yyyy-MM-dd HH:mm:ss") },
+                new LastRefreshApi { ID = 111, ApiName = "GetDistrictWarnings", RefreshDateTime = DateTime.Now.AddHours(-4).ToString("yyyy-MM-dd HH:mm:ss") } });
+
+            App.MainPage = new MasterPage();
+
+            var popup = await Until(() => App.MainPage.Navigation.ModalStack.OfType<NotificationsPopup>().FirstOrDefault());
+            var list = popup.FindByName<ListView>("lv_NotifiList");
+            await Until(() => (list.ItemsSource as List<ObjDistrictwiseNowcast>)?.Any(n => n.NotifyType == "Warnings" && n.State_District == "Rangareddy") == true);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace PRIDALOR.Views
                         if (ObjLastRefresh != null && ObjLastRefresh.Any())
                         {
                             APIConstants.RefreshDateTime = ObjLastRefresh[0].RefreshDateTime;
-                            APIConstants.RefreshDateTime1 = ObjLastRefresh[0].RefreshDateTime;
+                            APIConstants.RefreshDateTime1 = ObjLastRefresh1[0].RefreshDateTime;
                             // Both branches send the same request with the stored RefreshDateTime.
                             // The only difference is the stored date they are chosen on.
                             if (ObjLastRefresh[0].RefreshDateTime == "2015-01-01")

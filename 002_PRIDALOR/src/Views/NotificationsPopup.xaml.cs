@@ -243,9 +243,9 @@ namespace PRIDALOR.Views
                     JObject obj = new JObject();
                     obj.Add("UserID", _Userlogindetails[0].TypeOfRole);
                     obj.Add("LanguageType", APIConstants.CurrentSelectedLang);
-                    if (APIConstants.RefreshDateTime != null && APIConstants.RefreshDateTime != "")
+                    if (APIConstants.RefreshDateTime1 != null && APIConstants.RefreshDateTime1 != "")
                     {
-                        obj.Add("RefreshDateTime", APIConstants.RefreshDateTime);
+                        obj.Add("RefreshDateTime", APIConstants.RefreshDateTime1);
                     }
                     else
                     {
