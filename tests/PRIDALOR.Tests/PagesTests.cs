@@ -328,6 +328,11 @@ namespace PRIDALOR.Tests
             Assert.True(days.Count > 1);
             foreach (var day in days) Assert.Contains(day.Date, texts);
             Assert.Contains("Shamshabad (" + AppResources.block + ")", texts);
+
+            // Tapping a day's tile shows that day.
+            Tap(All(forecast).OfType<View>().First(v => v.BindingContext == days[1] && v.GestureRecognizers.Count > 0));
+            Assert.True(days[1].IsSelectedItem);
+            Assert.False(days[0].IsSelectedItem);
         }
 
         [Fact]

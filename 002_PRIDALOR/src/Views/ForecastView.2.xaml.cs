@@ -219,10 +219,9 @@ namespace PRIDALOR.Views
             var cordinates = APIConstants.CurrenLocationPosition;
             if (objWeatherForecastList != null)
             {
-                // Matches the tapped row's place name, upper-cased, against the page's
-                // LocationName, which is compared as stored, or else the upper-cased
-                // LocationObject name. A LocationName that differs in case never matches.
-                var locationWeather = forecastViewModel.WeatherTemplateCollections.FirstOrDefault(a => string.Equals((!string.IsNullOrEmpty(a?.LocationName) ? a?.LocationName : a?.LocationObject?.LocationName?.ToUpper()), objWeatherForecastList?.PlaceName?.ToUpper()));
+                // Matches the tapped row's place name against the page's LocationName, or else the
+                // LocationObject name, both upper-cased.
+                var locationWeather = forecastViewModel.WeatherTemplateCollections.FirstOrDefault(a => string.Equals((!string.IsNullOrEmpty(a?.LocationName) ? a?.LocationName : a?.LocationObject?.LocationName)?.ToUpper(), objWeatherForecastList?.PlaceName?.ToUpper()));
                 if (locationWeather != null)
                 {
                     locationWeather.SelectedItem = objWeatherForecastList;
