@@ -1,11 +1,10 @@
 namespace PRIDALOR.Dependencies
 {
     /// <summary>
-    /// The installed app's version name and build number.
+    /// The installed app's version name.
     /// </summary>
     public interface IAppVersion
     {
         string GetVersionNumber();
-        string GetBuildNumber();
     }
 }
