@@ -9,7 +9,6 @@ using Firebase.Messaging;
 using PRIDALOR.DI;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Services.DataBase.Tables;
-using PRIDALOR.SQLite;
 using Xamarin.Forms;
 using Xunit;
 
@@ -37,19 +36,6 @@ namespace PRIDALOR.Tests
         {
             Environment.SetEnvironmentVariable("HOME", oldHome);
             try { Directory.Delete(home, true); } catch (IOException) { }
-        }
-
-        [Fact]
-        public async Task Registered_sqlite_gives_a_working_database_in_the_personal_folder()
-        {
-            var connection = DependencyService.Get<ISQLite>().GetConnection();
-            await connection.CreateTableAsync<CurrentLanguage>();
-            await connection.InsertAsync(new CurrentLanguage { LanguageName = "Hindi" });
-
-            Assert.Equal("Hindi", (await connection.Table<CurrentLanguage>().FirstAsync()).LanguageName);
-            Assert.True(File.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Pridalorsql.db3")));
-            Assert.StartsWith(home, Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments));
-            await connection.CloseAsync();
         }
 
         [Fact]

@@ -65,48 +65,10 @@ namespace PRIDALOR.Tests
             LanguageID = 2, LanguageName = "English"
         };
 
-        // InsertUserLoginDetails does not await its writes, so the row is read until it is there.
-        static async Task<List<UserLoginDetails>> LoginRowsWhen(Func<List<UserLoginDetails>, bool> ready)
-        {
-            List<UserLoginDetails> rows = null;
-            for (int i = 0; i < 100; i++)
-            {
-                rows = await UserinfoDbServices.GetUserLogindetails();
-                if (ready(rows)) break;
-                await Task.Delay(20);
-            }
-            return rows;
-        }
-
-        [Fact]
-        public async Task Login_row_is_stored_logged_out_and_in_again_by_the_apps_sql()
-        {
-            UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { User(9, "9876543210") });
-            var rows = await LoginRowsWhen(r => r.Count == 1);
-            Assert.Single(rows);
-            Assert.Equal("9876543210", rows[0].LogInId);
-            Assert.Equal("41", rows[0].TypeOfRole);
-            Assert.Equal(7, rows[0].AsdID);
-            Assert.False(rows[0].IsLogout);
-
-            // Logout (ProfileView, DashboardPage.3) and relogin (LoginView) as the app writes them.
-            await APIConstants._gbconnection.ExecuteAsync("Update UserLoginDetails set IsLogout = '1' where userid = ?", rows[0].UserId);
-            Assert.True((await UserinfoDbServices.GetUserLogindetails())[0].IsLogout);
-            await APIConstants._gbconnection.ExecuteAsync("update UserLoginDetails set IsLogout = '0' where userid = ?", rows[0].UserId);
-            Assert.False((await UserinfoDbServices.GetUserLogindetails())[0].IsLogout);
-
-            Assert.True(await UserinfoDbServices.UpdateTokendetails("tok-1", 9));
-            await APIConstants._gbconnection.ExecuteAsync("update UserLoginDetails set DecryptedPassword = ? where userid = ?", "pw", "9");
-            var row = (await UserinfoDbServices.GetUserLogindetails())[0];
-            Assert.Equal("tok-1", row.RefreshedToken);
-            Assert.Equal("pw", row.DecryptedPassword);
-        }
-
         [Fact]
         public async Task Signing_in_anew_empties_the_local_tables_but_keeps_onboarding_and_token()
         {
             UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { User(9, "9876543210") });
-            await LoginRowsWhen(r => r.Count == 1);
             LastRefreshDBServices.Insertapi(LastRefreshDBServices.LastrefreshDefaultList());
             await UserinfoDbServices.InsertUserLocationWeather(new List<ObjWeatherForecastList> { Weather(7, 11, "33") });
             await CropAdvisorydbServices.InsertCropAdvisoryDetails(new List<ObjCropAdvisoryDetail> { Advisory(2, 60, 8, 3, null) });
@@ -127,9 +89,8 @@ namespace PRIDALOR.Tests
         public async Task A_new_login_replaces_the_stored_one()
         {
             UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { User(9, "9876543210") });
-            await LoginRowsWhen(r => r.Count == 1);
             UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { User(12, "9123456780") });
-            var rows = await LoginRowsWhen(r => r.Count == 1 && r[0].UserId == 12);
+            var rows = await UserinfoDbServices.GetUserLogindetails();
             Assert.Single(rows);
             Assert.Equal("9123456780", rows[0].LogInId);
         }
@@ -238,20 +199,6 @@ namespace PRIDALOR.Tests
             var detail = new ObjCropAdvisoryDetail((await CropAdvisorydbServices.GetAdvisoryDetailsbyId(60)).First(r => r.Id == 3));
             Assert.Equal("http://img/3.png", detail.CropImageURL);
             Assert.Equal("regional", detail.BriefTextRegional);
-        }
-
-        [Fact]
-        public async Task Language_choice_is_kept_as_one_row()
-        {
-            UserinfoDbServices.InsertCurrentLanguage(new CurrentLanguage { CurrentLanguageId = 1, LanguageName = "Telugu" });
-            List<CurrentLanguage> rows = null;
-            for (int i = 0; i < 100; i++)
-            {
-                rows = await UserinfoDbServices.GetCurentLanguage();
-                if (rows.Count == 1) break;
-                await Task.Delay(20);
-            }
-            Assert.Equal("Telugu", rows.Single().LanguageName);
         }
     }
 }

@@ -53,6 +53,7 @@ namespace PRIDALOR.Tests
             language.FindByName<Picker>("PickerCtl").SelectedIndex = 0;
 
             Next(language);
+            Assert.Equal("English", (await UserinfoDbServices.GetCurentLanguage()).Single().LanguageName);
             Next(Assert.IsType<OnBoardScreenOne>(Shown));
             Next(Assert.IsType<OnBoardScreenTwo>(Shown));
             Next(Assert.IsType<OnBoardScreenThress>(Shown));

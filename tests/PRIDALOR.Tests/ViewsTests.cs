@@ -16,7 +16,6 @@ using PRIDALOR.CustomControls;
 using PRIDALOR.Views;
 using PRIDALOR.Views.Authentication;
 using PRIDALOR.Views.Controls;
-using PRIDALOR.Views.OnBoard;
 using PRIDALOR.Views.Search;
 using PRIDALOR.ViewModels.Search;
 using PRIDALOR.ViewModels;
@@ -90,8 +89,7 @@ namespace PRIDALOR.Tests
         static async Task<string> SignedInFarmer(string mobile, int state = 1, int district = 101, int place = 1011)
         {
             UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { await RegisteredFarmer(mobile, state, district, place) });
-            await Until(() => UserinfoDbServices.GetUserLogindetails().Result.Count == 1);
-            return UserinfoDbServices.GetUserLogindetails().Result[0].TypeOfRole;
+            return (await UserinfoDbServices.GetUserLogindetails())[0].TypeOfRole;
         }
 
         // The dashboard of a shown main page once its card is built: its start-up loads have ended.
@@ -150,14 +148,14 @@ namespace PRIDALOR.Tests
         public async Task Login_page_keeps_the_stored_language()
         {
             UserinfoDbServices.InsertCurrentLanguage(new CurrentLanguage { CurrentLanguageId = 2, LanguageName = "Telugu" });
-            await Until(() => UserinfoDbServices.GetCurentLanguage().Result.Count == 1);
 
             var login = new LoginView();
             App.MainPage = login;
 
             Assert.Equal(1, login.FindByName<Picker>("PickerCtl").SelectedIndex);
             Assert.Equal("Telugu", APIConstants.CurrentSelectedLang);
-            await Until(() => UserinfoDbServices.GetCurentLanguage().Result.SingleOrDefault()?.LanguageName == "Telugu");
+            Assert.Equal("సైన్ ఇన్", login.FindByName<Button>("btn_signin").Text);
+            Assert.Equal("Telugu", (await UserinfoDbServices.GetCurentLanguage()).Single().LanguageName);
         }
 
         [Fact]
@@ -212,21 +210,6 @@ namespace PRIDALOR.Tests
             var left = await CropAdvisoryApiServices.GetCropAdvisoryFavoriteList(new JObject { { "Id", profile }, { "LanguageType", "English" },
                 { "RefreshDateTime", "2019-01-01" } }, APIConstants.GetCropAdvisoryFavouriteList);
             Assert.Empty(left.ObjCropAdvisoryFavList ?? new List<ObjCropAdvisoryFavList>());
-        }
-
-        [Fact]
-        public async Task First_run_language_choice_is_kept_and_onboarding_follows_in_it()
-        {
-            // The launcher's first start shows the language choice.
-            var choice = Assert.IsType<LanguageSelectionView>(App.MainPage);
-            choice.FindByName<Picker>("PickerCtl").SelectedIndex = 1;
-
-            ((IButtonController)choice.FindByName<Button>("btn_signin")).SendClicked();
-
-            await Until(() => App.MainPage.Navigation.ModalStack.LastOrDefault() is NavigationPage nav && nav.CurrentPage is OnBoardScreenOne);
-            Assert.Equal("te", AppResources.Culture.Name);
-            await Until(() => UserinfoDbServices.GetCurentLanguage().Result.SingleOrDefault()?.LanguageName == "Telugu");
-            AppResources.Culture = null;
         }
 
         [Fact]
