@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using PRIDALOR.Models;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Resx;
+using PRIDALOR.Services.DataBase.DBServices;
 using PRIDALOR.Services.DataBase.Tables;
 using PRIDALOR.Services.WebAPI.WebApiServices;
 using PRIDALOR.Views;
@@ -340,6 +341,48 @@ namespace PRIDALOR.Tests
                 Assert.Contains(day.Date, texts);
                 Assert.True(DateTime.ParseExact(day.Date, "dd-MM-yyyy", null) < DateTime.Today);
             }
+        }
+
+        // The details page of the dashboard card's first advisory, opened as the card opens it.
+        async Task<(CropAdvisoryPage page, CropAdvisoryDetails advisory)> AdvisoryFromDashboard(string mobile)
+        {
+            var (_, nav, carousel) = await DashboardShown(mobile);
+            var advisory = ((DashboardModel)carousel.SelectedItem).Crops.First();
+            All(carousel.Content).OfType<ListView>().Single().SelectedItem = advisory;
+            var page = await Until(() => nav.CurrentPage as CropAdvisoryPage);
+            await Until(() => page.FindByName<Label>("lbl_texttitle").Text == advisory.Title);
+            return (page, advisory);
+        }
+
+        [Fact]
+        public async Task The_advisory_pages_star_makes_it_a_favourite_of_the_farmer()
+        {
+            var (page, advisory) = await AdvisoryFromDashboard("9876512371");
+
+            // The confirmation is answered with "yes".
+            Tap(page.FindByName<Image>("imv_favorite"));
+
+            await Until(() => page.FindByName<StackLayout>("st_addedtofavor").IsVisible);
+            var profile = (await UserinfoDbServices.GetUserLogindetails()).Single().TypeOfRole;
+            var favourites = await CropAdvisoryApiServices.GetCropAdvisoryFavoriteList(new JObject { { "Id", profile }, { "LanguageType", "English" },
+                { "RefreshDateTime", "2019-01-01" } }, APIConstants.GetCropAdvisoryFavouriteList);
+            Assert.Equal(advisory.CropAdvisoryID, Assert.Single(favourites.ObjCropAdvisoryFavList).CropAdvisoryID);
+        }
+
+        [Fact]
+        public async Task Sharing_an_advisory_hands_its_text_and_place_link_to_the_share_sheet()
+        {
+            var (page, _) = await AdvisoryFromDashboard("9876512372");
+            var share = All(page).OfType<Frame>().Single(f => f.Content is Image i && i.Source is FileImageSource s && s.File == "share_wh");
+            var old = Console.Out;
+            var printed = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(printed));
+
+            try { Tap(share); } finally { Console.SetOut(old); }
+
+            // The share sheet stand-in prints the title, the text and the link it is handed.
+            Assert.Contains("[Share] " + AppResources.meghdootTxt + ": " + AppResources.shareTxt + " " + APIConstants.DeepLink + "StateID=1/DistrictID=101/BlockID=1011",
+                printed.ToString());
         }
     }
 }
