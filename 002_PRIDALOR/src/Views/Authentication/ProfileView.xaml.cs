@@ -187,7 +187,7 @@ namespace PRIDALOR.Views.Authentication
 
                     panchayatLbl.Text = string.IsNullOrEmpty(_userLoginDetails.ObjUserList[0].PanchayatName) ? "__" : _userLoginDetails.ObjUserList[0].PanchayatName;
 
-                    // The insert is not awaited. The database is then read again so that the
+                    // The database is then read again so that the
                     // in-memory copy used by the photo and logout handlers matches the server row.
                     UserinfoDbServices.InsertUserLoginDetails(_userLoginDetails.ObjUserList);
                     _Userlogindetails = new List<UserLoginDetails>();
