@@ -666,5 +666,11 @@ namespace PRIDALOR.Views
                 PridalorErrorLogging.Write(ex);
             }
         }
+        async void OnVideoClicked(object sender, EventArgs e)
+        {
+            IsLoading = true;
+            await Navigation.PushAsync(new VideoPreview("https://www.youtube.com/watch?v=d9UeQga0wEM"));
+            IsLoading = false;
+        }
     }
     }
