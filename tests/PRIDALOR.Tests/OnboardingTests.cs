@@ -53,6 +53,7 @@ namespace PRIDALOR.Tests
             language.FindByName<Picker>("PickerCtl").SelectedIndex = 0;
 
             await Next(language);
+            Assert.Equal("English", (await UserinfoDbServices.GetCurentLanguage()).Single().LanguageName);
             await Next(Assert.IsType<OnBoardScreenOne>(Shown));
             await Next(Assert.IsType<OnBoardScreenTwo>(Shown));
             await Next(Assert.IsType<OnBoardScreenThress>(Shown));

@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using PRIDALOR.Models;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Resx;
+using PRIDALOR.Services.DataBase.DBServices;
 using PRIDALOR.Services.DataBase.Tables;
 using PRIDALOR.Services.WebAPI.WebApiServices;
 using PRIDALOR.Views;
@@ -123,8 +124,7 @@ namespace PRIDALOR.Tests
             block.SelectedIndex = block.Items.IndexOf("Chevella");
             Input(page, "cent_fullname").Text = "Lakshmi";
             Input(page, "cent_mobile").Text = "9876512340";
-            Input(page, "cent_Village").Text = "Kothur";
-            Input(page, "cent_Panchayat").Text = "Kothur";
+            // Village and Panchayat, optional, are left untouched.
             page.FindByName<CheckBox>("checkBox").IsChecked = true;
 
             ((IButtonController)page.FindByName<Button>("btn_register")).SendClicked();
@@ -278,10 +278,17 @@ namespace PRIDALOR.Tests
             Assert.Contains(card.RainFall, texts);
             Assert.Contains(texts, t => t != null && t.Contains(card.MaxTemp));
 
-            // Choosing an advisory of the card opens its details.
+            // Choosing an advisory of the card opens its details, with all its texts.
             var list = All(carousel.Content).OfType<ListView>().Single();
-            list.SelectedItem = card.Crops.First();
-            await Until(() => nav.CurrentPage is CropAdvisoryPage);
+            var chosen = card.Crops.First();
+            list.SelectedItem = chosen;
+            var details = await Until(() => nav.CurrentPage as CropAdvisoryPage);
+            var profile = (await UserinfoDbServices.GetUserLogindetails()).Single().TypeOfRole;
+            var sent = (await Advisories(profile)).Single(a => a.CropAdvisoryID == chosen.CropAdvisoryID);
+            await Until(() => details.FindByName<Label>("lbl_texttitle").Text == sent.Title);
+            Assert.Equal(sent.BriefText, details.FindByName<Label>("lbl_brieftext").Text);
+            ((IButtonController)details.FindByName<Button>("regionalLbl")).SendClicked();
+            Assert.Equal(sent.AgroAdvisoryDetailsRegional, details.FindByName<Label>("lbl_agrodetails").Text);
         }
 
         [Fact]
@@ -326,6 +333,11 @@ namespace PRIDALOR.Tests
             Assert.True(days.Count > 1);
             foreach (var day in days) Assert.Contains(day.Date, texts);
             Assert.Contains("Shamshabad (" + AppResources.block + ")", texts);
+
+            // Tapping a day's tile shows that day.
+            Tap(All(forecast).OfType<View>().First(v => v.BindingContext == days[1] && v.GestureRecognizers.Count > 0));
+            Assert.True(days[1].IsSelectedItem);
+            Assert.False(days[0].IsSelectedItem);
         }
 
         [Fact]
@@ -343,6 +355,64 @@ namespace PRIDALOR.Tests
                 Assert.Contains(day.Date, texts);
                 Assert.True(DateTime.ParseExact(day.Date, "dd-MM-yyyy", null) < DateTime.Today);
             }
+        }
+
+        // The details page of the dashboard card's first advisory, opened as the card opens it.
+        async Task<(CropAdvisoryPage page, CropAdvisoryDetails advisory)> AdvisoryFromDashboard(string mobile)
+        {
+            var (_, nav, carousel) = await DashboardShown(mobile);
+            var advisory = ((DashboardModel)carousel.SelectedItem).Crops.First();
+            All(carousel.Content).OfType<ListView>().Single().SelectedItem = advisory;
+            var page = await Until(() => nav.CurrentPage as CropAdvisoryPage);
+            await Until(() => page.FindByName<Label>("lbl_texttitle").Text == advisory.Title);
+            return (page, advisory);
+        }
+
+        [Fact]
+        public async Task The_advisory_pages_star_makes_it_a_favourite_of_the_farmer()
+        {
+            var (page, advisory) = await AdvisoryFromDashboard("9876512371");
+
+            // The confirmation is answered with "yes".
+            Tap(page.FindByName<Image>("imv_favorite"));
+
+            await Until(() => page.FindByName<StackLayout>("st_addedtofavor").IsVisible);
+            var profile = (await UserinfoDbServices.GetUserLogindetails()).Single().TypeOfRole;
+            var favourites = await CropAdvisoryApiServices.GetCropAdvisoryFavoriteList(new JObject { { "Id", profile }, { "LanguageType", "English" },
+                { "RefreshDateTime", "2019-01-01" } }, APIConstants.GetCropAdvisoryFavouriteList);
+            Assert.Equal(advisory.CropAdvisoryID, Assert.Single(favourites.ObjCropAdvisoryFavList).CropAdvisoryID);
+        }
+
+        [Fact]
+        public async Task Sharing_an_advisory_hands_its_text_and_place_link_to_the_share_sheet()
+        {
+            var (page, _) = await AdvisoryFromDashboard("9876512372");
+            var share = await Until(() => All(page).OfType<Frame>().SingleOrDefault(f => f.Content is Image i && i.Source is FileImageSource s && s.File == "share_wh"
+                && f.GestureRecognizers.OfType<TapGestureRecognizer>().First().Command != null));
+            var old = Console.Out;
+            var printed = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(printed));
+
+            try { Tap(share); } finally { Console.SetOut(old); }
+
+            // The share sheet stand-in prints the title, the text and the link it is handed.
+            Assert.Contains("[Share] " + AppResources.meghdootTxt + ": " + AppResources.shareTxt + " " + APIConstants.DeepLink + "StateID=1/DistrictID=101/BlockID=1011",
+                printed.ToString());
+        }
+
+        [Fact]
+        public async Task The_advisory_video_opens_its_own_link_once()
+        {
+            var (page, nav, advisory, _) = await AdvisoryShown("9876512349", 1);
+            var video = page.FindByName<Image>("imv_video");
+            Assert.True(video.IsVisible);
+
+            // A tap reaches every tap recognizer of the image.
+            foreach (var tap in video.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped(video);
+
+            await Until(() => nav.CurrentPage is VideoPreview);
+            var preview = Assert.Single(nav.Navigation.NavigationStack.OfType<VideoPreview>());
+            Assert.Equal(advisory.YouTubeLink, ((UrlWebViewSource)preview.FindByName<WebView>("wb_video").Source).Url);
         }
 
         [Fact]

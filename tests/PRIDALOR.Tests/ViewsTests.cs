@@ -16,7 +16,6 @@ using PRIDALOR.CustomControls;
 using PRIDALOR.Views;
 using PRIDALOR.Views.Authentication;
 using PRIDALOR.Views.Controls;
-using PRIDALOR.Views.OnBoard;
 using PRIDALOR.Views.Search;
 using PRIDALOR.ViewModels.Search;
 using PRIDALOR.ViewModels;
@@ -45,7 +44,7 @@ namespace PRIDALOR.Tests
             APIConstants.CurrentSelectedLang = "English";
             APIConstants.Current_Lang = "en";
             APIConstants.SelectedLanguageIndex = 0;
-            APIConstants.RefreshDateTime = "";
+            APIConstants.RefreshDateTime = APIConstants.RefreshDateTime1 = "";
             Forms.Init(new Droid.MainActivity(), null);
             Launch();
         }
@@ -90,8 +89,7 @@ namespace PRIDALOR.Tests
         static async Task<string> SignedInFarmer(string mobile, int state = 1, int district = 101, int place = 1011)
         {
             UserinfoDbServices.InsertUserLoginDetails(new List<ObjUserList> { await RegisteredFarmer(mobile, state, district, place) });
-            await Until(() => UserinfoDbServices.GetUserLogindetails().Result.Count == 1);
-            return UserinfoDbServices.GetUserLogindetails().Result[0].TypeOfRole;
+            return (await UserinfoDbServices.GetUserLogindetails())[0].TypeOfRole;
         }
 
         // The dashboard of a shown main page once its card is built: its start-up loads have ended.
@@ -150,14 +148,14 @@ namespace PRIDALOR.Tests
         public async Task Login_page_keeps_the_stored_language()
         {
             UserinfoDbServices.InsertCurrentLanguage(new CurrentLanguage { CurrentLanguageId = 2, LanguageName = "Telugu" });
-            await Until(() => UserinfoDbServices.GetCurentLanguage().Result.Count == 1);
 
             var login = new LoginView();
             App.MainPage = login;
 
             Assert.Equal(1, login.FindByName<Picker>("PickerCtl").SelectedIndex);
             Assert.Equal("Telugu", APIConstants.CurrentSelectedLang);
-            await Until(() => UserinfoDbServices.GetCurentLanguage().Result.SingleOrDefault()?.LanguageName == "Telugu");
+            Assert.Equal("సైన్ ఇన్", login.FindByName<Button>("btn_signin").Text);
+            Assert.Equal("Telugu", (await UserinfoDbServices.GetCurentLanguage()).Single().LanguageName);
         }
 
         [Fact]
@@ -194,13 +192,18 @@ namespace PRIDALOR.Tests
         }
 
         [Fact]
-        public async Task Removing_a_favourite_removes_it_on_the_server_and_from_the_list()
+        public async Task Removing_a_favourite_removes_it_on_the_server_from_the_list_and_on_the_dashboard()
         {
             var profile = await SignedInFarmer("9876520003");
             Assert.True((await CropCategoryApiServices.SavetoFavoriteListAPI(new JObject { { "CAFLID", 0 }, { "CropAdvisoryID", 1 },
                 { "UserProfileID", profile }, { "Createdby", profile }, { "Updatedby", profile } }, APIConstants.SaveCropAdvisoryFavouriteList)).IsSuccessful);
+            var master = new MasterPage();
+            App.MainPage = master;
+            await DashboardBuilt();
+            var nav = (NavigationPage)master.Detail;
+            var carousel = All(nav.RootPage).OfType<CarouselViewControl>().Single();
             var page = new FavouriteAdvisoryListView();
-            App.MainPage = new NavigationPage(page);
+            await nav.PushAsync(page);
             var vm = (FavouriteAdvisoryListViewModel)page.BindingContext;
             await Until(() => vm.LocationsList.Count == 1);
 
@@ -212,21 +215,10 @@ namespace PRIDALOR.Tests
             var left = await CropAdvisoryApiServices.GetCropAdvisoryFavoriteList(new JObject { { "Id", profile }, { "LanguageType", "English" },
                 { "RefreshDateTime", "2019-01-01" } }, APIConstants.GetCropAdvisoryFavouriteList);
             Assert.Empty(left.ObjCropAdvisoryFavList ?? new List<ObjCropAdvisoryFavList>());
-        }
 
-        [Fact]
-        public async Task First_run_language_choice_is_kept_and_onboarding_follows_in_it()
-        {
-            // The launcher's first start shows the language choice.
-            var choice = Assert.IsType<LanguageSelectionView>(App.MainPage);
-            choice.FindByName<Picker>("PickerCtl").SelectedIndex = 1;
-
-            ((IButtonController)choice.FindByName<Button>("btn_signin")).SendClicked();
-
-            await Until(() => App.MainPage.Navigation.ModalStack.LastOrDefault() is NavigationPage nav && nav.CurrentPage is OnBoardScreenOne);
-            Assert.Equal("te", AppResources.Culture.Name);
-            await Until(() => UserinfoDbServices.GetCurentLanguage().Result.SingleOrDefault()?.LanguageName == "Telugu");
-            AppResources.Culture = null;
+            // Back on the dashboard, the advisory is no longer a favourite.
+            await nav.PopAsync();
+            await Until(() => (carousel.SelectedItem as DashboardModel)?.Crops?.Any(c => c.CropAdvisoryID == 1 && c.FavouriteID == 0) == true);
         }
 
         [Fact]
@@ -459,6 +451,22 @@ namespace PRIDALOR.Tests
 
             await Until(() => App.MainPage is LoginView);
             Assert.True((await UserinfoDbServices.GetUserLogindetails()).Single().IsLogout);
+        }
+
+        [Fact]
+        public async Task Nowcast_popup_lists_a_warning_issued_since_the_stored_warnings_mark()
+        {
+            // Nowcasts were last fetched two hours ago, warnings four: Rangareddy's warning, three hours old, is new.
+            await SignedInFarmer("9876520014");
+            LastRefreshDBServices.Insertapi(new List<LastRefreshApi> {
+                new LastRefreshApi { ID = 110, ApiName = "GetDistrictNowCast", RefreshDateTime = DateTime.Now.AddHours(-2).ToString("yyyy-MM-dd HH:mm:ss") },
+                new LastRefreshApi { ID = 111, ApiName = "GetDistrictWarnings", RefreshDateTime = DateTime.Now.AddHours(-4).ToString("yyyy-MM-dd HH:mm:ss") } });
+
+            App.MainPage = new MasterPage();
+
+            var popup = await Until(() => App.MainPage.Navigation.ModalStack.OfType<NotificationsPopup>().FirstOrDefault());
+            var list = popup.FindByName<ListView>("lv_NotifiList");
+            await Until(() => (list.ItemsSource as List<ObjDistrictwiseNowcast>)?.Any(n => n.NotifyType == "Warnings" && n.State_District == "Rangareddy") == true);
         }
     }
 }
