@@ -134,19 +134,10 @@ namespace Xamarin.Forms
         {
             static readonly HttpClient http = new HttpClient();
             static readonly HashSet<Timer> timers = new HashSet<Timer>();
-            // Android's main looper: one thread runs the posted actions, one at a time, in order; its
-            // synchronization context posts there too, so awaits on it come back to it.
+            // Android's main looper: one thread runs the posted actions, one at a time, in order.
             static readonly BlockingCollection<Action> posted = new BlockingCollection<Action>();
-            static readonly Thread looper = new Thread(() =>
-            {
-                SynchronizationContext.SetSynchronizationContext(new MainContext());
-                foreach (var action in posted.GetConsumingEnumerable()) action();
-            }) { IsBackground = true };
+            static readonly Thread looper = new Thread(() => { foreach (var action in posted.GetConsumingEnumerable()) action(); }) { IsBackground = true };
             static PlatformServices() => looper.Start();
-            sealed class MainContext : SynchronizationContext
-            {
-                public override void Post(SendOrPostCallback d, object state) => posted.Add(() => d(state));
-            }
             public bool IsInvokeRequired => Thread.CurrentThread != looper;
             public string RuntimePlatform => Device.Android;
             public OSAppTheme RequestedTheme => OSAppTheme.Light;

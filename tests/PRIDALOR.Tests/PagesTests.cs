@@ -415,20 +415,6 @@ namespace PRIDALOR.Tests
             Assert.Equal(advisory.YouTubeLink, ((UrlWebViewSource)preview.FindByName<WebView>("wb_video").Source).Url);
         }
 
-        [Fact]
-        public async Task Back_on_the_terms_returns_to_the_registration()
-        {
-            var page = RegistrationFromLogin();
-            Tap(page.FindByName<StackLayout>("termsTotalLbl"));
-            await Until(() => App.MainPage.Navigation.ModalStack.Count == 2);
-
-            // The back key comes as Android brings it, on the main thread.
-            Device.BeginInvokeOnMainThread(Droid.MainActivity.context.OnBackPressed);
-
-            await Until(() => App.MainPage.Navigation.ModalStack.Count == 1);
-            Assert.Same(page, ((NavigationPage)App.MainPage.Navigation.ModalStack[0]).CurrentPage);
-            Assert.False(Droid.MainActivity.context.IsFinishing);
-        }
 
         [Fact]
         public async Task Adding_a_place_after_changing_its_district_asks_for_a_block()

@@ -30,7 +30,6 @@ namespace PRIDALOR.Views
             bool InsertStatus = false;
             try
             {
-                _Userlogindetails = new List<UserLoginDetails>();
                 _Userlogindetails = await UserinfoDbServices.GetUserLogindetails();
                 if (_Userlogindetails != null && _Userlogindetails.Any())
                 {
