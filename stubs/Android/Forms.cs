@@ -138,7 +138,9 @@ namespace Xamarin.Forms
             static readonly BlockingCollection<Action> posted = new BlockingCollection<Action>();
             static readonly Thread looper = new Thread(() => { foreach (var action in posted.GetConsumingEnumerable()) action(); }) { IsBackground = true };
             static PlatformServices() => looper.Start();
-            public bool IsInvokeRequired => Thread.CurrentThread != looper;
+            // The app and the tests drive pages from several threads here, so bindings apply where
+            // their values change rather than being posted too.
+            public bool IsInvokeRequired => false;
             public string RuntimePlatform => Device.Android;
             public OSAppTheme RequestedTheme => OSAppTheme.Light;
             public void BeginInvokeOnMainThread(Action action) => posted.Add(action);

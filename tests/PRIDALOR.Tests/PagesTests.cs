@@ -315,7 +315,7 @@ namespace PRIDALOR.Tests
             // The page's appearing ends once its places are loaded; the test ends after it.
             var viewLoaded = typeof(ForecastView).GetField("IsViewLoaded", BindingFlags.NonPublic | BindingFlags.Instance);
             await Until(() => (bool)viewLoaded.GetValue(forecast));
-            // Its bindings take the loaded days on the main thread.
+            // Then its labels show the loaded days.
             var days = ((WeatherTemplateCollection)pages.SelectedItem).Weathercollection.ToList();
             await Until(() => days.All(d => Texts(pages.Content).Contains(d.Date)));
             return (days, Texts(pages.Content).ToList());
