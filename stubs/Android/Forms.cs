@@ -249,7 +249,19 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnStart() { base.OnStart(); application?.SendStart(); }
         protected override void OnResume() { base.OnResume(); Appear(application?.MainPage); }
         // As Android's platform does, back goes to the top modal page, else to the main page.
-        public override void OnBackPressed() { if ((application?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? application?.MainPage)?.SendBackButtonPressed() != true) base.OnBackPressed(); }
+        // Android's main thread has a synchronization context, which a modal page's own back (a pop) needs.
+        public override void OnBackPressed()
+        {
+            var caller = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(caller ?? new MainThreadContext());
+            try { if ((application?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? application?.MainPage)?.SendBackButtonPressed() != true) base.OnBackPressed(); }
+            finally { SynchronizationContext.SetSynchronizationContext(caller); }
+        }
+
+        sealed class MainThreadContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => Device.BeginInvokeOnMainThread(() => d(state));
+        }
 
         static void Disappear(Page page)
         {

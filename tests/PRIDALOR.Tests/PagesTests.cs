@@ -460,5 +460,17 @@ namespace PRIDALOR.Tests
             var (_, texts) = await DaysShown(await Until(() => nav.CurrentPage as ForecastView));
             Assert.Contains(third.BlockName + " (" + AppResources.block + ")", texts);
         }
+
+        [Fact]
+        public async Task Back_on_the_terms_page_returns_to_registration()
+        {
+            var page = RegistrationFromLogin();
+            Tap(page.FindByName<StackLayout>("termsTotalLbl"));
+            await Until(() => App.MainPage.Navigation.ModalStack.Count == 2);
+
+            Droid.MainActivity.context.OnBackPressed();
+            await Until(() => App.MainPage.Navigation.ModalStack.Count == 1);
+            Assert.False(Droid.MainActivity.context.IsFinishing);
+        }
     }
 }

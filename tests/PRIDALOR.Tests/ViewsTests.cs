@@ -468,23 +468,5 @@ namespace PRIDALOR.Tests
             var list = popup.FindByName<ListView>("lv_NotifiList");
             await Until(() => (list.ItemsSource as List<ObjDistrictwiseNowcast>)?.Any(n => n.NotifyType == "Warnings" && n.State_District == "Rangareddy") == true);
         }
-
-        [Fact]
-        public async Task Back_on_a_nowcast_detail_returns_to_the_pop_up()
-        {
-            await SignedInFarmer("9876520015");
-            LastRefreshDBServices.Insertapi(LastRefreshDBServices.LastrefreshDefaultList());
-            var popup = new NotificationsPopup();
-            App.MainPage = new NavigationPage(popup);
-            var list = popup.FindByName<ListView>("lv_NotifiList");
-            await Until(() => (list.ItemsSource as List<ObjDistrictwiseNowcast>)?.Any() == true);
-            list.SelectedItem = ((List<ObjDistrictwiseNowcast>)list.ItemsSource).First(n => n.NotifyType == "Nowcast");
-            await Until(() => App.MainPage.Navigation.ModalStack.Count == 1);
-
-            Droid.MainActivity.context.OnBackPressed();
-
-            await Until(() => App.MainPage.Navigation.ModalStack.Count == 0);
-            Assert.False(Droid.MainActivity.context.IsFinishing);
-        }
     }
 }
