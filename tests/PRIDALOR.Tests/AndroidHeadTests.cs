@@ -19,23 +19,16 @@ namespace PRIDALOR.Tests
     /// implementations, its Firebase messaging service, and the start through the launcher.
     /// </summary>
     [Collection("App")]
-    public class AndroidHeadTests : IDisposable
+    public class AndroidHeadTests : HomeTest
     {
-        readonly string home;
-        readonly string oldHome;
-
         public AndroidHeadTests()
         {
-            oldHome = Environment.GetEnvironmentVariable("HOME");
-            home = Path.Combine(Path.GetTempPath(), "pridalor-droid-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("HOME", home);
             Xamarin.Forms.Forms.Init(new Droid.MainActivity(), null);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Environment.SetEnvironmentVariable("HOME", oldHome);
-            try { Directory.Delete(home, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         [Fact]

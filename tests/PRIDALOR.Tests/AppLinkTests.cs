@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Android.App;
@@ -13,28 +12,19 @@ namespace PRIDALOR.Tests
 {
     /// <summary>A shared advisory link opening the app, as Android hands it to the activity whose intent filter takes its host.</summary>
     [Collection("App")]
-    public class AppLinkTests : IDisposable
+    public class AppLinkTests : HomeTest
     {
-        readonly string home;
-        readonly string oldHome;
-
         public AppLinkTests()
         {
-            oldHome = Environment.GetEnvironmentVariable("HOME");
-            home = Path.Combine(Path.GetTempPath(), "pridalor-link-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(home, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", home);
             Forms.Init(new Droid.MainActivity(), null);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             APIConstants.IsShare = false;
             APIConstants.ShareStateId = APIConstants.ShareDistrictId = APIConstants.ShareBlockId = 0;
             TestApp.End();
-            APIConstants._gbconnection.CloseAsync().Wait();
-            Environment.SetEnvironmentVariable("HOME", oldHome);
-            try { Directory.Delete(home, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CarouselView.FormsPlugin.Abstractions;
@@ -18,17 +17,10 @@ namespace PRIDALOR.Tests
 {
     /// <summary>The search page's "choose current location", on a device whose GPS has a fix, against the web API stand-in.</summary>
     [Collection("App")]
-    public class CurrentLocationTests : IClassFixture<ServerFixture>, IDisposable
+    public class CurrentLocationTests : HomeTest, IClassFixture<ServerFixture>
     {
-        readonly string home;
-        readonly string oldHome;
-
         public CurrentLocationTests(ServerFixture server)
         {
-            oldHome = Environment.GetEnvironmentVariable("HOME");
-            home = Path.Combine(Path.GetTempPath(), "pridalor-gps-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(home, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", home);
             APIConstants.CurrentSelectedLang = "English";
             APIConstants.Current_Lang = "en";
             APIConstants.PreviousClicked = BottomTabs.Home;
@@ -36,14 +28,12 @@ namespace PRIDALOR.Tests
             Launch();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Environment.SetEnvironmentVariable("PRIDALOR_LOCATION", null);
             APIConstants.IsCurrentLocation = false;
             TestApp.End();
-            APIConstants._gbconnection.CloseAsync().Wait();
-            Environment.SetEnvironmentVariable("HOME", oldHome);
-            try { Directory.Delete(home, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         static CarouselViewControl Cards(Page master) =>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIDALOR.Models;
@@ -8,7 +7,6 @@ using PRIDALOR.PCLUtils;
 using PRIDALOR.Services.DataBase.DBServices;
 using PRIDALOR.Services.DataBase.Tables;
 using PRIDALOR.Services.WebAPI.WebApiServices;
-using PRIDALOR.SQLite;
 using Xamarin.Forms;
 using Xunit;
 
@@ -19,43 +17,20 @@ namespace PRIDALOR.Tests
     /// connection and the tables are made as App.CreateDb makes them.
     /// </summary>
     [Collection("App")]
-    public class DataLayerTests : IDisposable
+    public class DataLayerTests : HomeTest
     {
-        readonly string home;
-        readonly string oldHome;
-
         public DataLayerTests()
         {
-            oldHome = Environment.GetEnvironmentVariable("HOME");
-            home = Path.Combine(Path.GetTempPath(), "pridalor-data-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("HOME", home);
             Xamarin.Forms.Forms.Init(new Droid.MainActivity(), null);
-            APIConstants._gbconnection = DependencyService.Get<ISQLite>().GetConnection();
+            APIConstants._gbconnection = TestApp.Tables();
             Assert.StartsWith(home, APIConstants._gbconnection.DatabasePath);
-            var c = APIConstants._gbconnection;
-            Task.WaitAll(
-                c.CreateTableAsync<Weatherforecast_report>(),
-                c.CreateTableAsync<UserLoginDetails>(),
-                c.CreateTableAsync<CurrentLanguage>(),
-                c.CreateTableAsync<LastRefreshApi>(),
-                c.CreateTableAsync<CropAdvisoryDetails>(),
-                c.CreateTableAsync<CropAdvisoryImage>(),
-                c.CreateTableAsync<CropAdvisoryAudio>(),
-                c.CreateTableAsync<CropAdvisoryCrop>(),
-                c.CreateTableAsync<NotificationsDetails>(),
-                c.CreateTableAsync<WeatherForecastLocation>(),
-                c.CreateTableAsync<WeatherCurrentLocation>(),
-                c.CreateTableAsync<CropAdvisoryCurrentDetails>(),
-                c.CreateTableAsync<FCMTokenModel>(),
-                c.CreateTableAsync<InfoScreenModal>());
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             APIConstants._gbconnection.CloseAsync().Wait();
             APIConstants._gbconnection = null;
-            Environment.SetEnvironmentVariable("HOME", oldHome);
-            try { Directory.Delete(home, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         static ObjUserList User(int userId, string mobile) => new ObjUserList

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIDALOR.PCLUtils;
@@ -15,17 +14,10 @@ namespace PRIDALOR.Tests
 {
     /// <summary>The first run's language choice and the three onboarding screens, as the user goes through them.</summary>
     [Collection("App")]
-    public class OnboardingTests : IDisposable
+    public class OnboardingTests : HomeTest
     {
-        readonly string home;
-        readonly string oldHome;
-
         public OnboardingTests()
         {
-            oldHome = Environment.GetEnvironmentVariable("HOME");
-            home = Path.Combine(Path.GetTempPath(), "pridalor-onboard-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(home, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", home);
             Forms.Init(new Droid.MainActivity(), null);
             var c = DependencyService.Get<PRIDALOR.SQLite.ISQLite>().GetConnection();
             Task.WaitAll(c.CreateTableAsync<UserLoginDetails>(), c.CreateTableAsync<CurrentLanguage>(), c.CreateTableAsync<LastRefreshApi>(),
@@ -33,12 +25,10 @@ namespace PRIDALOR.Tests
             Launch();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             TestApp.End();
-            APIConstants._gbconnection.CloseAsync().Wait();
-            Environment.SetEnvironmentVariable("HOME", oldHome);
-            try { Directory.Delete(home, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         static Page Shown => Application.Current.MainPage.Navigation.ModalStack.Select(p => ((NavigationPage)p).CurrentPage).LastOrDefault() ?? Application.Current.MainPage;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -29,40 +28,27 @@ namespace PRIDALOR.Tests
     /// their handlers, in the app as the Android stand-in starts it, against the web API stand-in.
     /// </summary>
     [Collection("App")]
-    public class PagesTests : IClassFixture<ServerFixture>, IDisposable
+    public class PagesTests : HomeTest, IClassFixture<ServerFixture>
     {
-        readonly string home;
-        readonly string oldHome;
         readonly List<string> alerts = new List<string>();
 
         public PagesTests(ServerFixture server)
         {
-            oldHome = Environment.GetEnvironmentVariable("HOME");
-            home = Path.Combine(Path.GetTempPath(), "pridalor-pages-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(home, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", home);
             APIConstants.CurrentSelectedLang = "English";
             APIConstants.Current_Lang = "en";
             APIConstants.PreviousClicked = BottomTabs.Home;
             // The app's tables are made before the app starts, which then reads them at once.
             Forms.Init(new Droid.MainActivity(), null);
-            var c = DependencyService.Get<PRIDALOR.SQLite.ISQLite>().GetConnection();
-            Task.WaitAll(c.CreateTableAsync<Weatherforecast_report>(), c.CreateTableAsync<UserLoginDetails>(), c.CreateTableAsync<CurrentLanguage>(),
-                c.CreateTableAsync<LastRefreshApi>(), c.CreateTableAsync<CropAdvisoryDetails>(), c.CreateTableAsync<CropAdvisoryImage>(),
-                c.CreateTableAsync<CropAdvisoryAudio>(), c.CreateTableAsync<CropAdvisoryCrop>(), c.CreateTableAsync<NotificationsDetails>(),
-                c.CreateTableAsync<WeatherForecastLocation>(), c.CreateTableAsync<WeatherCurrentLocation>(), c.CreateTableAsync<CropAdvisoryCurrentDetails>(),
-                c.CreateTableAsync<FCMTokenModel>(), c.CreateTableAsync<InfoScreenModal>());
+            Tables();
             Launch();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, a) => { lock (alerts) alerts.Add(a.Message); });
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             TestApp.End();
-            APIConstants._gbconnection.CloseAsync().Wait();
-            Environment.SetEnvironmentVariable("HOME", oldHome);
-            try { Directory.Delete(home, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         bool Alerted(string message) { lock (alerts) return alerts.Contains(message); }
@@ -389,15 +375,11 @@ namespace PRIDALOR.Tests
             var (page, _) = await AdvisoryFromDashboard("9876512372");
             var share = await Until(() => All(page).OfType<Frame>().SingleOrDefault(f => f.Content is Image i && i.Source is FileImageSource s && s.File == "share_wh"
                 && f.GestureRecognizers.OfType<TapGestureRecognizer>().First().Command != null));
-            var old = Console.Out;
-            var printed = new StringWriter();
-            Console.SetOut(TextWriter.Synchronized(printed));
-
-            try { Tap(share); } finally { Console.SetOut(old); }
+            var printed = Printed(() => Tap(share));
 
             // The share sheet stand-in prints the title, the text and the link it is handed.
             Assert.Contains("[Share] " + AppResources.meghdootTxt + ": " + AppResources.shareTxt + " " + APIConstants.DeepLink + "StateID=1/DistrictID=101/BlockID=1011",
-                printed.ToString());
+                printed);
         }
 
         [Fact]

@@ -1,7 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using PRIDALOR.PCLUtils;
+using PRIDALOR.Services.DataBase.Tables;
+using Xamarin.Forms;
 using Xunit;
 
 namespace PRIDALOR.Tests
@@ -9,6 +13,18 @@ namespace PRIDALOR.Tests
     /// <summary>What the tests that run the app share: its start, and the wait for what it then shows.</summary>
     static class TestApp
     {
+        // The app's tables, in the database the registered ISQLite opens.
+        internal static global::SQLite.SQLiteAsyncConnection Tables()
+        {
+            var c = DependencyService.Get<PRIDALOR.SQLite.ISQLite>().GetConnection();
+            Task.WaitAll(c.CreateTableAsync<Weatherforecast_report>(), c.CreateTableAsync<UserLoginDetails>(), c.CreateTableAsync<CurrentLanguage>(),
+                c.CreateTableAsync<LastRefreshApi>(), c.CreateTableAsync<CropAdvisoryDetails>(), c.CreateTableAsync<CropAdvisoryImage>(),
+                c.CreateTableAsync<CropAdvisoryAudio>(), c.CreateTableAsync<CropAdvisoryCrop>(), c.CreateTableAsync<NotificationsDetails>(),
+                c.CreateTableAsync<WeatherForecastLocation>(), c.CreateTableAsync<WeatherCurrentLocation>(), c.CreateTableAsync<CropAdvisoryCurrentDetails>(),
+                c.CreateTableAsync<FCMTokenModel>(), c.CreateTableAsync<InfoScreenModal>());
+            return c;
+        }
+
         // Started as the launcher starts it: the activity whose [Activity] says MainLauncher = true.
         internal static void Launch()
         {
@@ -18,11 +34,22 @@ namespace PRIDALOR.Tests
 
         // Ends the app as Android does when its activity finishes, then lets the work the app had
         // started (such as the dashboard's notification fetch, which may push a pop-up) run out
-        // before the test's database goes.
+        // before the test's database goes, and closes the app's connection to it.
         internal static void End()
         {
             Droid.MainActivity.context?.Finish();
             Task.Delay(500).Wait();
+            APIConstants._gbconnection.CloseAsync().Wait();
+        }
+
+        // What the action prints (toasts, alerts, the share sheet).
+        internal static string Printed(Action act)
+        {
+            var old = Console.Out;
+            var printed = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(printed));
+            try { act(); } finally { Console.SetOut(old); }
+            return printed.ToString();
         }
 
         internal static async Task Until(Func<bool> done)
@@ -35,6 +62,25 @@ namespace PRIDALOR.Tests
         {
             await Until(() => found() != null);
             return found();
+        }
+    }
+
+    /// <summary>A test with a HOME of its own, where the app keeps its database; the HOME goes with the test.</summary>
+    public abstract class HomeTest : IDisposable
+    {
+        protected readonly string home = Path.Combine(Path.GetTempPath(), "pridalor-" + Guid.NewGuid().ToString("N"));
+        readonly string oldHome = Environment.GetEnvironmentVariable("HOME");
+
+        protected HomeTest()
+        {
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", home);
+        }
+
+        public virtual void Dispose()
+        {
+            Environment.SetEnvironmentVariable("HOME", oldHome);
+            try { Directory.Delete(home, true); } catch (IOException) { }
         }
     }
 }

@@ -30,17 +30,10 @@ namespace PRIDALOR.Tests
     /// the Android stand-in starts it, against the web API stand-in.
     /// </summary>
     [Collection("App")]
-    public class ViewsTests : IClassFixture<ServerFixture>, IDisposable
+    public class ViewsTests : HomeTest, IClassFixture<ServerFixture>
     {
-        readonly string home;
-        readonly string oldHome;
-
         public ViewsTests(ServerFixture server)
         {
-            oldHome = Environment.GetEnvironmentVariable("HOME");
-            home = Path.Combine(Path.GetTempPath(), "pridalor-views-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(home, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", home);
             APIConstants.CurrentSelectedLang = "English";
             APIConstants.Current_Lang = "en";
             APIConstants.SelectedLanguageIndex = 0;
@@ -49,27 +42,16 @@ namespace PRIDALOR.Tests
             Launch();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             APIConstants.IsShare = false;
             APIConstants.ShareStateId = APIConstants.ShareDistrictId = APIConstants.ShareBlockId = 0;
             APIConstants.IsFromAddDeleteSearchLoc = false;
             TestApp.End();
-            APIConstants._gbconnection.CloseAsync().Wait();
-            Environment.SetEnvironmentVariable("HOME", oldHome);
-            try { Directory.Delete(home, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         static App App => (App)Application.Current;
-
-        static string Printed(Action act)
-        {
-            var old = Console.Out;
-            var printed = new StringWriter();
-            Console.SetOut(TextWriter.Synchronized(printed));
-            try { act(); } finally { Console.SetOut(old); }
-            return printed.ToString();
-        }
 
         // Registered at Shamshabad block (Rangareddy, Telangana) unless another place is given.
         static async Task<ObjUserList> RegisteredFarmer(string mobile, int state = 1, int district = 101, int place = 1011)
