@@ -21,11 +21,6 @@ namespace PRIDALOR.Tests
     [Collection("App")]
     public class AndroidHeadTests : HomeTest
     {
-        public AndroidHeadTests()
-        {
-            Xamarin.Forms.Forms.Init(new Droid.MainActivity(), null);
-        }
-
         public override void Dispose()
         {
             base.Dispose();

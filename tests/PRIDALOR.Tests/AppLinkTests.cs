@@ -14,11 +14,6 @@ namespace PRIDALOR.Tests
     [Collection("App")]
     public class AppLinkTests : HomeTest
     {
-        public AppLinkTests()
-        {
-            Forms.Init(new Droid.MainActivity(), null);
-        }
-
         public override void Dispose()
         {
             APIConstants.IsShare = false;

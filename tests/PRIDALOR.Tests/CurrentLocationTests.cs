@@ -24,7 +24,6 @@ namespace PRIDALOR.Tests
             APIConstants.CurrentSelectedLang = "English";
             APIConstants.Current_Lang = "en";
             APIConstants.PreviousClicked = BottomTabs.Home;
-            Forms.Init(new Droid.MainActivity(), null);
             Launch();
         }
 

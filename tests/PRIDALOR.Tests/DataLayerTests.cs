@@ -21,7 +21,6 @@ namespace PRIDALOR.Tests
     {
         public DataLayerTests()
         {
-            Xamarin.Forms.Forms.Init(new Droid.MainActivity(), null);
             APIConstants._gbconnection = TestApp.Tables();
             Assert.StartsWith(home, APIConstants._gbconnection.DatabasePath);
         }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Services.DataBase.DBServices;
-using PRIDALOR.Services.DataBase.Tables;
 using PRIDALOR.Views.Authentication;
 using PRIDALOR.Views.OnBoard;
 using Xamarin.Forms;
@@ -18,10 +17,7 @@ namespace PRIDALOR.Tests
     {
         public OnboardingTests()
         {
-            Forms.Init(new Droid.MainActivity(), null);
-            var c = DependencyService.Get<PRIDALOR.SQLite.ISQLite>().GetConnection();
-            Task.WaitAll(c.CreateTableAsync<UserLoginDetails>(), c.CreateTableAsync<CurrentLanguage>(), c.CreateTableAsync<LastRefreshApi>(),
-                c.CreateTableAsync<InfoScreenModal>());
+            Tables();
             Launch();
         }
 

@@ -38,7 +38,6 @@ namespace PRIDALOR.Tests
             APIConstants.Current_Lang = "en";
             APIConstants.PreviousClicked = BottomTabs.Home;
             // The app's tables are made before the app starts, which then reads them at once.
-            Forms.Init(new Droid.MainActivity(), null);
             Tables();
             Launch();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, a) => { lock (alerts) alerts.Add(a.Message); });

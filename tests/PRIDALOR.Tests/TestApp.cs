@@ -65,7 +65,10 @@ namespace PRIDALOR.Tests
         }
     }
 
-    /// <summary>A test with a HOME of its own, where the app keeps its database; the HOME goes with the test.</summary>
+    /// <summary>
+    /// A test with a HOME of its own, where the app keeps its database, and Forms set up for a new
+    /// activity on it; the HOME goes with the test.
+    /// </summary>
     public abstract class HomeTest : IDisposable
     {
         protected readonly string home = Path.Combine(Path.GetTempPath(), "pridalor-" + Guid.NewGuid().ToString("N"));
@@ -75,6 +78,7 @@ namespace PRIDALOR.Tests
         {
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
+            Forms.Init(new Droid.MainActivity(), null);
         }
 
         public virtual void Dispose()

@@ -38,7 +38,6 @@ namespace PRIDALOR.Tests
             APIConstants.Current_Lang = "en";
             APIConstants.SelectedLanguageIndex = 0;
             APIConstants.RefreshDateTime = APIConstants.RefreshDateTime1 = "";
-            Forms.Init(new Droid.MainActivity(), null);
             Launch();
         }
 
