@@ -286,8 +286,9 @@ namespace Xamarin.Forms.Platform.Android
         void Appear(Page page)
         {
             if (page == null || IsFinishing) return;
-            foreach (var element in page.Descendants()) Render(element);
-            foreach (var p in new Element[] { page }.Concat(page.Descendants()).OfType<Page>())
+            var elements = new Element[] { page }.Concat(page.Descendants()).ToList();
+            foreach (var element in elements) Render(element);
+            foreach (var p in elements.OfType<Page>())
             {
                 p.IsPlatformEnabled = true;
                 if (!hooked.Add(p)) continue;
