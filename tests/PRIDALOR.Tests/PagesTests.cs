@@ -388,6 +388,18 @@ namespace PRIDALOR.Tests
             var video = page.FindByName<Image>("imv_video");
             Assert.True(video.IsVisible);
 
+            // Back from the image preview, the page is bound again; its bind switches the
+            // attachments label on again once the video is set up.
+            var images = page.FindByName<ListView>("lv_images");
+            await Until(() => images.IsVisible);
+            Tap(Item(images));
+            Assert.IsType<ImagesPreview>(nav.CurrentPage);
+            var attach = page.FindByName<Label>("lbl_attach");
+            var rebound = false;
+            attach.PropertyChanged += (s, e) => rebound |= e.PropertyName == nameof(Label.IsVisible) && attach.IsVisible;
+            Droid.MainActivity.context.OnBackPressed();
+            await Until(() => rebound);
+
             // A tap reaches every tap recognizer of the image.
             foreach (var tap in video.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped(video);
 

@@ -415,16 +415,13 @@ namespace PRIDALOR.Views
                 lbl_varietyName.Text = CropAdvisoryAllList[Position].VarietyName;
 
                 lbl_attach.IsVisible = false;
-                // A new tap recognizer is added each time this runs. imv_video keeps the earlier
-                // ones, so one tap can open the preview once for each time the page was bound.
                 if (CropAdvisoryAllList[Position].YouTubeLink != "" && CropAdvisoryAllList[Position].YouTubeLink != null)
                 {
-                    // Link is a local captured by the lambda, so each recognizer keeps the link it
-                    // had when it was added.
                     Link = CropAdvisoryAllList[Position].YouTubeLink;
                     imv_video.IsVisible = true; ;
                     var tgr = new TapGestureRecognizer();
                     tgr.Tapped += (s, e) => { GotoVideoPreview(Link); };
+                    imv_video.GestureRecognizers.Clear();
                     imv_video.GestureRecognizers.Add(tgr);
                         lbl_attach.IsVisible = true;
                     }

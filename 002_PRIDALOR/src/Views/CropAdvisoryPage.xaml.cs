@@ -135,13 +135,12 @@ namespace PRIDALOR.Views
                 }
             }
 
-            // These recognizers are added on every OnAppearing without removing earlier ones, so
-            // each return to the page adds one more tap handler per arrow.
             TapGestureRecognizer PreClickedevent = new TapGestureRecognizer();
             PreClickedevent.Tapped += (s, e) =>
             {
                 OnPrevClick();
             };
+            lb_Leftarrow.GestureRecognizers.Clear();
             lb_Leftarrow.GestureRecognizers.Add(PreClickedevent);
 
             TapGestureRecognizer NextClickedevent = new TapGestureRecognizer();
@@ -149,6 +148,7 @@ namespace PRIDALOR.Views
             {
                 OnNextClick();
             };
+            lb_Rightarrow.GestureRecognizers.Clear();
             lb_Rightarrow.GestureRecognizers.Add(NextClickedevent);
 
             // Localized texts are read when the page appears so they follow the language chosen at
