@@ -107,8 +107,8 @@ namespace PRIDALOR.Droid
         }
 
         /// <summary>
-        /// Both branches build a fresh MediaPlayer; an earlier instance is stopped and released
-        /// only through StopPlaying.
+        /// Both branches build a fresh MediaPlayer; an earlier instance is released before the
+        /// new one replaces it.
         /// </summary>
         public void PlayAudio(string AudioPath)
         {
@@ -131,12 +131,13 @@ namespace PRIDALOR.Droid
                     _player.Completion += Player_FinishedPlaying;
                     _player.Completion += (sender, e) =>
                     {
-                        _player.Reset();
+                        ((MediaPlayer)sender).Reset();
                     };
                     _player.Start();
                 }
                 else
                 {
+                    _player.Release();
                     _player = new MediaPlayer();
                     _player.Reset();
                     _player.SetDataSource(Str_AudioPath);
@@ -144,7 +145,7 @@ namespace PRIDALOR.Droid
                     _player.Completion += Player_FinishedPlaying;
                     _player.Completion += (sender, e) =>
                     {
-                        _player.Reset();
+                        ((MediaPlayer)sender).Reset();
                     };
                     _player.Start();
                 }
