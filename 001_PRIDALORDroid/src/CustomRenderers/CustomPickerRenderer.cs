@@ -44,6 +44,7 @@ namespace PRIDALOR.Droid.CustomRenderers
 
                 // The shared listener finds this renderer through the view Tag, so the Tag must
                 // point to this renderer.
+                editText.Tag = this;
                 editText.SetOnClickListener(CustomPickerListener.Instance);
                 // A null input type stops the soft keyboard from opening on tap.
                 editText.InputType = Android.Text.InputTypes.Null;
