@@ -58,6 +58,7 @@ namespace Java.Util.Regex
         internal readonly System.Text.RegularExpressions.Regex Regex;
         Pattern(string pattern) { Regex = new System.Text.RegularExpressions.Regex(pattern); }
         public static Pattern Compile(string regex) => new Pattern(regex);
+        public static string Quote(string text) => System.Text.RegularExpressions.Regex.Escape(text);
     }
 
     public sealed class Matcher : Java.Lang.Object

@@ -64,9 +64,9 @@ namespace PRIDALOR.Droid.CustomRenderers
                 {
                     foreach (var link in linkMeta)
                     {
-                        // The link text is compiled as a regex, so any special characters in it
-                        // are treated as pattern syntax.
-                        var pattern = Java.Util.Regex.Pattern.Compile(link.Text);
+                        // The link text is quoted before compiling, so any special characters in it
+                        // are matched literally.
+                        var pattern = Java.Util.Regex.Pattern.Compile(Java.Util.Regex.Pattern.Quote(link.Text));
 
                         // The match filter limits each link to the occurrence at its own start
                         // index, so repeated words are not all linked.
