@@ -59,7 +59,7 @@ namespace PRIDALOR.Droid
 
                 // Walks MasterPage → NavigationPage → DashboardPage; any other page layout skips
                 // the server registration.
-                if (Xamarin.Forms.Application.Current.MainPage is MasterPage)
+                if (Xamarin.Forms.Application.Current?.MainPage is MasterPage)
                 {
                     var app = (MasterPage)Xamarin.Forms.Application.Current.MainPage;
                     if (app.Detail is NavigationPage)
@@ -72,7 +72,7 @@ namespace PRIDALOR.Droid
                         }
                     }
                 }
-                MainActivity.context.CreateNotificationChannel();
+                MainActivity.context?.CreateNotificationChannel();
             }
 
             // Builds a notification from data-only payload keys: id, title, body and colorCode.
@@ -148,6 +148,7 @@ namespace PRIDALOR.Droid
                         // collapsed.
                         notification = new NotificationCompat.Builder(this)
                         .SetContentTitle(mnotification.Title)
+                        .SetContentText(mnotification.Message)
                         .SetSmallIcon(Resource.Drawable.icon)
                         .SetContentIntent(resultPendingIntent)
                         .SetColor(Android.Graphics.Color.ParseColor(mnotification.ColorCode))

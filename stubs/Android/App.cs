@@ -221,7 +221,7 @@ namespace Android.App
 
     public class Notification : Java.Lang.Object
     {
-        public const string ExtraTitle = "android.title", ExtraBigText = "android.bigText";
+        public const string ExtraTitle = "android.title", ExtraText = "android.text", ExtraBigText = "android.bigText";
         public Bundle Extras { get; } = new Bundle();
         public int Color { get; internal set; }
 
@@ -230,6 +230,7 @@ namespace Android.App
             readonly Notification n = new Notification();
             public Builder(Context context) { }
             public Builder SetContentTitle(string title) { n.Extras.Values[ExtraTitle] = title; return this; }
+            public Builder SetContentText(string text) { n.Extras.Values[ExtraText] = text; return this; }
             public Builder SetSmallIcon(int icon) => this;
             public Builder SetContentIntent(PendingIntent intent) => this;
             public Builder SetChannelId(string channelId) => this;

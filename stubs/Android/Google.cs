@@ -49,6 +49,7 @@ namespace AndroidX.Core.App
             readonly Notification.Builder builder;
             public Builder(Context context) { builder = new Notification.Builder(context); }
             public Builder SetContentTitle(string title) { builder.SetContentTitle(title); return this; }
+            public Builder SetContentText(string text) { builder.SetContentText(text); return this; }
             public Builder SetSmallIcon(int icon) { builder.SetSmallIcon(icon); return this; }
             public Builder SetContentIntent(PendingIntent intent) { builder.SetContentIntent(intent); return this; }
             public Builder SetColor(int argb) { builder.SetColor(argb); return this; }
