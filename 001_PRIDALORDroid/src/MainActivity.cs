@@ -130,9 +130,10 @@ namespace PRIDALOR.Droid
 
         public override async void OnBackPressed()
         {
-            // The result of SendBackPressed does not gate the call below; both always run.
+            // Base back handling runs only when no popup page handled the press.
             var handled = Rg.Plugins.Popup.Popup.SendBackPressed(null);
-            base.OnBackPressed();
+            if (!handled)
+                base.OnBackPressed();
         }
 
 

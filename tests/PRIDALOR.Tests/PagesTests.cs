@@ -195,7 +195,11 @@ namespace PRIDALOR.Tests
 
                 await Until(() => played != null);
                 Assert.EndsWith("/files/advisory-audio.wav", played);
-                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
+
+                // Back closes the pop-up alone; the advisory stays open.
+                Droid.MainActivity.context.OnBackPressed();
+                await Until(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count == 0);
+                Assert.False(Droid.MainActivity.context.IsFinishing);
             }
             finally { CrossMediaManager.Current.MediaItemChanged -= changed; }
         }
