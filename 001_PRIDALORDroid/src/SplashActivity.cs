@@ -39,14 +39,15 @@ namespace PRIDALOR.Droid
             Intent intent = new Intent(this, typeof(MainActivity));
             intent.AddFlags(ActivityFlags.NoAnimation);
             intent.SetFlags(ActivityFlags.ClearTop);
-            // When the intent carries data, MainActivity can be started twice: once inside this
-            // branch and once more below.
+            // When the intent carries data, MainActivity is started inside this branch and the
+            // method returns without starting it again below.
             if (Intent.Data != null)
             {
                 string _getAccount = Intent.Data.ToString();
                 if (_getAccount != null)
                 {
                     StartActivity(intent);
+                    return;
                 }
             }
             else
