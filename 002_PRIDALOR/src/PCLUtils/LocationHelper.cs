@@ -24,7 +24,13 @@ namespace PRIDALOR.PCLUtils
                     getLocationTask = Geolocation.GetLocationAsync(request);
                 }
 
-                return await getLocationTask;
+                var location = await getLocationTask;
+                if (location == null)
+                {
+                    getLocationTask = null;
+                }
+
+                return location;
             }
             catch (Exception ex)
             {
