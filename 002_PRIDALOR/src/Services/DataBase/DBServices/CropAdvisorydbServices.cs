@@ -521,9 +521,8 @@ namespace PRIDALOR.Services.DataBase.DBServices
                             {
                                 // Drops the first 22 characters of ThumbNailImageName and keeps
                                 // the rest as base64 text. A null name, or a name shorter than 22
-                                // characters, throws here, outside the inner try. The outer catch
-                                // then ends the loop for all remaining items.
-                                string tbyte = objCrpAdvsImage[i].ThumbNailImageName.Substring(22, objCrpAdvsImage[i].ThumbNailImageName.Length - 22);
+                                // characters, gives an empty remainder.
+                                string tbyte = (objCrpAdvsImage[i].ThumbNailImageName != null && objCrpAdvsImage[i].ThumbNailImageName.Length >= 22) ? objCrpAdvsImage[i].ThumbNailImageName.Substring(22, objCrpAdvsImage[i].ThumbNailImageName.Length - 22) : "";
                                 _CropAdvisoryImage.ThumbnailBytes = tbyte;
                                 try
                                 {
