@@ -15,17 +15,17 @@ namespace PRIDALOR.Services.WebAPI.WebApiServices
         {
             HttpClient client = new HttpClient();
             HttpContent http_ = new StringContent(jobjuser.ToString(), Encoding.UTF8, "application/json");
-            // The task is not awaited here. Reading Result below blocks until the post finishes,
-            // and a failure surfaces wrapped in an AggregateException.
-            var response = client.PostAsync(posturl, http_);
+            // The post is awaited, so the caller thread is not blocked while it runs,
+            // and a failure surfaces as the original exception.
+            var response = await client.PostAsync(posturl, http_);
             
 
 
             // The status code is not checked, so an error reply body also goes to the
             // deserializer, which gives null if it cannot parse it.
-            if (response.Result != null)
+            if (response != null)
             {
-                using (System.IO.Stream stream = await response.Result.Content.ReadAsStreamAsync())
+                using (System.IO.Stream stream = await response.Content.ReadAsStreamAsync())
                 {
                     using (System.IO.StreamReader streamReader = new System.IO.StreamReader(stream))
                     {
