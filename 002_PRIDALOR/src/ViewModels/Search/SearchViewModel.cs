@@ -167,6 +167,12 @@ namespace PRIDALOR.ViewModels.Search
                                 LocationHelper objLocationHelpe = new LocationHelper();
                                 Location location1 = await objLocationHelpe.GetCurrentLocation();
                                 MessagingCenter.Send<Object, Boolean>(this, "Hide", true);
+                                if (location1 == null)
+                                {
+                                    await Application.Current.MainPage.DisplayAlert(AppResources.Label_Alert, AppResources.Message_GPS_Error,
+                                        AppResources.Okay);
+                                    return;
+                                }
                                 APIConstants.Latitude = location1.Latitude;
                                 APIConstants.Longitude = location1.Longitude;
                                 APIConstants.IsCurrentLocation = true;
@@ -208,8 +214,8 @@ namespace PRIDALOR.ViewModels.Search
                 }
                 else
                 {
-                    // This timer returns true, so it repeats every second. Each tick re-reads the
-                    // GPS state into IsGpsEnable and opens settings while GPS is off.
+                    // This timer returns false, so it runs only once. It re-reads the GPS state
+                    // into IsGpsEnable and opens settings if GPS is off.
                     Device.StartTimer(TimeSpan.FromSeconds(1), () =>
                     {
                         IsGpsEnable = DependencyService.Get<ILocationSettings>().IsGpsEnable();
@@ -217,7 +223,7 @@ namespace PRIDALOR.ViewModels.Search
                         {
                             DependencyService.Get<ILocationSettings>().OpenSettings();
                         }
-                        return true;
+                        return false;
                     });
                 }
             }
