@@ -25,6 +25,9 @@ namespace PRIDALOR.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AboutUsView : BaseView.BasePage
     {
+        private Func<bool> carouselTick;
+        private int timerVersion;
+
         public AboutUsView()
         {
             {
@@ -51,23 +54,36 @@ namespace PRIDALOR.Views
                 images.Add("ic_icrisat.png");
               
                 Carousel.ItemsSource = images;
-                // Started in the constructor, so each new instance of this page starts one more
-                // timer.
-                Xamarin.Forms.Device.StartTimer(TimeSpan.FromSeconds(2), () =>
+                // Created in the constructor; the timer that runs it is started on appearing
+                // and ended on disappearing.
+                carouselTick = () =>
                 {
                     // Modulo wraps the index back to 0 after the last logo, so with four images
                     // the position cycles 0,1,2,3,0 and never goes out of range.
                     Carousel.Position = (Carousel.Position + 1) % images.Count;
-                    // Returning true keeps the timer repeating every two seconds; it keeps firing
-                    // for as long as this callback returns true, even after the page is popped.
+                    // Returning true keeps the timer repeating every two seconds while the page
+                    // is on screen.
                     return true;
-                });
+                };
             };
         }
 
         private async void GoToBackPage()
         {
             await Navigation.PopAsync();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            int version = ++timerVersion;
+            Xamarin.Forms.Device.StartTimer(TimeSpan.FromSeconds(2), () => version == timerVersion && carouselTick());
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            timerVersion++;
         }
 
         private void Link_Tapped(object sender, EventArgs e)
