@@ -84,12 +84,18 @@ namespace PRIDALOR.Views.Authentication
                     // A length that is a multiple of 4 once spaces are removed is taken to mean
                     // base64. For example, a 12-character string is decoded as bytes, and a
                     // 10-character name is used as an image source. A 4n-length string that is not
-                    // valid base64 makes FromBase64String throw, and the rest of the constructor
-                    // is skipped.
+                    // valid base64 is also used as an image source.
                     if (_Userlogindetails[0]?.ImagePath.Replace(" ", "").Length % 4 == 0)
                     {
-                        var Base64Stream = Convert.FromBase64String(_Userlogindetails[0]?.ImagePath);
-                        UserImage.Source = ImageSource.FromStream(() => new MemoryStream(Base64Stream));
+                        try
+                        {
+                            var Base64Stream = Convert.FromBase64String(_Userlogindetails[0]?.ImagePath);
+                            UserImage.Source = ImageSource.FromStream(() => new MemoryStream(Base64Stream));
+                        }
+                        catch (FormatException)
+                        {
+                            UserImage.Source = _Userlogindetails[0]?.ImagePath;
+                        }
                     }
                     else
                     {
@@ -272,7 +278,7 @@ namespace PRIDALOR.Views.Authentication
                 var storecameraOption = new StoreCameraMediaOptions()
                 {
                     Directory = "PridalorPics",
-                    Name = string.Format("{0}.jpg", DateTime.UtcNow),
+                    Name = string.Format("{0:yyyyMMddHHmmssfff}.jpg", DateTime.UtcNow),
                     RotateImage = true,
                     CustomPhotoSize = 40,
                     CompressionQuality = 80
