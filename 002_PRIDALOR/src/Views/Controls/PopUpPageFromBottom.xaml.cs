@@ -308,7 +308,8 @@ namespace PRIDALOR.Views.Controls
                 ObjAllMasters = rest;
                 // Districts are filtered again on the client, so only those of the selected state
                 // reach the picker.
-                ObjAllMasters.ObjDistrictMasterList = ObjAllMasters.ObjDistrictMasterList.Where(O => O.StateID == SelectedStateID).ToList();
+                if (ObjAllMasters != null && ObjAllMasters.ObjDistrictMasterList != null)
+                    ObjAllMasters.ObjDistrictMasterList = ObjAllMasters.ObjDistrictMasterList.Where(O => O.StateID == SelectedStateID).ToList();
                 if (ObjAllMasters != null && ObjAllMasters.ObjDistrictMasterList != null && ObjAllMasters.ObjDistrictMasterList.Any())
                 {
                     IsDataExist = true;
@@ -364,7 +365,8 @@ namespace PRIDALOR.Views.Controls
                 objSendData.Add("RefreshDateTime", "2018-01-01");
                 var rest = await WebApiServices.UserinfoApiServices.GetASDMastersAPI(objSendData, strMethodName);
                 ObjAllMasters = rest;
-                ObjAllMasters.ObjAsdMasterList = ObjAllMasters.ObjAsdMasterList.Where(O => O.DistrictID == SelectedDistrictID).ToList();
+                if (ObjAllMasters != null && ObjAllMasters.ObjAsdMasterList != null)
+                    ObjAllMasters.ObjAsdMasterList = ObjAllMasters.ObjAsdMasterList.Where(O => O.DistrictID == SelectedDistrictID).ToList();
                 if (ObjAllMasters != null && ObjAllMasters.ObjAsdMasterList != null && ObjAllMasters.ObjAsdMasterList.Any())
                 {
                     IsDataExist = true;
@@ -426,7 +428,8 @@ namespace PRIDALOR.Views.Controls
                 objSendData.Add("RefreshDateTime", "2018-01-01");
                 var rest = await WebApiServices.UserinfoApiServices.GetBlockMastersAPI(objSendData, strMethodName);
                 ObjAllMasters = rest;
-                ObjAllMasters.ObjBlockMasterList = ObjAllMasters.ObjBlockMasterList.Where(O => O.DistrictID == SelectedDistrictID).ToList();
+                if (ObjAllMasters != null && ObjAllMasters.ObjBlockMasterList != null)
+                    ObjAllMasters.ObjBlockMasterList = ObjAllMasters.ObjBlockMasterList.Where(O => O.DistrictID == SelectedDistrictID).ToList();
                 if (ObjAllMasters != null && ObjAllMasters.ObjBlockMasterList != null && ObjAllMasters.ObjBlockMasterList.Any())
                 {
                     IsDataExist = true;
