@@ -73,7 +73,7 @@ namespace PRIDALOR.Views.CropAdvisoryView
                 // set once a positive length is known.
                 if (CrossMediaManager.Current.Duration.Ticks > 0)
                 {
-                    SliderSongPlayDisplay.Maximum = CrossMediaManager.Current.Duration.Ticks;
+                    SliderSongPlayDisplay.Maximum = CrossMediaManager.Current.Duration.TotalSeconds;
                 }
             }
         }
@@ -140,7 +140,7 @@ namespace PRIDALOR.Views.CropAdvisoryView
             }
             await CrossMediaManager.Current.PlayPause();
 
-            this.playPauseImage.Source = "ic_play";
+            this.playPauseImage.Source = CrossMediaManager.Current.IsPlaying() ? "ic_pause" : "ic_play";
         }
 
 
@@ -165,8 +165,22 @@ namespace PRIDALOR.Views.CropAdvisoryView
 
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            CrossMediaManager.Current.StateChanged -= Current_OnStateChanged;
+            CrossMediaManager.Current.PositionChanged -= Current_PositionChanged;
+            CrossMediaManager.Current.MediaItemChanged -= Current_MediaItemChanged;
+            CrossMediaManager.Current.StateChanged += Current_OnStateChanged;
+            CrossMediaManager.Current.PositionChanged += Current_PositionChanged;
+            CrossMediaManager.Current.MediaItemChanged += Current_MediaItemChanged;
+        }
+
         protected override async void OnDisappearing()
         {
+            CrossMediaManager.Current.StateChanged -= Current_OnStateChanged;
+            CrossMediaManager.Current.PositionChanged -= Current_PositionChanged;
+            CrossMediaManager.Current.MediaItemChanged -= Current_MediaItemChanged;
             // Stops the audio on any way of leaving the page, including back navigation that skips
             // the close button.
             await CrossMediaManager.Current.Stop();
