@@ -40,10 +40,10 @@ namespace PRIDALOR.Views
                         // The last known fix can be null when the device has no cached position;
                         // the branch below then sends the request without coordinates.
                         Location location = await Geolocation.GetLastKnownLocationAsync();
-                        // Because of the OR, IsCurrentLocation can let this branch run while
-                        // location is null, and the Latitude read then throws into the catch
-                        // below, skipping GetAdvisoryLocalDB.
-                        if (location != null || APIConstants.IsCurrentLocation)
+                        // Coordinates are sent only when a location is available, whatever the
+                        // IsCurrentLocation setting, so the Latitude read cannot meet a null
+                        // location.
+                        if (location != null)
                         {
                             JObj.Add("Id", _Userlogindetails[0].TypeOfRole);
                             JObj.Add("LanguageType", APIConstants.CurrentSelectedLang);
