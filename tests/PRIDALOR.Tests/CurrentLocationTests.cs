@@ -38,16 +38,22 @@ namespace PRIDALOR.Tests
         static CarouselViewControl Cards(Page master) =>
             ((NavigationPage)((MasterPage)master).Detail).RootPage.Descendants().OfType<CarouselViewControl>().Single();
 
+        // A farmer of Shamshabad block, signed in on this device.
+        static async Task SignedInFarmer(string mobile)
+        {
+            var body = new JObject { { "FirstName", "Ravi" }, { "MobileNumber", mobile }, { "LanguageID", 2 }, { "StateID", 1 }, { "DistrictID", 101 }, { "BlockID", 1011 } };
+            Assert.True((await UserinfoApiServices.SaveUserDetails(body, APIConstants.SaveFarmer)).IsSuccessful);
+            var user = (await UserinfoApiServices.GettingLoginDetails(new JObject { { "LogInId", mobile }, { "LogInPassword", "" },
+                { "LanguageType", "English" }, { "Refreshdatetime", "2016-01-01" } }, APIConstants.GetUserLoginDetails)).ObjUserList[0];
+            await APIConstants._gbconnection.InsertAsync(new UserLoginDetails { UserId = user.UserId, TypeOfRole = user.TypeOfRole, LogInId = mobile,
+                FirstName = "Ravi", StateID = 1, DistrictID = 101, BlockID = 1011, IsLogout = false });
+        }
+
         [Fact]
         public async Task Choosing_the_current_location_adds_its_card_to_the_dashboard()
         {
-            // A farmer of Shamshabad block, signed in on this device, standing near Dharwad.
-            var body = new JObject { { "FirstName", "Ravi" }, { "MobileNumber", "9876512360" }, { "LanguageID", 2 }, { "StateID", 1 }, { "DistrictID", 101 }, { "BlockID", 1011 } };
-            Assert.True((await UserinfoApiServices.SaveUserDetails(body, APIConstants.SaveFarmer)).IsSuccessful);
-            var user = (await UserinfoApiServices.GettingLoginDetails(new JObject { { "LogInId", "9876512360" }, { "LogInPassword", "" },
-                { "LanguageType", "English" }, { "Refreshdatetime", "2016-01-01" } }, APIConstants.GetUserLoginDetails)).ObjUserList[0];
-            await APIConstants._gbconnection.InsertAsync(new UserLoginDetails { UserId = user.UserId, TypeOfRole = user.TypeOfRole, LogInId = "9876512360",
-                FirstName = "Ravi", StateID = 1, DistrictID = 101, BlockID = 1011, IsLogout = false });
+            // Standing near Dharwad.
+            await SignedInFarmer("9876512360");
             Environment.SetEnvironmentVariable("PRIDALOR_LOCATION", "15.46,75.01");
             var master = new MasterPage();
             Application.Current.MainPage = master;
@@ -61,6 +67,19 @@ namespace PRIDALOR.Tests
             var cards = Cards(Application.Current.MainPage);
             await Until(() => cards.ItemsSource?.Cast<DashboardModel>().Any(c => c.IsCurrentLocation) == true);
             Assert.Equal("Dharwad", cards.ItemsSource.Cast<DashboardModel>().Single(c => c.IsCurrentLocation).PlaceName);
+        }
+
+        [Fact]
+        public async Task With_the_current_location_chosen_but_no_fix_the_dashboard_shows_the_saved_place()
+        {
+            await SignedInFarmer("9876512361");
+            APIConstants.IsCurrentLocation = true;
+
+            var master = new MasterPage();
+            Application.Current.MainPage = master;
+
+            var cards = await Until(() => ((NavigationPage)master.Detail).RootPage.Descendants().OfType<CarouselViewControl>().SingleOrDefault());
+            await Until(() => cards.ItemsSource?.Cast<DashboardModel>().Any(c => c.PlaceName == "Shamshabad") == true);
         }
     }
 }

@@ -386,13 +386,11 @@ namespace PRIDALOR.Views
                         var location = await Geolocation.GetLastKnownLocationAsync();
                         // With a last known fix the request carries Latitude/Longitude; without
                         // one only Id, LanguageType and RefreshDateTime are sent.
-                        if (location != null || APIConstants.IsCurrentLocation)
+                        if (location != null)
                         {
                             Jweatherdetails.Add("Id", _Userlogindetails[0].TypeOfRole);
                             Jweatherdetails.Add("LanguageType", APIConstants.CurrentSelectedLang);
-                            // Reached when location is null but APIConstants.IsCurrentLocation is
-                            // true; this branch then dereferences location, so the catch below
-                            // logs it and shows the generic error alert.
+                            // Reached only with a last known fix, so location is set here.
                             Jweatherdetails.Add("Latitude", location.Latitude);
                             Jweatherdetails.Add("Longitude", location.Longitude);
                             // RefreshDateTime is today's local date in invariant-style
@@ -635,17 +633,16 @@ namespace PRIDALOR.Views
                 DistrictLocationWeatherList = new ObservableCollection<DashboardModel>(districtlocList);
 
                 var sortedLoc = new ObservableCollection<DashboardModel>();
-                // Pairing runs only when there are more district rows than block rows; otherwise
-                // district-only places get no card of their own.
-                if (DistrictLocationWeatherList.Count > LocationWeatherList.Count)
+                // Pairing runs whenever there are district rows, so district-only places get a
+                // card of their own.
+                if (DistrictLocationWeatherList.Count > 0)
                 {
                     foreach (var data in DistrictLocationWeatherList)
                     {
                         if (data != null)
                         {
                             // Each district row is paired with the first block/ASD card in the
-                            // same state and district; several district rows for one district can
-                            // pick the same card.
+                            // same state and district; each card is paired at most once.
                             var newdata = locList.FirstOrDefault(a => a.StateID == data.StateID &&
                                 a.DistrictID == data.DistrictID &&
                                 (a.BlockID > 0 || a.AsdID > 0));
@@ -654,9 +651,8 @@ namespace PRIDALOR.Views
                                 newdata.DummyBlockWiseWeatherData = newdata;
                                 newdata.DistrictWiseWeatherData = data;
                                 sortedLoc.Add(newdata);
-                                // data is a district row, which never sits in locList, so this
-                                // Remove changes nothing.
-                                locList.Remove(data);
+                                // The paired card leaves locList so it is not added again below.
+                                locList.Remove(newdata);
                             }
                             else
                             {
@@ -670,8 +666,12 @@ namespace PRIDALOR.Views
                         }
                     }
 
-                    // Only paired cards and district-only cards reach sortedLoc; block cards whose
-                    // district has no district row are dropped here.
+                    // Block cards whose district has no district row are added after the paired
+                    // and district-only cards.
+                    foreach (var rest in locList)
+                    {
+                        sortedLoc.Add(rest);
+                    }
                     LocationWeatherList = sortedLoc;
                 }
 
