@@ -232,11 +232,12 @@ namespace PRIDALOR.Views
                             // A new collection is assigned instead of filling the existing one, so
                             // the CollectionView rebinds through the view model's LocationsList.
                             vm.LocationsList = new System.Collections.ObjectModel.ObservableCollection<ObjCropAdvisoryFavList>(CropAdvisoryDetailsApi.ObjCropAdvisoryFavList);
+                            lv_favAdvlist.IsVisible = true;
+                            vm.IsNoData = false;
                         }
                         else
                         {
-                            // Once hidden, nothing in this page makes the list visible again, even
-                            // after a later load returns items.
+                            // The list stays hidden until a later load returns items.
                             lv_favAdvlist.IsVisible = false;
                             vm.IsNoData = true;
                             IsLoading = false;
