@@ -15,6 +15,7 @@ using PRIDALOR.Services.WebAPI.WebApiServices;
 using PRIDALOR.Views;
 using PRIDALOR.Views.Authentication;
 using PRIDALOR.Views.Controls;
+using PRIDALOR.Views.Search;
 using PRIDALOR.Views.CropAdvisoryView;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -454,8 +455,20 @@ namespace PRIDALOR.Tests
             // The tap comes as Android brings it, on the main thread.
             Device.BeginInvokeOnMainThread(() => Tap(tab));
 
-            var (_, texts) = await DaysShown(await Until(() => nav.CurrentPage as ForecastView));
+            var forecast = await Until(() => nav.CurrentPage as ForecastView);
+            var (_, texts) = await DaysShown(forecast);
             Assert.Contains(third.BlockName + " (" + AppResources.block + ")", texts);
+
+            // Back from the search, a swipe to the other district still loads its days.
+            forecast.NavItem3Command.Execute(null);
+            await Until(() => nav.CurrentPage is SearchView);
+            var before = forecast.BindingContext;
+            await nav.PopAsync();
+            await Until(() => forecast.BindingContext != before);
+            var pages = All(forecast).OfType<CarouselViewControl>().Single();
+            var other = ((IEnumerable<WeatherTemplateCollection>)pages.ItemsSource).First(w => !w.IsLoaded);
+            pages.Position = ((IList<WeatherTemplateCollection>)pages.ItemsSource).IndexOf(other);
+            await Until(() => other.IsLoaded);
         }
 
         [Fact]

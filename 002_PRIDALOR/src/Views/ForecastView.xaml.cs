@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
 using PRIDALOR.Models;
@@ -57,13 +58,20 @@ namespace PRIDALOR.Views
                 {
                     PostUrl = APIConstants.GetObservedWeatherDetails;
                 }
-                // The handler is attached and the locations are built only on the first
-                // appearance, so coming back to the page does not start a second fetch.
+                // The handler is attached on every appearance because OnDisappearing removes it.
+                // The locations are built only on the first appearance, so coming back to the
+                // page does not start a second fetch.
+                forecastCarousel.PositionSelected += ForecastCarousel_PositionSelected;
                 if (!IsViewLoaded)
                 {
-                    forecastCarousel.PositionSelected += ForecastCarousel_PositionSelected;
                     await GetLocations();
                     IsViewLoaded = true;
+                }
+                else if (forecastCarousel.ItemsSource is System.Collections.ObjectModel.ObservableCollection<WeatherTemplateCollection> shown)
+                {
+                    // The new view model takes over the pages the carousel already shows, so a
+                    // swipe after coming back still loads them.
+                    forecastViewModel.WeatherTemplateCollections = shown;
                 }
             }
             catch (Exception ex)
@@ -353,7 +361,7 @@ namespace PRIDALOR.Views
                                     // DateTime.Parse throws on a date it cannot read. The catch
                                     // then logs the error, and the page stays unloaded.
                                     weatherforcasedetails.ObjWeatherForecastPrevList = weatherforcasedetails.ObjObservedWeatherList
-                                        .OrderByDescending(e => DateTime.Parse(e.KisanDate)).ToList();
+                                        .OrderByDescending(e => DateTime.Parse(e.KisanDate, CultureInfo.InvariantCulture)).ToList();
                                     GetWeatherData(weatherforcasedetails.ObjWeatherForecastPrevList);
                                     weatherTemplate.IsLoaded = true;
                                     weatherTemplate.IsLocationIconVisible = true;
@@ -465,7 +473,7 @@ namespace PRIDALOR.Views
                     {
                         // A server error message is shown as an alert only. The page flags are
                         // left unchanged, so the page shows neither data nor the no-data notice.
-                        if (!string.IsNullOrEmpty(weatherforcasedetails.ErrorMessage))
+                        if (!string.IsNullOrEmpty(weatherforcasedetails?.ErrorMessage))
                         {
                             await DisplayAlert("", weatherforcasedetails.ErrorMessage, AppResources.Okay);
                         }
