@@ -58,7 +58,7 @@ namespace PRIDALOR.Views
                 {
                     // If ImagePath is not an absolute URI, url is null and no image is shown.
                     Uri.TryCreate(cri.ImagePath, UriKind.Absolute, out Uri url);
-                    Task<ImageSource> ImagefFillTask = Task.Factory.StartNew<ImageSource>(() => ImageSource.FromUri(url));
+                    Task<ImageSource> ImagefFillTask = Task.Factory.StartNew<ImageSource>(() => url != null ? ImageSource.FromUri(url) : null);
                     this.imv_View.Source = await ImagefFillTask;
                     this.cnt_actBackgnd.IsVisible = false;
                     this.X_activity.IsEnabled = false;
