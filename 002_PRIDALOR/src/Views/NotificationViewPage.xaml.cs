@@ -205,11 +205,11 @@ namespace PRIDALOR.Views
                     lbl_texttitle.Text = NotificationsfilteredList[count].NotifyType;
                     lbl_location.Text = NotificationsfilteredList[count].State_District;
                     lbl_date.Text = NotificationsfilteredList[count].Date;
-                    lbl_cmpltmsge.Text = NotificationsfilteredList[count].WarningsDetails;
+                    lbl_cmpltmsge.Text = NotificationsfilteredList[0].WarningsDetails;
                     lbl_TOI.Text = NotificationsfilteredList[count].TOI;
                     lbl_VUpto.Text = NotificationsfilteredList[count].VUpTo;
 
-                // The loop starts at index 1, so with three matches the text reads index 2, then
+                // The loop starts at index 1, so with three matches the text reads index 0, then
                 // index 1, then index 2, separated by blank lines. With one match, the loop adds
                 // nothing.
                 for (int i = 1; i < NotificationsfilteredList.Count; i++)
