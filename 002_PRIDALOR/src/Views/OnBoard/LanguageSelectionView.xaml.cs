@@ -200,7 +200,7 @@ namespace PRIDALOR.Views.OnBoard
                 lblSubTitle.Text = "বতৰ আধাৰিত ফাৰ্ম পৰিচালনাৰ বাবে কৃষকসকলক সহায় কৰিবলৈ এটা ম'বাইল এপ";
                 lbl_language.Text = "ভাষা বাছনি কৰক";
                 btn_signin.Text = ichange ? "ঠিক আছে" : "পৰৱৰ্তী";
-                existMessage = "ছাইন ইন কৰি থকা হৈছে";
+                existMessage = "আপুনি ওলাই যাব বিচাৰেনে?";
                 yes = "হয়";
                 no = "নহয়";
                 currentLanguage = "Assamese";
