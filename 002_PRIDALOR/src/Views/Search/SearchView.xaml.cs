@@ -171,7 +171,7 @@ namespace PRIDALOR.Views.Search
                         Xamarin.Essentials.Location location = await Xamarin.Essentials.Geolocation.GetLastKnownLocationAsync();
                         // Coordinates are sent only when a last known location is available;
                         // otherwise the request carries only the role, language and date.
-                        if (location != null || APIConstants.IsCurrentLocation)
+                        if (location != null)
                         {
                             Jweatherdetails.Add("Id", _Userlogindetails[0].TypeOfRole);
                             Jweatherdetails.Add("LanguageType", APIConstants.CurrentSelectedLang);
@@ -229,6 +229,7 @@ namespace PRIDALOR.Views.Search
                         dashboardModel.DistrictID = item.DistrictID;
                         dashboardModel.DistrictName = item.DistrictName;
                         dashboardModel.BlockID = item.BlockID;
+                        dashboardModel.AsdID = item.AsdID;
                         dashboardModel.WeatherForecastID = item.WeatherForecastID;
                         dashboardModel.IsGuideVisible = true;
                         string placeName = string.IsNullOrEmpty(item.BlockName) ? item.AsdName : item.BlockName;
@@ -532,7 +533,8 @@ namespace PRIDALOR.Views.Search
                 ObjAllMasters = result1;
                 // The server reply is filtered again to the selected state, so only that state's
                 // districts are listed.
-                ObjAllMasters.ObjDistrictMasterList = ObjAllMasters.ObjDistrictMasterList.Where(O => O.StateID == SelectedStateID).ToList();
+                if (ObjAllMasters != null && ObjAllMasters.ObjDistrictMasterList != null)
+                    ObjAllMasters.ObjDistrictMasterList = ObjAllMasters.ObjDistrictMasterList.Where(O => O.StateID == SelectedStateID).ToList();
                 if (ObjAllMasters != null && ObjAllMasters.ObjDistrictMasterList != null && ObjAllMasters.ObjDistrictMasterList.Any())
                 {
                     result = true;
@@ -595,7 +597,8 @@ namespace PRIDALOR.Views.Search
                 ObjAllMasters = result1;
                 // The blocks are filtered to the selected district in the same way as the
                 // districts.
-                ObjAllMasters.ObjBlockMasterList = ObjAllMasters.ObjBlockMasterList.Where(O => O.DistrictID == SelectedDistrictID).ToList();
+                if (ObjAllMasters != null && ObjAllMasters.ObjBlockMasterList != null)
+                    ObjAllMasters.ObjBlockMasterList = ObjAllMasters.ObjBlockMasterList.Where(O => O.DistrictID == SelectedDistrictID).ToList();
                 if (ObjAllMasters != null && ObjAllMasters.ObjBlockMasterList != null && ObjAllMasters.ObjBlockMasterList.Any())
                 {
                     result = true;                    
@@ -668,7 +671,8 @@ namespace PRIDALOR.Views.Search
                 JobjPostList.Add("RefreshDateTime", "2018-01-01");
                 var result1 = await UserinfoApiServices.GetASDMastersAPI(JobjPostList, PostUrl);
                 ObjAllMasters = result1;
-                ObjAllMasters.ObjAsdMasterList = ObjAllMasters.ObjAsdMasterList.Where(O => O.DistrictID == SelectedDistrictID).ToList();
+                if (ObjAllMasters != null && ObjAllMasters.ObjAsdMasterList != null)
+                    ObjAllMasters.ObjAsdMasterList = ObjAllMasters.ObjAsdMasterList.Where(O => O.DistrictID == SelectedDistrictID).ToList();
                 if (ObjAllMasters != null && ObjAllMasters.ObjAsdMasterList != null && ObjAllMasters.ObjAsdMasterList.Any())
                 {
                     result = true;
