@@ -5,7 +5,7 @@ namespace PRIDALOR.Views
 {
     public partial class DashboardPage
     {
-        // The named elements that DashboardPage.4's InitializeComponent builds.
+        // The named elements that DashboardPage.Layout's InitializeComponent builds.
         private DashboardPage dashBoardPage;
         private CarouselViewControl carousel_view;
         private StackLayout noDataLbl;

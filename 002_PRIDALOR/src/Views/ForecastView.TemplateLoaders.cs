@@ -5,7 +5,7 @@ namespace PRIDALOR.Views
 {
     public partial class ForecastView
     {
-        // The named elements that ForecastView.2's InitializeComponent builds.
+        // The named elements that ForecastView.Handlers' InitializeComponent builds.
         private ForecastView @this;
         private CarouselViewControl forecastCarousel;
         private readonly fd weatherList = new fd();
