@@ -10,7 +10,7 @@ namespace PRIDALOR.Views
         private CarouselViewControl carousel_view;
         private StackLayout noDataLbl;
 
-        private sealed partial class em
+        private sealed partial class CardTemplateLoader
         {
             /// <summary>
             /// One location card of the carousel; its binding context is a DashboardModel.

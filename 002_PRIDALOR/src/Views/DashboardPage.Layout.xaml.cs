@@ -31,7 +31,7 @@ namespace PRIDALOR.Views
             carousel_view.SetValue(CarouselViewControl.ShowIndicatorsProperty, true);
             carousel_view.SetValue(View.VerticalOptionsProperty, LayoutOptions.FillAndExpand);
 
-            var templateLoader = new em { root = this };
+            var templateLoader = new CardTemplateLoader { root = this };
             var itemTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
             templateLoader.parentValues = new object[] { itemTemplate, carousel_view, contentGrid, scrollView, this };
             carousel_view.SetValue(CarouselViewControl.ItemTemplateProperty, itemTemplate);
@@ -76,7 +76,7 @@ namespace PRIDALOR.Views
             return (string)translation.ProvideValue(null);
         }
 
-        private sealed partial class em
+        private sealed partial class CardTemplateLoader
         {
             /// <summary>
             /// Holds the template, carousel, grid, scroll view and page.
@@ -84,7 +84,7 @@ namespace PRIDALOR.Views
             internal object[] parentValues;
             internal PRIDALOR.Views.DashboardPage root;
 
-            public em()
+            public CardTemplateLoader()
             {
             }
         }

@@ -282,7 +282,7 @@ namespace PRIDALOR.Views
                 IndicatorsShape = IndicatorsShape.Square,
                 IndicatorsTintColor = (Color)Application.Current.Resources["GrayColor"],
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                ItemTemplate = new DataTemplate(new fc { root = this, parentValues = new object[] { this } }.LoadDataTemplate)
+                ItemTemplate = new DataTemplate(new PageTemplateLoader { root = this, parentValues = new object[] { this } }.LoadDataTemplate)
             };
             Grid.SetRow(forecastCarousel, 0);
 

@@ -12,7 +12,7 @@ namespace PRIDALOR.Views
 {
     public partial class ForecastView : global::PRIDALOR.Views.BaseView.BasePage
     {
-        private sealed partial class fc
+        private sealed partial class PageTemplateLoader
         {
             internal object LoadDataTemplate()
             {
@@ -100,7 +100,7 @@ namespace PRIDALOR.Views
 
                 // The per-day item template is built by a separate loader sharing the same page
                 // root, so its taps and lookups reach the same page.
-                var itemLoader = new fd { root = root };
+                var itemLoader = new DayTemplateLoader { root = root };
                 var itemTemplate = new DataTemplate(itemLoader.LoadDataTemplate);
                 // The item loader sees the elements of this template first, followed by the values
                 // inherited from outer templates, so the nearest scope comes first in its lookup

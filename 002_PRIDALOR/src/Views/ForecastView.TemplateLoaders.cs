@@ -8,9 +8,9 @@ namespace PRIDALOR.Views
         // The named elements that ForecastView.Handlers' InitializeComponent builds.
         private ForecastView @this;
         private CarouselViewControl forecastCarousel;
-        private readonly fd weatherList = new fd();
+        private readonly DayTemplateLoader weatherList = new DayTemplateLoader();
 
-        private sealed partial class fc
+        private sealed partial class PageTemplateLoader
         {
             internal ForecastView root;
             internal object[] parentValues;
@@ -20,7 +20,7 @@ namespace PRIDALOR.Views
         /// Loader of one day tile in a page's forecast strip: the tile that the page's
         /// LoadDataTemplate describes.
         /// </summary>
-        private sealed class fd
+        private sealed class DayTemplateLoader
         {
             internal ForecastView root;
             internal object[] parentValues;
