@@ -15,6 +15,7 @@ using PRIDALOR.ViewModels.Shared;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.ViewModels
 {
@@ -137,7 +138,7 @@ namespace PRIDALOR.ViewModels
                         // States 28 and 36 are identified by ASD and the others by block, as in
                         // registration; the request carries the Temp IDs while the local match
                         // below uses AsdID or BlockId.
-                        if (deleteModel.StateID == 28 || deleteModel.StateID == 36)
+                        if (deleteModel.StateID == (int)StateEnum.Karnataka || deleteModel.StateID == (int)StateEnum.UTTRAKHAND)
                         {
                             bodyparams.Add("AsdID", deleteModel.TempAsdID);
                         }
@@ -154,7 +155,7 @@ namespace PRIDALOR.ViewModels
                                 // APIConstants can refresh.
                                 APIConstants.IsFromAddDeleteSearchLoc = true;
                                 LocationsModel deleteLocation = new LocationsModel();
-                                if (deleteModel.StateID == 28 || deleteModel.StateID == 36)
+                                if (deleteModel.StateID == (int)StateEnum.Karnataka || deleteModel.StateID == (int)StateEnum.UTTRAKHAND)
                                 {
                                     // The row is looked up again because deleteModel may not be
                                     // the same instance as the one in the list; if none matches,

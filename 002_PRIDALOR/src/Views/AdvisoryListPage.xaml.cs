@@ -12,6 +12,7 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.Views
 {
@@ -280,7 +281,7 @@ namespace PRIDALOR.Views
                 APIConstants.FeedBackValue = 0;
                 // These two state IDs pass AsdID as the fourth argument; every other state passes
                 // BlockID.
-                if (obj.StateID == 28 || obj.StateID == 36)
+                if (obj.StateID == (int)StateEnum.Karnataka || obj.StateID == (int)StateEnum.UTTRAKHAND)
                 {
                     Navigation.PushAsync(new CropAdvisoryPage(0, obj.StateID, obj.DistrictID, obj.AsdID, false), true);
                 }

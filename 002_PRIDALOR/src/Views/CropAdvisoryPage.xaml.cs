@@ -16,6 +16,7 @@ using System;
 using PRIDALOR.Views.BaseView;
 using Xamarin.Essentials;
 using PCLStorage;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.Views
 {
@@ -105,7 +106,7 @@ namespace PRIDALOR.Views
                 // For state IDs 28 and 36 the area is matched on AsdID; for every other state it
                 // is matched on BlockID. The same split decides the deep link parameter in
                 // ShareExternal.
-                if (APIConstants.StateIdCA == 28 || APIConstants.StateIdCA == 36)
+                if (APIConstants.StateIdCA == (int)StateEnum.Karnataka || APIConstants.StateIdCA == (int)StateEnum.UTTRAKHAND)
                     CropAdvisoryAllList = APIConstants.CropAdvisoryDetailFavouriteList.Where(C => C.DistrictID == APIConstants.DistrictIdCA && C.AsdID == APIConstants.BlockIdCA)?.ToList();
                 else
                     CropAdvisoryAllList = APIConstants.CropAdvisoryDetailFavouriteList.Where(C => C.DistrictID == APIConstants.DistrictIdCA && C.BlockID == APIConstants.BlockIdCA)?.ToList();
@@ -127,7 +128,7 @@ namespace PRIDALOR.Views
                     // first appearance that is the empty list built with the page.
                     if (APIConstants.CropAdvisoryDetailsALLList != null)
                     {
-                        if (APIConstants.StateIdCA == 28 || APIConstants.StateIdCA == 36)
+                        if (APIConstants.StateIdCA == (int)StateEnum.Karnataka || APIConstants.StateIdCA == (int)StateEnum.UTTRAKHAND)
                             CropAdvisoryAllList = APIConstants.CropAdvisoryDetailsALLList.Where(C => C.DistrictID == APIConstants.DistrictIdCA && C.AsdID == APIConstants.BlockIdCA)?.ToList();
                         else
                             CropAdvisoryAllList = APIConstants.CropAdvisoryDetailsALLList.Where(C => C.DistrictID == APIConstants.DistrictIdCA && C.BlockID == APIConstants.BlockIdCA)?.ToList();
@@ -192,7 +193,7 @@ namespace PRIDALOR.Views
 
                 // For state IDs 28 and 36 the link carries ASDID rather than BlockID, using the
                 // same rule that picks the filter key when the list is built.
-                if (CropAdvisoryAllList[Position].StateID == 28 || CropAdvisoryAllList[Position].StateID == 36)
+                if (CropAdvisoryAllList[Position].StateID == (int)StateEnum.Karnataka || CropAdvisoryAllList[Position].StateID == (int)StateEnum.UTTRAKHAND)
                 {
                     shareurl = $"{APIConstants.DeepLink}" + "StateID=" + $"{CropAdvisoryAllList[Position].StateID}"
                   + "/" + "DistrictID=" + $"{CropAdvisoryAllList[Position].DistrictID}"

@@ -16,6 +16,7 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.Views
 {
@@ -346,7 +347,7 @@ namespace PRIDALOR.Views
 
                         // For state IDs 28 and 36 the fourth argument is the AsdID; for all other
                         // states it is the BlockID.
-                        if (item.StateID == 28 || item.StateID == 36)
+                        if (item.StateID == (int)StateEnum.Karnataka || item.StateID == (int)StateEnum.UTTRAKHAND)
                         {
                             await Navigation.PushAsync(new CropAdvisoryPage(0, item.StateID, item.DistrictID, item.AsdID, false));
                         }

@@ -16,6 +16,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using PRIDALOR.ViewModels.MenuView;
 using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.Views
 {
@@ -293,7 +294,7 @@ namespace PRIDALOR.Views
                 }
                 // For StateID 28 and 36 the last constructor argument is AsdID; for every other
                 // state it is BlockID. Both branches pass 0 first and true last.
-                if (currentSelection.StateID == 28 || currentSelection.StateID == 36)
+                if (currentSelection.StateID == (int)StateEnum.Karnataka || currentSelection.StateID == (int)StateEnum.UTTRAKHAND)
                 {
                     await Navigation.PushAsync(new CropAdvisoryPage(0, currentSelection.StateID, currentSelection.DistrictID, currentSelection.AsdID, true));
                 }

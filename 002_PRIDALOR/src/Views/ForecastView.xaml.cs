@@ -15,6 +15,7 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.Views
 {
@@ -331,7 +332,7 @@ namespace PRIDALOR.Views
                     jsonRequest.Add("RefreshDateTime", DateTime.Now.ToString(APIConstants.ServiceDateTimeFormat));
                     // For state IDs 28 and 36 the place is sent as AsdID. For every other state it
                     // is sent as BlockID. The same split picks the ASD or block label below.
-                    if (weatherTemplate.LocationObject.StateID == 28 || weatherTemplate.LocationObject.StateID == 36)
+                    if (weatherTemplate.LocationObject.StateID == (int)StateEnum.Karnataka || weatherTemplate.LocationObject.StateID == (int)StateEnum.UTTRAKHAND)
                     {
                         jsonRequest.Add("AsdID", weatherTemplate.LocationObject.AsdID);
                     }
@@ -369,15 +370,15 @@ namespace PRIDALOR.Views
                                     weatherTemplate.IsNoWeatherDataExist = false;
                                     // The name parts come from the first entry of the response,
                                     // not from the saved place.
-                                    var typeName = (weatherforcasedetails.ObjWeatherForecastPrevList[0].StateID == 28 || weatherforcasedetails.ObjWeatherForecastPrevList[0].StateID == 36) ? AppResources.asd : AppResources.block;
+                                    var typeName = (weatherforcasedetails.ObjWeatherForecastPrevList[0].StateID == (int)StateEnum.Karnataka || weatherforcasedetails.ObjWeatherForecastPrevList[0].StateID == (int)StateEnum.UTTRAKHAND) ? AppResources.asd : AppResources.block;
                                     string blockName = string.IsNullOrEmpty(weatherforcasedetails.ObjWeatherForecastPrevList[0].BlockName) ? weatherforcasedetails.ObjWeatherForecastPrevList[0].AsdName : weatherforcasedetails.ObjWeatherForecastPrevList[0].BlockName;
                                     // Example: a block "B" in an ordinary state gives "B (block
                                     // label)". When block and ASD are both empty, district "D"
                                     // gives "D (district label)".
                                     weatherTemplate.LocationWithConstantName = string.IsNullOrEmpty(blockName) ?
                                         weatherforcasedetails.ObjWeatherForecastPrevList[0].DistrictName + " (" + AppResources.dist + ")" : blockName + " (" + typeName + ")";
-                                    var displayName = weatherforcasedetails.ObjWeatherForecastPrevList[0].StateID == 28
-                                        || weatherforcasedetails.ObjWeatherForecastPrevList[0].StateID == 36
+                                    var displayName = weatherforcasedetails.ObjWeatherForecastPrevList[0].StateID == (int)StateEnum.Karnataka
+                                        || weatherforcasedetails.ObjWeatherForecastPrevList[0].StateID == (int)StateEnum.UTTRAKHAND
                                         ? weatherforcasedetails.ObjWeatherForecastPrevList[0].AsdName
                                         : weatherforcasedetails.ObjWeatherForecastPrevList[0].BlockName;
                                     weatherTemplate.LocationName = string.IsNullOrEmpty(displayName) ? weatherforcasedetails.ObjWeatherForecastPrevList[0].DistrictName : displayName;
@@ -399,12 +400,12 @@ namespace PRIDALOR.Views
                                     weatherTemplate.IsWeatherDataExist = false;
                                     weatherTemplate.IsNoWeatherDataExist = true;
                                     weatherTemplate.IsLocationIconVisible = true;
-                                    var typeName = (weatherTemplate.LocationObject.StateID == 28 || weatherTemplate.LocationObject.StateID == 36) ? AppResources.asd : AppResources.block;
+                                    var typeName = (weatherTemplate.LocationObject.StateID == (int)StateEnum.Karnataka || weatherTemplate.LocationObject.StateID == (int)StateEnum.UTTRAKHAND) ? AppResources.asd : AppResources.block;
                                     string blockName = string.IsNullOrEmpty(weatherTemplate.LocationObject.BlockName) ? weatherTemplate.LocationObject.AsdName : weatherTemplate.LocationObject.BlockName;
                                     weatherTemplate.LocationWithConstantName = string.IsNullOrEmpty(blockName) ?
                                        weatherTemplate.LocationObject.DistrictName + " (" + AppResources.dist + ")" : blockName + " (" + typeName + ")";
-                                    var displayName = weatherTemplate.LocationObject.StateID == 28
-                                        || weatherTemplate.LocationObject.StateID == 36
+                                    var displayName = weatherTemplate.LocationObject.StateID == (int)StateEnum.Karnataka
+                                        || weatherTemplate.LocationObject.StateID == (int)StateEnum.UTTRAKHAND
                                         ? weatherTemplate.LocationObject.AsdName
                                         : weatherTemplate.LocationObject.BlockName;
                                     weatherTemplate.LocationName = string.IsNullOrEmpty(displayName) ? weatherTemplate.LocationObject.DistrictName : displayName;
@@ -420,12 +421,12 @@ namespace PRIDALOR.Views
                                     weatherTemplate.IsLocationIconVisible = true;
                                     weatherTemplate.IsWeatherDataExist = true;
                                     weatherTemplate.IsNoWeatherDataExist = false;
-                                    var typeName = (weatherforcasedetails.ObjWeatherForecastNextList[0].StateID == 28 || weatherforcasedetails.ObjWeatherForecastNextList[0].StateID == 36) ? AppResources.asd : AppResources.block;
+                                    var typeName = (weatherforcasedetails.ObjWeatherForecastNextList[0].StateID == (int)StateEnum.Karnataka || weatherforcasedetails.ObjWeatherForecastNextList[0].StateID == (int)StateEnum.UTTRAKHAND) ? AppResources.asd : AppResources.block;
                                     string blockName = string.IsNullOrEmpty(weatherforcasedetails.ObjWeatherForecastNextList[0].BlockName) ? weatherforcasedetails.ObjWeatherForecastNextList[0].AsdName : weatherforcasedetails.ObjWeatherForecastNextList[0].BlockName;
                                     weatherTemplate.LocationWithConstantName = string.IsNullOrEmpty(blockName) ?
                                         weatherforcasedetails.ObjWeatherForecastNextList[0].DistrictName + " (" + AppResources.dist + ")" : blockName + " (" + typeName + ")";
-                                    var displayName = weatherforcasedetails.ObjWeatherForecastNextList[0].StateID == 28
-                                            || weatherforcasedetails.ObjWeatherForecastNextList[0].StateID == 36
+                                    var displayName = weatherforcasedetails.ObjWeatherForecastNextList[0].StateID == (int)StateEnum.Karnataka
+                                            || weatherforcasedetails.ObjWeatherForecastNextList[0].StateID == (int)StateEnum.UTTRAKHAND
                                             ? weatherforcasedetails.ObjWeatherForecastNextList[0].AsdName
                                             : weatherforcasedetails.ObjWeatherForecastNextList[0].BlockName;
                                     weatherTemplate.LocationName = string.IsNullOrEmpty(displayName) ? weatherforcasedetails.ObjWeatherForecastNextList[0].DistrictName : displayName;
@@ -439,12 +440,12 @@ namespace PRIDALOR.Views
                                     weatherTemplate.IsWeatherDataExist = false;
                                     weatherTemplate.IsNoWeatherDataExist = true;
                                     weatherTemplate.IsLocationIconVisible = true;
-                                    var typeName = (weatherTemplate.LocationObject.StateID == 28 || weatherTemplate.LocationObject.StateID == 36) ? AppResources.asd : AppResources.block;
+                                    var typeName = (weatherTemplate.LocationObject.StateID == (int)StateEnum.Karnataka || weatherTemplate.LocationObject.StateID == (int)StateEnum.UTTRAKHAND) ? AppResources.asd : AppResources.block;
                                     string blockName = string.IsNullOrEmpty(weatherTemplate.LocationObject.BlockName) ? weatherTemplate.LocationObject.AsdName : weatherTemplate.LocationObject.BlockName;
                                     weatherTemplate.LocationWithConstantName = string.IsNullOrEmpty(blockName) ?
                                        weatherTemplate.LocationObject.DistrictName + " (" + AppResources.dist + ")" : blockName + " (" + typeName + ")";
-                                    var displayName = weatherTemplate.LocationObject.StateID == 28
-                                            || weatherTemplate.LocationObject.StateID == 36
+                                    var displayName = weatherTemplate.LocationObject.StateID == (int)StateEnum.Karnataka
+                                            || weatherTemplate.LocationObject.StateID == (int)StateEnum.UTTRAKHAND
                                             ? weatherTemplate.LocationObject.AsdName
                                             : weatherTemplate.LocationObject.BlockName;
                                     weatherTemplate.LocationName = string.IsNullOrEmpty(displayName) ? weatherTemplate.LocationObject.DistrictName : displayName;
@@ -457,12 +458,12 @@ namespace PRIDALOR.Views
                             weatherTemplate.IsWeatherDataExist = false;
                             weatherTemplate.IsNoWeatherDataExist = true;
                             weatherTemplate.IsLocationIconVisible = true;
-                            var typeName = (weatherTemplate.LocationObject.StateID == 28 || weatherTemplate.LocationObject.StateID == 36) ? AppResources.asd : AppResources.block;
+                            var typeName = (weatherTemplate.LocationObject.StateID == (int)StateEnum.Karnataka || weatherTemplate.LocationObject.StateID == (int)StateEnum.UTTRAKHAND) ? AppResources.asd : AppResources.block;
                             string blockName = string.IsNullOrEmpty(weatherTemplate.LocationObject.BlockName) ? weatherTemplate.LocationObject.AsdName : weatherTemplate.LocationObject.BlockName;
                             weatherTemplate.LocationWithConstantName = string.IsNullOrEmpty(blockName) ?
                                weatherTemplate.LocationObject.DistrictName + " (" + AppResources.dist + ")" : blockName + " (" + typeName + ")";
-                            var displayName = weatherTemplate.LocationObject.StateID == 28
-                                            || weatherTemplate.LocationObject.StateID == 36
+                            var displayName = weatherTemplate.LocationObject.StateID == (int)StateEnum.Karnataka
+                                            || weatherTemplate.LocationObject.StateID == (int)StateEnum.UTTRAKHAND
                                             ? weatherTemplate.LocationObject.AsdName
                                             : weatherTemplate.LocationObject.BlockName;
                             weatherTemplate.LocationName = string.IsNullOrEmpty(displayName) ? weatherTemplate.LocationObject.DistrictName : displayName;
@@ -482,12 +483,12 @@ namespace PRIDALOR.Views
                             weatherTemplate.IsWeatherDataExist = false;
                             weatherTemplate.IsNoWeatherDataExist = true;
                             weatherTemplate.IsLocationIconVisible = true;
-                            var typeName = (weatherTemplate.LocationObject.StateID == 28 || weatherTemplate.LocationObject.StateID == 36) ? AppResources.asd : AppResources.block;
+                            var typeName = (weatherTemplate.LocationObject.StateID == (int)StateEnum.Karnataka || weatherTemplate.LocationObject.StateID == (int)StateEnum.UTTRAKHAND) ? AppResources.asd : AppResources.block;
                             string blockName = string.IsNullOrEmpty(weatherTemplate.LocationObject.BlockName) ? weatherTemplate.LocationObject.AsdName : weatherTemplate.LocationObject.BlockName;
                             weatherTemplate.LocationWithConstantName = string.IsNullOrEmpty(blockName) ?
                                weatherTemplate.LocationObject.DistrictName + " (" + AppResources.dist + ")" : blockName + " (" + typeName + ")";
-                            var displayName = weatherTemplate.LocationObject.StateID == 28
-                                            || weatherTemplate.LocationObject.StateID == 36
+                            var displayName = weatherTemplate.LocationObject.StateID == (int)StateEnum.Karnataka
+                                            || weatherTemplate.LocationObject.StateID == (int)StateEnum.UTTRAKHAND
                                             ? weatherTemplate.LocationObject.AsdName
                                             : weatherTemplate.LocationObject.BlockName;
                             weatherTemplate.LocationName = string.IsNullOrEmpty(displayName) ? weatherTemplate.LocationObject.DistrictName : displayName;

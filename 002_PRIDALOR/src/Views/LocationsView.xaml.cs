@@ -15,6 +15,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PRIDALOR.Views.Search;
 using PRIDALOR.ViewModels;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.Views
 {
@@ -197,7 +198,7 @@ namespace PRIDALOR.Views
                             // For these two state IDs the picked third-level ID is sent as AsdID
                             // instead of BlockID; the list selection below uses the same pair to
                             // match on AsdID, so both places must change together.
-                            if (obj.StateID == 28 || obj.StateID == 36)
+                            if (obj.StateID == (int)StateEnum.Karnataka || obj.StateID == (int)StateEnum.UTTRAKHAND)
                                 categories.Add("AsdID", obj.BlockID);
                             else
                                 categories.Add("BlockID", obj.BlockID);
@@ -294,7 +295,7 @@ namespace PRIDALOR.Views
                 // by district plus block (or ASD for the two special states); FindIndex yields -1
                 // when nothing matches. A null selection throws here and is only logged, which
                 // also leaves IsLoading set.
-                if (item.StateID == 28 || item.StateID == 36)
+                if (item.StateID == (int)StateEnum.Karnataka || item.StateID == (int)StateEnum.UTTRAKHAND)
                     APIConstants.Position = APIConstants.ForeCastWeatherList.FindIndex(a => a.DistrictID == item.DistrictId && a.AsdID == item.AsdID);
                 else
                     APIConstants.Position = APIConstants.ForeCastWeatherList.FindIndex(a => a.DistrictID == item.DistrictId && a.BlockID == item.BlockId);

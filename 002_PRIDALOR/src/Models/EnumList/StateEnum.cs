@@ -2,7 +2,7 @@ namespace PRIDALOR.Models.EnumList
 {
     /// <summary>
     /// The two states whose places below a district are agro-sub-divisions (AsdID) rather than
-    /// blocks; elsewhere the code writes their ids as 28 and 36.
+    /// blocks.
     /// </summary>
     public enum StateEnum
     {

@@ -21,6 +21,7 @@ using PRIDALOR.Views.Search;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.ViewModels.Search
 {
@@ -323,7 +324,7 @@ namespace PRIDALOR.ViewModels.Search
                     jsonObject1.Add("DistrictID", deleteModel.DistrictID);
                     // The value from the list item's BlockID is sent under the name AsdID for
                     // state IDs 28 and 36, and under BlockID for every other state.
-                    if (deleteModel.StateId == 28 || deleteModel.StateId == 36)
+                    if (deleteModel.StateId == (int)StateEnum.Karnataka || deleteModel.StateId == (int)StateEnum.UTTRAKHAND)
                     {
                         jsonObject1.Add("AsdID", deleteModel.BlockID);
                     }
@@ -353,7 +354,7 @@ namespace PRIDALOR.ViewModels.Search
                             // screens can reload it.
                             APIConstants.IsFromAddDeleteSearchLoc = true;
                             var SearchResultPageData = new DashboardModel();
-                            if (deleteModel.StateId == 28 || deleteModel.StateId == 36)
+                            if (deleteModel.StateId == (int)StateEnum.Karnataka || deleteModel.StateId == (int)StateEnum.UTTRAKHAND)
                             {
                                 // SingleOrDefault throws if LocationWeatherList holds two entries
                                 // with the same ID. AddedLocation only adds an entry when none is
@@ -434,7 +435,7 @@ namespace PRIDALOR.ViewModels.Search
                             jsonObject.Add("DistrictID", addedModel.DistrictID);
                             jsonObject.Add("Createdby", LoginDetails[0].TypeOfRole);
                             jsonObject.Add("Updatedby", LoginDetails[0].TypeOfRole);
-                            if (addedModel.StateId == 28 || addedModel.StateId == 36)
+                            if (addedModel.StateId == (int)StateEnum.Karnataka || addedModel.StateId == (int)StateEnum.UTTRAKHAND)
                             {
                                 jsonObject.Add("AsdID", addedModel.BlockID);
                             }
@@ -461,7 +462,7 @@ namespace PRIDALOR.ViewModels.Search
                                                 item.Favourite = true;
                                             }
                                         }
-                                        if (addedModel.StateId == 28 || addedModel.StateId == 36)
+                                        if (addedModel.StateId == (int)StateEnum.Karnataka || addedModel.StateId == (int)StateEnum.UTTRAKHAND)
                                         {
                                             // An entry is only added when no entry with this ID is
                                             // present. That keeps LocationWeatherList free of
@@ -578,7 +579,7 @@ namespace PRIDALOR.ViewModels.Search
                     // State IDs 28 and 36 key their sub-district places by AsdID instead of
                     // BlockID. The same rule is repeated in the delete, add, crop advisory and
                     // lookup code, so any change to it has to be made in every place at once.
-                    if (_objBlockMasterList.StateId == 28 || _objBlockMasterList.StateId == 36)
+                    if (_objBlockMasterList.StateId == (int)StateEnum.Karnataka || _objBlockMasterList.StateId == (int)StateEnum.UTTRAKHAND)
                     {
                         jsonObject.Add("AsdID", _objBlockMasterList.BlockID);
                     }
@@ -625,7 +626,7 @@ namespace PRIDALOR.ViewModels.Search
                                 objDashboardModel.WeatherType = model.Cloud;
                             }
                             objDashboardModel.IsGuideVisible = true;
-                            var day = model.StateID == 28 || model.StateID == 36 ? AppResources.asd : AppResources.block;
+                            var day = model.StateID == (int)StateEnum.Karnataka || model.StateID == (int)StateEnum.UTTRAKHAND ? AppResources.asd : AppResources.block;
                             // The place name falls back from BlockName to AsdName, then to
                             // DistrictName, and finally to an empty string.
                             var placeName = (string.IsNullOrEmpty(model.BlockName)) ? model.AsdName : model.BlockName;
@@ -775,7 +776,7 @@ namespace PRIDALOR.ViewModels.Search
                     jsonObject1.Add("StateID", _objBlockMasterList.StateId);
                     jsonObject1.Add("DistrictID", _objBlockMasterList.DistrictID);
                     jsonObject1.Add("LanguageType", APIConstants.CurrentSelectedLang);
-                    if (_objBlockMasterList.StateId == 28 || _objBlockMasterList.StateId == 36)
+                    if (_objBlockMasterList.StateId == (int)StateEnum.Karnataka || _objBlockMasterList.StateId == (int)StateEnum.UTTRAKHAND)
                     {
                         jsonObject1.Add("AsdID", _objBlockMasterList.BlockID);
                     }
@@ -983,7 +984,7 @@ namespace PRIDALOR.ViewModels.Search
                         // added" flags are cleared, and the method opens MasterPage and returns
                         // early, skipping the no-data check below.
                         int fo;
-                        if (districtDashboardList[0].StateID == 28 || districtDashboardList[0].StateID == 36)
+                        if (districtDashboardList[0].StateID == (int)StateEnum.Karnataka || districtDashboardList[0].StateID == (int)StateEnum.UTTRAKHAND)
                         {
                             fo = APIConstants.LocationWeatherList.FindIndex(a => a.StateID == districtDashboardList[0].StateID && a.DistrictID == districtDashboardList[0].DistrictID && a.AsdID == districtDashboardList[0].AsdID);
                         }

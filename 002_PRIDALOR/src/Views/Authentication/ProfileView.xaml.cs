@@ -19,6 +19,7 @@ using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.Views.Authentication
 {
@@ -123,7 +124,7 @@ namespace PRIDALOR.Views.Authentication
                     districtLbl.Text = string.IsNullOrEmpty(_Userlogindetails[0].DistrictName) ? "__" : _Userlogindetails[0].DistrictName;
 
                     // States 28 and 36 label the block row with the asd text instead of block.
-                    blockLblTitle.Text = _Userlogindetails[0].StateID == 28 || _Userlogindetails[0].StateID == 36 ? AppResources.asd : AppResources.block;
+                    blockLblTitle.Text = _Userlogindetails[0].StateID == (int)StateEnum.Karnataka || _Userlogindetails[0].StateID == (int)StateEnum.UTTRAKHAND ? AppResources.asd : AppResources.block;
                     // Falls back to AsdName when BlockName is empty, so one row shows whichever of
                     // the two is set.
                     string block = string.IsNullOrEmpty(_Userlogindetails[0].BlockName) ? _Userlogindetails[0].AsdName : _Userlogindetails[0].BlockName;
@@ -174,7 +175,7 @@ namespace PRIDALOR.Views.Authentication
                     // page is built.
                     APIConstants.IsProfileLoad = false;
 
-                    blockLblTitle.Text = _userLoginDetails.ObjUserList[0].StateID == 28 || _userLoginDetails.ObjUserList[0].StateID == 36 ? AppResources.asd : AppResources.block;
+                    blockLblTitle.Text = _userLoginDetails.ObjUserList[0].StateID == (int)StateEnum.Karnataka || _userLoginDetails.ObjUserList[0].StateID == (int)StateEnum.UTTRAKHAND ? AppResources.asd : AppResources.block;
 
                     stateLbl.Text = string.IsNullOrEmpty(_userLoginDetails.ObjUserList[0].StateName) ? "__" : _userLoginDetails.ObjUserList[0].StateName;
 

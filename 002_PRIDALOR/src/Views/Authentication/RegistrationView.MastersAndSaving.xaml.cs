@@ -15,6 +15,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static PRIDALOR.Resx.AppResources;
+using PRIDALOR.Models.EnumList;
 namespace PRIDALOR.Views.Authentication
 {
     public partial class RegistrationView : BasePage
@@ -414,7 +415,7 @@ namespace PRIDALOR.Views.Authentication
                 // For these two state IDs the block selection is sent under the ASD keys, and for
                 // every other state it is sent under the Block keys. The keys used must match the
                 // list that filled cpic_block.
-                if (SelectedStateID == 28 || SelectedStateID == 36)
+                if (SelectedStateID == (int)StateEnum.Karnataka || SelectedStateID == (int)StateEnum.UTTRAKHAND)
                 {
                     jobject.Add("AsdID", SelectedBlockID);
                     jobject.Add("AsdName", SelectedBlockName);

@@ -18,6 +18,7 @@ using PRIDALOR.PCLUtils;
 using System.Net.Http;
 using PRIDALOR.Views.BaseView;
 using System.Globalization;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.Views.Authentication
 {
@@ -453,7 +454,7 @@ namespace PRIDALOR.Views.Authentication
                         // picker then holds ASD names and its captions change to match. The block
                         // handler below checks the same two IDs and must be kept the same as this
                         // check.
-                        if (SelectedStateID == 28 || SelectedStateID == 36)
+                        if (SelectedStateID == (int)StateEnum.Karnataka || SelectedStateID == (int)StateEnum.UTTRAKHAND)
                         {
                             BlockseAlert = AppResources.plsASDSelect;
                             cpic_block.Title = lbl_block.Text = AppResources.selectASDMand;                         
@@ -481,7 +482,7 @@ namespace PRIDALOR.Views.Authentication
                 var title = cpic_block.Items[index];
                 // The loop has no break, so if names repeat, the last matching entry sets the ID.
                 // For states 28 and 36, SelectedBlockID holds an ASD ID.
-                if (SelectedStateID == 28 || SelectedStateID == 36)
+                if (SelectedStateID == (int)StateEnum.Karnataka || SelectedStateID == (int)StateEnum.UTTRAKHAND)
                 {
                     foreach (var data in ASDMasterList)
                     {

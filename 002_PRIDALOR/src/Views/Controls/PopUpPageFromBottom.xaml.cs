@@ -14,6 +14,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PRIDALOR.Services.WebAPI;
 using WebApiServices = PRIDALOR.Services.WebAPI.WebApiServices;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.Views.Controls
 {
@@ -143,7 +144,7 @@ namespace PRIDALOR.Views.Controls
                         // States 28 and 36 use the ASD list instead of the block list, in the same
                         // picker; the check in cpic_block_SelectedIndexChanged must use the same
                         // IDs or the chosen name is looked up in the wrong list.
-                        if (Item.StateID == 28 || Item.StateID == 36)
+                        if (Item.StateID == (int)StateEnum.Karnataka || Item.StateID == (int)StateEnum.UTTRAKHAND)
                         {
                             // The alert text is switched together with the list kind so that the
                             // Submit warning names what is actually missing.
@@ -185,7 +186,7 @@ namespace PRIDALOR.Views.Controls
 
                 // This must agree with the state test used when the district was picked, because
                 // that test decided which list filled cpic_block.
-                if (SelectedStateID == 28 || SelectedStateID == 36)
+                if (SelectedStateID == (int)StateEnum.Karnataka || SelectedStateID == (int)StateEnum.UTTRAKHAND)
                 {
                     foreach (ObjAsdMasterList Item in ASDMasterList)
                     {

@@ -16,6 +16,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PRIDALOR.Resx;
+using PRIDALOR.Models.EnumList;
 
 namespace PRIDALOR.Views.Search
 {
@@ -240,7 +241,7 @@ namespace PRIDALOR.Views.Search
                         // States 28 and 36 are labelled with the ASD caption and all other states
                         // with the block caption. The district picker and the list-tap handler use
                         // the same two IDs to choose ASD over block data.
-                        dashboardModel.BlockAsdTab = (item.StateID == 28 || item.StateID == 36) ? AppResources.asd : AppResources.block;
+                        dashboardModel.BlockAsdTab = (item.StateID == (int)StateEnum.Karnataka || item.StateID == (int)StateEnum.UTTRAKHAND) ? AppResources.asd : AppResources.block;
                         dashboardModel.StateName = item.StateName;
                         dashboardModel.BlockName = item.BlockName;
                         dashboardModel.IsCurrentLocation = item.IsCurrentLocation;
@@ -378,7 +379,7 @@ namespace PRIDALOR.Views.Search
 
                         // The choice between the ASD and the block list depends on the matched
                         // district's StateID.
-                        if (item.StateID == 28 || item.StateID == 36)
+                        if (item.StateID == (int)StateEnum.Karnataka || item.StateID == (int)StateEnum.UTTRAKHAND)
                         {
                             await GetASDMasters();
                         }
@@ -755,7 +756,7 @@ namespace PRIDALOR.Views.Search
             }
             else if (ObjDetails.Favourite == true)
             {
-                if (ObjDetails.StateId == 28 || ObjDetails.StateId == 36)
+                if (ObjDetails.StateId == (int)StateEnum.Karnataka || ObjDetails.StateId == (int)StateEnum.UTTRAKHAND)
                 {
                     // Position is the place's index in the saved list, so the previous page can
                     // show it; FindIndex returns -1 when nothing matches.
