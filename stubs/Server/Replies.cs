@@ -87,7 +87,7 @@ namespace PridalorServer
 
         static object Masters(string list, IEnumerable<object> items)
         {
-            var o = (JObject)Reply(true);
+            var o = Reply(true);
             foreach (var name in MasterLists) o[name] = name == list ? JArray.FromObject(items) : new JArray();
             return o;
         }

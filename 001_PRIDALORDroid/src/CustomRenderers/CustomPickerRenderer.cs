@@ -24,7 +24,7 @@ namespace PRIDALOR.Droid.CustomRenderers
     {
         AlertDialog _dialog;
         CustomPicker customPicker;
-        IElementController ElementController => Element as IElementController;
+        IElementController ElementController => Element;
 
         public CustomPickerRenderer(Context context) : base(context)
         {

@@ -424,7 +424,7 @@ namespace PRIDALOR.Views
             {
                 // The translate markup extension is called directly with no service provider, so
                 // it must resolve the key without any XAML context.
-                return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+                return (string)new TranslateExtension { Text = key }.ProvideValue(null);
             }
 
             /// <summary>

@@ -504,7 +504,7 @@ namespace PRIDALOR.Views.Authentication
 
         void PickerFrame_Clicked(object sender, EventArgs e)
         {
-            (PickerCtl as VisualElement).Focus();
+            PickerCtl.Focus();
         }
 
         void btn_signin_Clicked(object sender, EventArgs e)

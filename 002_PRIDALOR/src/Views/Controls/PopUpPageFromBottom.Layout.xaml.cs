@@ -236,7 +236,7 @@ namespace PRIDALOR.Views.Controls {
         private static string Translate(string key) {
             // Passes a null service provider, so this works only while
             // TranslateExtension.ProvideValue does not use it.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         /// <summary>
