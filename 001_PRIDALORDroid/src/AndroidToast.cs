@@ -75,7 +75,6 @@ namespace PRIDALOR.Droid
 
         public void ShowToast(string message)
         {
-            Activity act = CrossCurrentActivity.Current.Activity;
             var toast = Toast.MakeText(Xamarin.Forms.Forms.Context, message, ToastLength.Short);
             toast.Show();
 

@@ -116,7 +116,7 @@ namespace PRIDALOR.Droid
             // App is built only after every renderer, plugin and app-link Init above, since its
             // pages may use them.
             LoadApplication(new App());
-            var isPlayServicesAvailable = IsPlayServicesAvailable();
+            IsPlayServicesAvailable();
             if (Intent.Extras != null)
             {
                 // Only the presence of the extra matters, not its value. This path covers a cold

@@ -33,7 +33,6 @@ namespace PRIDALOR.Droid.TranslateLanguage
                 APIConstants.Current_Lang = "en";
             }
             string androidLanguage = APIConstants.Current_Lang;
-            Java.Util.Locale androidLocale = Java.Util.Locale.Default;
             var netLanguage = androidLanguage;
             System.Globalization.CultureInfo ci = null;
             try

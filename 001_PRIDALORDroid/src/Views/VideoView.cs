@@ -30,7 +30,6 @@ namespace PRIDALOR.Droid.Views
             SetContentView(Resource.Layout.activity_video);
 
             WebView videoView = FindViewById<WebView>(Resource.Id.videoView);
-            WebSettings settings = videoView.Settings;
             // The embedded player needs JavaScript, and the chrome client is needed for its
             // fullscreen and media handling.
             videoView.Settings.JavaScriptEnabled = true;

@@ -56,7 +56,7 @@ namespace PRIDALOR.Views
             }
             else
             {
-                var checknotifications = await GetNotifications();
+                await GetNotifications();
             }
         }
 

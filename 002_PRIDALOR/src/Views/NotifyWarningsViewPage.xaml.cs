@@ -128,8 +128,6 @@ namespace PRIDALOR.Views
   
         private void Lv_Notifiwarningslist_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var item = e.SelectedItem as ObjDistrictWarnings;
-          
             if (e.SelectedItem != null)
             {
                 try

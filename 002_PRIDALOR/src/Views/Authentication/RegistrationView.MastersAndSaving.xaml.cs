@@ -349,8 +349,6 @@ namespace PRIDALOR.Views.Authentication
             String vill = this.cent_Village.Text.Trim();
             String pan = this.cent_Panchayat.Text.Trim();
 
-            var regexItem = new Regex("[^\\w\\s]");
-
             // Empty village or panchayat names are accepted. A name of 50 or more characters is
             // rejected. If both names are too long, only the village alert is shown.
             bool invalidvillage = (!string.IsNullOrEmpty(vill) && vill.Length >= 50);

@@ -33,8 +33,6 @@ namespace PRIDALOR.Views.BaseView
             // cast throws if that entry is not a Color.
             var statusBar = DependencyService.Resolve<IStatusBar>();
             statusBar.SetStatusBar((Color)Xamarin.Forms.Application.Current.Resources["PrimaryColor"]);
-
-            var test = TabIndexValue;
         }
 
 
