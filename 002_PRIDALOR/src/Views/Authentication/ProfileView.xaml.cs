@@ -78,7 +78,7 @@ namespace PRIDALOR.Views.Authentication
                 IsNavItem1IconVisible = false;
 
 
-                // ImagePath holds either base64 photo bytes saved by ImagePostApiCall or a plain
+                // ImagePath holds either base64 photo bytes saved by SaveProfileImage or a plain
                 // image source name.
                 if (!(String.IsNullOrEmpty(_Userlogindetails[0]?.ImagePath)))
                 {
@@ -312,7 +312,7 @@ namespace PRIDALOR.Views.Authentication
                     UserImage.Source = newsource;
                     string base64String = Convert.ToBase64String(imageBytes);
                     // Not awaited, so the caller goes on while the database update runs.
-                    ImagePostApiCall(base64String);
+                    SaveProfileImage(base64String);
                 }
 
             }
@@ -320,10 +320,10 @@ namespace PRIDALOR.Views.Authentication
         }
 
         /// <summary>
-        /// Despite the name, this only stores the image locally and broadcasts it. "ProfileImage"
+        /// Stores the image locally and broadcasts it; nothing is sent to the server. "ProfileImage"
         /// is the message other pages subscribe to, with the base64 string as the payload.
         /// </summary>
-        public async Task ImagePostApiCall(string imageBase)
+        public async Task SaveProfileImage(string imageBase)
         {
             IsLoading = true;
 
