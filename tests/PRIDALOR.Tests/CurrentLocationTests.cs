@@ -2,11 +2,8 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using CarouselView.FormsPlugin.Abstractions;
-using Newtonsoft.Json.Linq;
 using PRIDALOR.Models;
 using PRIDALOR.PCLUtils;
-using PRIDALOR.Services.DataBase.Tables;
-using PRIDALOR.Services.WebAPI.WebApiServices;
 using PRIDALOR.Views;
 using PRIDALOR.Views.Search;
 using Xamarin.Forms;
@@ -37,17 +34,6 @@ namespace PRIDALOR.Tests
 
         static CarouselViewControl Cards(Page master) =>
             ((NavigationPage)((MasterPage)master).Detail).RootPage.Descendants().OfType<CarouselViewControl>().Single();
-
-        // A farmer of Shamshabad block, signed in on this device.
-        static async Task SignedInFarmer(string mobile)
-        {
-            var body = new JObject { { "FirstName", "Ravi" }, { "MobileNumber", mobile }, { "LanguageID", 2 }, { "StateID", 1 }, { "DistrictID", 101 }, { "BlockID", 1011 } };
-            Assert.True((await UserinfoApiServices.SaveUserDetails(body, APIConstants.SaveFarmer)).IsSuccessful);
-            var user = (await UserinfoApiServices.GettingLoginDetails(new JObject { { "LogInId", mobile }, { "LogInPassword", "" },
-                { "LanguageType", "English" }, { "Refreshdatetime", "2016-01-01" } }, APIConstants.GetUserLoginDetails)).ObjUserList[0];
-            await APIConstants._gbconnection.InsertAsync(new UserLoginDetails { UserId = user.UserId, TypeOfRole = user.TypeOfRole, LogInId = mobile,
-                FirstName = "Ravi", StateID = 1, DistrictID = 101, BlockID = 1011, IsLogout = false });
-        }
 
         [Fact]
         public async Task Choosing_the_current_location_adds_its_card_to_the_dashboard()

@@ -61,23 +61,6 @@ namespace PRIDALOR.Tests
         static IEnumerable<string> Texts(Element root) => All(root).OfType<Label>()
             .Select(l => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text);
 
-        // A farmer registered at Shamshabad block (Rangareddy, Telangana), signed in on this device.
-        static async Task<string> SignedInFarmer(string mobile)
-        {
-            var body = new JObject
-            {
-                { "TitleId", 0 }, { "GenderID", 1 }, { "DOB", "" }, { "FirstName", "Ravi" }, { "MobileNumber", mobile }, { "LanguageID", 2 },
-                { "StateID", 1 }, { "DistrictID", 101 }, { "BlockID", 1011 }, { "VillageName", "" }, { "PanchayatName", "" }, { "UserId", 0 },
-                { "Latitude", "" }, { "Longitude", "" }, { "VillageID", 0 }, { "CreatedBy", 0 }, { "UpdatedBy", 0 },
-            };
-            Assert.True((await UserinfoApiServices.SaveUserDetails(body, APIConstants.SaveFarmer)).IsSuccessful);
-            var user = (await UserinfoApiServices.GettingLoginDetails(new JObject { { "LogInId", mobile }, { "LogInPassword", "" },
-                { "LanguageType", "English" }, { "Refreshdatetime", "2016-01-01" } }, APIConstants.GetUserLoginDetails)).ObjUserList[0];
-            await APIConstants._gbconnection.InsertAsync(new UserLoginDetails { UserId = user.UserId, TypeOfRole = user.TypeOfRole, LogInId = mobile,
-                FirstName = user.FirstName, StateID = 1, DistrictID = 101, BlockID = 1011, IsLogout = false });
-            return user.TypeOfRole;
-        }
-
         static async Task<List<ObjCropAdvisoryDetail>> Advisories(string profile) =>
             (await CropAdvisoryApiServices.GetCropAdvisoryDetails(new JObject { { "Id", profile }, { "LanguageType", "English" },
                 { "Type", "Farmer" }, { "RefreshDateTime", "2019-01-01" } }, APIConstants.GetCropAdvisoryTopValues)).ObjCropAdvisoryDetailsList;

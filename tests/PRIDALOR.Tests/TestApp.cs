@@ -3,8 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
 using PRIDALOR.PCLUtils;
 using PRIDALOR.Services.DataBase.Tables;
+using PRIDALOR.Services.WebAPI.WebApiServices;
 using Xamarin.Forms;
 using Xunit;
 
@@ -23,6 +25,23 @@ namespace PRIDALOR.Tests
                 c.CreateTableAsync<WeatherForecastLocation>(), c.CreateTableAsync<WeatherCurrentLocation>(), c.CreateTableAsync<CropAdvisoryCurrentDetails>(),
                 c.CreateTableAsync<FCMTokenModel>(), c.CreateTableAsync<InfoScreenModal>());
             return c;
+        }
+
+        // A farmer registered at Shamshabad block (Rangareddy, Telangana), signed in on this device.
+        internal static async Task<string> SignedInFarmer(string mobile)
+        {
+            var body = new JObject
+            {
+                { "TitleId", 0 }, { "GenderID", 1 }, { "DOB", "" }, { "FirstName", "Ravi" }, { "MobileNumber", mobile }, { "LanguageID", 2 },
+                { "StateID", 1 }, { "DistrictID", 101 }, { "BlockID", 1011 }, { "VillageName", "" }, { "PanchayatName", "" }, { "UserId", 0 },
+                { "Latitude", "" }, { "Longitude", "" }, { "VillageID", 0 }, { "CreatedBy", 0 }, { "UpdatedBy", 0 },
+            };
+            Assert.True((await UserinfoApiServices.SaveUserDetails(body, APIConstants.SaveFarmer)).IsSuccessful);
+            var user = (await UserinfoApiServices.GettingLoginDetails(new JObject { { "LogInId", mobile }, { "LogInPassword", "" },
+                { "LanguageType", "English" }, { "Refreshdatetime", "2016-01-01" } }, APIConstants.GetUserLoginDetails)).ObjUserList[0];
+            await APIConstants._gbconnection.InsertAsync(new UserLoginDetails { UserId = user.UserId, TypeOfRole = user.TypeOfRole, LogInId = mobile,
+                FirstName = user.FirstName, StateID = 1, DistrictID = 101, BlockID = 1011, IsLogout = false });
+            return user.TypeOfRole;
         }
 
         // Started as the launcher starts it: the activity whose [Activity] says MainLauncher = true.
