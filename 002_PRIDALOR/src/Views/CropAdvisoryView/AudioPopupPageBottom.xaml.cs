@@ -32,9 +32,6 @@ namespace PRIDALOR.Views.CropAdvisoryView
             }
             this.cropName.Text = objCropAdvisoryDetail.Title;
 
-            CrossMediaManager.Current.StateChanged += Current_OnStateChanged;
-            CrossMediaManager.Current.PositionChanged += Current_PositionChanged;
-            CrossMediaManager.Current.MediaItemChanged += Current_MediaItemChanged;
             // Fills the time labels from the current player position so the pop-up shows progress
             // straight away if audio is already loaded.
             SetupCurrentMediaPositionData(CrossMediaManager.Current.Position);
@@ -168,9 +165,6 @@ namespace PRIDALOR.Views.CropAdvisoryView
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            CrossMediaManager.Current.StateChanged -= Current_OnStateChanged;
-            CrossMediaManager.Current.PositionChanged -= Current_PositionChanged;
-            CrossMediaManager.Current.MediaItemChanged -= Current_MediaItemChanged;
             CrossMediaManager.Current.StateChanged += Current_OnStateChanged;
             CrossMediaManager.Current.PositionChanged += Current_PositionChanged;
             CrossMediaManager.Current.MediaItemChanged += Current_MediaItemChanged;
