@@ -171,5 +171,22 @@ namespace PRIDALOR.PCLUtils
             }
             return cropImg;
         }
+
+        /// <summary>
+        /// Decodes base64 text; text that is not valid base64 gives false and no bytes.
+        /// </summary>
+        public static bool TryDecodeBase64(string value, out byte[] bytes)
+        {
+            try
+            {
+                bytes = Convert.FromBase64String(value);
+                return true;
+            }
+            catch (FormatException)
+            {
+                bytes = null;
+                return false;
+            }
+        }
     }
 }

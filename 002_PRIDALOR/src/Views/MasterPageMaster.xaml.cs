@@ -83,7 +83,7 @@ namespace PRIDALOR.Views
                 // A value whose length, ignoring spaces, is a multiple of 4 and that decodes is taken
                 // as Base64 image data; anything else is used as a file or resource name. For example,
                 // 12 characters are tried as Base64, while 13 are used as a name.
-                if (image.Replace(" ", "").Length % 4 == 0 && TryDecodeBase64(image, out var Base64Stream))
+                if (image.Replace(" ", "").Length % 4 == 0 && Utils.TryDecodeBase64(image, out var Base64Stream))
                 {
                     // The decoded bytes are captured, so every call of the factory opens a fresh
                     // stream over the same data.
@@ -91,20 +91,6 @@ namespace PRIDALOR.Views
                 }
                 else
                     UserImage.Source = image;
-            }
-        }
-
-        private static bool TryDecodeBase64(string value, out byte[] bytes)
-        {
-            try
-            {
-                bytes = Convert.FromBase64String(value);
-                return true;
-            }
-            catch (FormatException)
-            {
-                bytes = null;
-                return false;
             }
         }
 

@@ -86,17 +86,9 @@ namespace PRIDALOR.Views.Authentication
                     // base64. For example, a 12-character string is decoded as bytes, and a
                     // 10-character name is used as an image source. A 4n-length string that is not
                     // valid base64 is also used as an image source.
-                    if (_Userlogindetails[0]?.ImagePath.Replace(" ", "").Length % 4 == 0)
+                    if (_Userlogindetails[0]?.ImagePath.Replace(" ", "").Length % 4 == 0 && Utils.TryDecodeBase64(_Userlogindetails[0]?.ImagePath, out var Base64Stream))
                     {
-                        try
-                        {
-                            var Base64Stream = Convert.FromBase64String(_Userlogindetails[0]?.ImagePath);
-                            UserImage.Source = ImageSource.FromStream(() => new MemoryStream(Base64Stream));
-                        }
-                        catch (FormatException)
-                        {
-                            UserImage.Source = _Userlogindetails[0]?.ImagePath;
-                        }
+                        UserImage.Source = ImageSource.FromStream(() => new MemoryStream(Base64Stream));
                     }
                     else
                     {
