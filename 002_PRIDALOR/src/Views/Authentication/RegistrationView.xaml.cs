@@ -40,9 +40,8 @@ namespace PRIDALOR.Views.Authentication
         private List<CurrentLanguage> _CurrentLanguage = new List<CurrentLanguage>();
         private AllMastersDataModel ObjAllMasters = new AllMastersDataModel();
         private AllMastersDataModel allMastersDataModel;
-        // Server language IDs and names in picker index order, matching LanguagePickerItemChanged.
+        // Server language IDs in picker index order, matching LanguagePickerItemChanged.
         private static readonly int[] _languageIDsByIndex = { 2, 1, 4, 7, 8, 9, 10, 5, 11, 12, 13, 14, 15 };
-        private static readonly string[] _languageNamesByIndex = { "English", "Telugu", "Hindi", "Assamese", "Gujarati", "Kannada", "Malayalam", "Marathi", "Oriya", "Tamil", "Punjabi", "Bengali", "Mizoram" };
 
         public byte[] ProfileBytes;
 
@@ -154,10 +153,7 @@ namespace PRIDALOR.Views.Authentication
             cpic_language.SelectedIndex = selectedIndex;
             cpic_language.SelectedIndexChanged += LanguagePickerItemChanged;
             if (selectedIndex >= 0 && selectedIndex < _languageIDsByIndex.Length)
-            {
                 SelectedLanguageID = _languageIDsByIndex[selectedIndex];
-                SelectedLanguageName = _languageNamesByIndex[selectedIndex];
-            }
         }
 
         /// <summary>
