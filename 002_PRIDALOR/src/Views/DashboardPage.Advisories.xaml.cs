@@ -499,8 +499,8 @@ namespace PRIDALOR.Views
 
         private async void ForecastRecognizer_Tapped(object sender, EventArgs e)
         {
-            // Taps on the tab that is already active are ignored. PreviousClicked is recorded even
-            // when the push did not happen because there was no internet.
+            // Taps on the tab that is already active are ignored. PreviousClicked is recorded only
+            // when the push happened, so a tap without internet can be repeated once online.
             if (BottomTabs.Forecast != APIConstants.PreviousClicked)
             {
 
@@ -509,13 +509,13 @@ namespace PRIDALOR.Views
                 {
                     await Navigation.PushAsync(new ForecastView(true, APIConstants.CurrenLocationPosition, APIConstants.ForeCastWeatherList));
                     TabIndexValue = 2;
+                    APIConstants.PreviousClicked = BottomTabs.Forecast;
                 }
                 else
                 {
                     await DisplayAlert("", AppResources.plsconnecttoInternet, AppResources.Okay);
                 }
                 IsLoading = false;
-                APIConstants.PreviousClicked = BottomTabs.Forecast;
             }
         }
         #endregion Methods

@@ -22,7 +22,7 @@ namespace PRIDALOR.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ForecastView : BasePage
     {
-        bool IsPastWeather;
+        internal bool IsPastWeather;
         bool IsViewLoaded;
         int selectedIndex;
         List<DashboardModel> LocationWeatherList;

@@ -479,14 +479,13 @@ namespace PRIDALOR.Views.BaseView
                     await Navigation.PushAsync(new ForecastView(false, APIConstants.CurrenLocationPosition,APIConstants.ForeCastWeatherList), true);
                     // Set on the page being left, and only after the push has finished.
                     TabIndexValue = 1;
+                    APIConstants.PreviousClicked = BottomTabs.Past;
                 }
                 else
                 {
                     // An empty title shows only the localized message and an OK button.
                     await DisplayAlert("", AppResources.plsconnecttoInternet, AppResources.Okay);
                 }
-
-                APIConstants.PreviousClicked = BottomTabs.Past;
             }
             // Reached on every path, including the offline one and the guarded case where nothing
             // happens, so the overlay never stays up after a tap.
@@ -505,13 +504,12 @@ namespace PRIDALOR.Views.BaseView
                 {
                     await Navigation.PushAsync(new ForecastView(true,APIConstants.CurrenLocationPosition,APIConstants.ForeCastWeatherList), true);
                     TabIndexValue = 2;
+                    APIConstants.PreviousClicked = BottomTabs.Forecast;
                 }
                 else
                 {
                     await DisplayAlert("", AppResources.plsconnecttoInternet, AppResources.Okay);
                 }
-
-                APIConstants.PreviousClicked = BottomTabs.Forecast;
             }
             IsLoading = false;
         }
@@ -526,23 +524,26 @@ namespace PRIDALOR.Views.BaseView
                 if (Utils.CheckInternet())
                 {
                    await Navigation.PushAsync(new LocationsView(APIConstants.LocationWeatherList), true);
+                   APIConstants.PreviousClicked = BottomTabs.Location;
                 }
                 else
                 {
                     await DisplayAlert("", AppResources.plsconnecttoInternet, AppResources.Okay);
                 }
-
-                APIConstants.PreviousClicked = BottomTabs.Location;
             }
         }
 
         /// <summary>
-        /// Only a hardware back press resets the shared tab state to Home. That lets the next tap
-        /// on any other tab push again, while a Home tap right after is ignored.
+        /// A hardware back press sets the shared tab state to the tab of the page it goes back to:
+        /// a forecast or places page pushed by a tab, else Home.
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
-            APIConstants.PreviousClicked = BottomTabs.Home;
+            var stack = Navigation.NavigationStack;
+            var below = stack.Count > 1 ? stack[stack.Count - 2] : null;
+            // IsPastWeather is true on the page the forecast tab opens, which loads the forecast.
+            APIConstants.PreviousClicked = below is LocationsView ? BottomTabs.Location
+                : below is ForecastView forecast ? (forecast.IsPastWeather ? BottomTabs.Forecast : BottomTabs.Past) : BottomTabs.Home;
             return base.OnBackButtonPressed();
         }
     }
