@@ -66,8 +66,8 @@ namespace PRIDALOR.Views
                                         WebAPICommnonResponse Response = await WebApiServices.CropCategoryApiServices.SavetoFavoriteListAPI(jsonBody, LinkURL);
                                         if (Response == null)
                                         {
-                                            // A null response gets the generic failure message;
-                                            // IsLoading is not cleared on this path.
+                                            // A null response gets the generic failure message.
+                                            IsLoading = false;
                                             await DisplayAlert("", AddtoFavFail, OkayMsg);
                                         }
                                         else if (Response != null && Response.IsSuccessful)
@@ -534,11 +534,9 @@ namespace PRIDALOR.Views
                     lv_images.IsVisible = true;
                     if (_AdvisoryImage.Any())
                     {
-                        // Swapping in a new collection does not raise AdvisoryImages' change
-                        // notification, so a view bound to the old instance will not see the
-                        // images added below. Refilling an empty collection keeps the same
-                        // instance.
-                        _AdvisoryImage = new ObservableCollection<CropAdvisoryImages>();
+                        // Emptied in place, not swapped for a new collection, so the list bound
+                        // to AdvisoryImages sees the images added below.
+                        _AdvisoryImage.Clear();
                     }
                     for (int i = 0; i < CropAdvisoryImagesList.Count; i++)
                     {
@@ -638,9 +636,8 @@ namespace PRIDALOR.Views
                     lv_audios.IsVisible = true;
                     if (_AdvAudioImage.Any())
                     {
-                        // Same as with the images: the new collection does not raise
-                        // AdvisoryAudios' change notification.
-                        _AdvAudioImage = new ObservableCollection<AdvAudioImage>();
+                        // Emptied in place, as the images are, for the list bound to AdvisoryAudios.
+                        _AdvAudioImage.Clear();
                     }
                     for (int i = 0; i < CropAdvisoryAudiosList.Count; i++)
                     {

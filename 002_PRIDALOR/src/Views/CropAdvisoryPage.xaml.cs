@@ -224,11 +224,10 @@ namespace PRIDALOR.Views
             stack_recomm.IsVisible = true;
             try
             {
-                // On the last item Position becomes Count, one past the last index, before the
-                // arrows are updated.
+                // Paging on stops at the last item, so Position never passes the last index.
                 if (Position == CropAdvisoryAllList.Count() - 1)
                 {
-                    Position = CropAdvisoryAllList.Count;
+                    Position = CropAdvisoryAllList.Count - 1;
                 }
                 else
                 {
