@@ -455,7 +455,7 @@ namespace PRIDALOR.Views.OnBoard
                 APIConstants.CurrentSelectedLang = "Punjabi";
                 UserinfoDbServices.InsertCurrentLanguage(new CurrentLanguage
                 {
-                    CurrentLanguageId = 12,
+                    CurrentLanguageId = 13,
                     LanguageName = APIConstants.CurrentSelectedLang
                 });
             }
@@ -465,7 +465,7 @@ namespace PRIDALOR.Views.OnBoard
                 APIConstants.CurrentSelectedLang = "Bengali";
                 UserinfoDbServices.InsertCurrentLanguage(new CurrentLanguage
                 {
-                    CurrentLanguageId = 13,
+                    CurrentLanguageId = 14,
                     LanguageName = APIConstants.CurrentSelectedLang
                 });
             }
@@ -475,7 +475,7 @@ namespace PRIDALOR.Views.OnBoard
                 APIConstants.CurrentSelectedLang = "Mizoram";
                 UserinfoDbServices.InsertCurrentLanguage(new CurrentLanguage
                 {
-                    CurrentLanguageId = 14,
+                    CurrentLanguageId = 15,
                     LanguageName = APIConstants.CurrentSelectedLang
                 });
             }
