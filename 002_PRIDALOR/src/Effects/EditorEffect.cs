@@ -25,7 +25,7 @@ namespace PRIDALOR.Effects
             return (TextAlignment)view.GetValue(HorizontalTextAlignmentProperty);
         }
 
-        public static void SetHorizontalTextAlignment(BindableObject view, bool value)
+        public static void SetHorizontalTextAlignment(BindableObject view, TextAlignment value)
         {
             view.SetValue(HorizontalTextAlignmentProperty, value);
         }

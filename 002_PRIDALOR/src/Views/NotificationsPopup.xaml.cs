@@ -108,11 +108,14 @@ namespace PRIDALOR.Views
             }
         }
         /// <summary>
-        /// Only fills ObjDistrictwiseNowcastList; it does not bind the list view. Every path hides
-        /// the loader, and the result is always false, so callers cannot use it as a success flag.
+        /// Only fills ObjDistrictwiseNowcastList, anew on each call, so the warning rows are not
+        /// appended twice when the page appears again; it does not bind the list view. Every path
+        /// hides the loader, and the result is always false, so callers cannot use it as a success
+        /// flag.
         /// </summary>
         public async Task<bool> GetNotificationsListNowcast()
         {
+            ObjDistrictwiseNowcastList = new List<ObjDistrictwiseNowcast>();
             ai_loader.IsRunning = true;
             ai_loader.IsVisible = true;
             ai_loader.IsEnabled = true;

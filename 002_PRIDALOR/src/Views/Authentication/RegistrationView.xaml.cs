@@ -548,8 +548,8 @@ namespace PRIDALOR.Views.Authentication
         public async Task<bool> GetLanguageMasters()
         {
             // This returns true only when the server sends a non-empty language list. In that case
-            // the picker items and LanguageMasterList are emptied. Null, empty or failed responses
-            // return false and leave both as they are.
+            // the picker items and LanguageMasterList are emptied and filled with the received
+            // languages. Null, empty or failed responses return false and leave both as they are.
             bool result = false;
             try
             {
@@ -573,6 +573,11 @@ namespace PRIDALOR.Views.Authentication
                     foreach (var data in LanguageMasterList.ToList())
                     {
                         LanguageMasterList.Remove(data);
+                    }
+                    foreach (var data in ObjAllMasters.ObjLanguageTypeMasterList)
+                    {
+                        cpic_language.Items.Add(data.LanguageTypeName);
+                        LanguageMasterList.Add(data);
                     }
                 }
             }
