@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIDALOR.PCLUtils;
@@ -48,6 +49,22 @@ namespace PRIDALOR.Tests
             Assert.Empty(Application.Current.MainPage.Navigation.ModalStack);
             for (int i = 0; i < 100 && UserinfoDbServices.GetInforScreen() != "GetOnBoard"; i++) await Task.Delay(20);
             Assert.Equal("GetOnBoard", UserinfoDbServices.GetInforScreen());
+        }
+
+        [Fact]
+        public async Task Each_language_choice_is_stored_under_an_id_of_its_own()
+        {
+            var ids = new List<int>();
+            // Tamil, Punjabi, then English again, as the other tests expect.
+            foreach (var index in new[] { 9, 10, 0 })
+            {
+                var language = new LanguageSelectionView(false);
+                Application.Current.MainPage = language;
+                language.FindByName<Picker>("PickerCtl").SelectedIndex = index;
+                await Next(language);
+                ids.Add((await UserinfoDbServices.GetCurentLanguage()).Single().CurrentLanguageId);
+            }
+            Assert.Equal(3, ids.Distinct().Count());
         }
     }
 }

@@ -163,6 +163,27 @@ namespace PRIDALOR.Tests
         }
 
         [Fact]
+        public async Task The_next_advisory_after_an_image_preview_lists_its_own_image()
+        {
+            var (page, nav, first, _) = await AdvisoryShown("9876512352", 1);
+            var images = page.FindByName<ListView>("lv_images");
+            await Until(() => images.IsVisible);
+            // A second advisory of the place, with the image of advisory 3.
+            var second = JObject.FromObject(first).ToObject<ObjCropAdvisoryDetail>();
+            second.CropAdvisoryID = 3;
+            APIConstants.CropAdvisoryDetailsALLList.Add(second);
+
+            // Back from the image preview, the page is bound again, now with the second advisory.
+            Tap(Item(images));
+            Droid.MainActivity.context.OnBackPressed();
+            var next = page.FindByName<Image>("lb_Rightarrow");
+            await Until(() => next.IsVisible);
+            Tap(next);
+
+            await Until(() => images.TemplatedItems.Select(c => ((CropAdvisoryImages)c.BindingContext).CAAID).SequenceEqual(new[] { 3 }));
+        }
+
+        [Fact]
         public async Task Audio_pop_up_plays_the_advisory_audio_attachment()
         {
             var (page, _, _, _) = await AdvisoryShown("9876512342", 1);
@@ -357,6 +378,22 @@ namespace PRIDALOR.Tests
         }
 
         [Fact]
+        public async Task A_favourite_the_server_does_not_save_is_alerted_and_the_page_stops_loading()
+        {
+            var (page, _) = await AdvisoryFromDashboard("9876512353");
+            var address = APIConstants.SaveCropAdvisoryFavouriteList;
+            APIConstants.SaveCropAdvisoryFavouriteList = APIConstants.BaseUrl + "api/CropAdvisory/NoSuchCall";
+            try
+            {
+                Tap(page.FindByName<Image>("imv_favorite"));
+
+                await Until(() => Alerted(AppResources.adingfail));
+                Assert.False(page.IsLoading);
+            }
+            finally { APIConstants.SaveCropAdvisoryFavouriteList = address; }
+        }
+
+        [Fact]
         public async Task Sharing_an_advisory_hands_its_text_and_place_link_to_the_share_sheet()
         {
             var (page, _) = await AdvisoryFromDashboard("9876512372");
@@ -452,6 +489,24 @@ namespace PRIDALOR.Tests
             var other = ((IEnumerable<WeatherTemplateCollection>)pages.ItemsSource).First(w => !w.IsLoaded);
             pages.Position = ((IList<WeatherTemplateCollection>)pages.ItemsSource).IndexOf(other);
             await Until(() => other.IsLoaded);
+        }
+
+        static StackLayout Tab(Page page, string text) => All(page).OfType<StackLayout>().Single(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(text));
+
+        [Fact]
+        public async Task Home_tab_after_back_from_the_places_over_the_forecast_shows_the_dashboard()
+        {
+            var (page, nav, _) = await DashboardShown("9876512354");
+            Device.BeginInvokeOnMainThread(() => Tap(Tab(page, AppResources.forecast)));
+            var forecast = await Until(() => nav.CurrentPage as ForecastView);
+            Device.BeginInvokeOnMainThread(() => Tap(Tab(forecast, AppResources.locations)));
+            await Until(() => nav.CurrentPage is LocationsView);
+
+            Droid.MainActivity.context.OnBackPressed();
+            await Until(() => nav.CurrentPage == forecast);
+            Device.BeginInvokeOnMainThread(() => Tap(Tab(forecast, AppResources.home)));
+
+            await Until(() => App.MainPage is MasterPage master && ((NavigationPage)master.Detail).CurrentPage is DashboardPage);
         }
 
         [Fact]
