@@ -61,6 +61,9 @@ namespace PRIDALOR.Tests
         static IEnumerable<string> Texts(Element root) => All(root).OfType<Label>()
             .Select(l => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text);
 
+        // The bottom tab that shows the given text.
+        static StackLayout Tab(Page page, string text) => All(page).OfType<StackLayout>().Single(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(text));
+
         static async Task<List<ObjCropAdvisoryDetail>> Advisories(string profile) =>
             (await CropAdvisoryApiServices.GetCropAdvisoryDetails(new JObject { { "Id", profile }, { "LanguageType", "English" },
                 { "Type", "Farmer" }, { "RefreshDateTime", "2019-01-01" } }, APIConstants.GetCropAdvisoryTopValues)).ObjCropAdvisoryDetailsList;
@@ -339,7 +342,7 @@ namespace PRIDALOR.Tests
         {
             var (page, nav, carousel) = await DashboardShown("9876512348");
 
-            Tap(All(page).OfType<StackLayout>().Single(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(AppResources.pastweth_dash)));
+            Tap(Tab(page, AppResources.pastweth_dash));
 
             var past = await Until(() => nav.CurrentPage as ForecastView);
             var (days, texts) = await DaysShown(past);
@@ -471,7 +474,7 @@ namespace PRIDALOR.Tests
 
             carousel.Position = 2;
             var third = (DashboardModel)carousel.SelectedItem;
-            var tab = All(page).OfType<StackLayout>().Single(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(AppResources.forecast));
+            var tab = Tab(page, AppResources.forecast);
             // The tap comes as Android brings it, on the main thread.
             Device.BeginInvokeOnMainThread(() => Tap(tab));
 
@@ -490,8 +493,6 @@ namespace PRIDALOR.Tests
             pages.Position = ((IList<WeatherTemplateCollection>)pages.ItemsSource).IndexOf(other);
             await Until(() => other.IsLoaded);
         }
-
-        static StackLayout Tab(Page page, string text) => All(page).OfType<StackLayout>().Single(t => t.GestureRecognizers.Count > 0 && Texts(t).Contains(text));
 
         [Fact]
         public async Task Home_tab_after_back_from_the_places_over_the_forecast_shows_the_dashboard()
